@@ -1,0 +1,17 @@
+using System.Security.Cryptography;
+using UnityEngine;
+using LitJson0;
+
+namespace Ixdalor 
+{
+	/// <summary>
+	/// The static constructor makes sure the NDK plugin exists before this type is first used.
+	/// </summary>
+	public class TextdataEntry
+    {
+        static TextdataEntry()
+        {
+            NDKPlugin.EnsureInstantiated();
+        }
+    }
+}
