@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using LitJson0;
-using ServerUtilities;
+using LitJson;
+using static ServerUtilities;
 
 /// <summary>
 /// Each public method sends one analytics event: the event name under "evid", plus an optional map

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TeamUtility.IO;
 
 /// <summary>
 /// tk2d checkbox. The tick is shown with alpha 1 and hidden with alpha 0. An OnClick message

@@ -297,7 +297,7 @@ public class DataModelAccess : AccessBase
             switch (reader.GetString(0))
             {
                 case "energy-recharge-rate":
-                    model.lastGameLevelId = System.Convert.ToInt32(reader.GetString(1));
+                    model.energyRechargeRate = System.Convert.ToInt32(reader.GetString(1));
                     break;
                 case "point_perfect_win":
                     model.pointPerfectWin = System.Convert.ToInt32(reader.GetString(1));
@@ -484,6 +484,11 @@ public class DataModelAccess : AccessBase
     public T GetSingle<T>(string id) where T : BaseDataModel, new()
     {
         return GetSingleByQuery<T>(" WHERE id = " + id);
+    }
+
+    public T GetSingle<T>(int id) where T : BaseDataModel, new()
+    {
+        return GetSingle<T>(id.ToString());
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
-using Nugget;
-using LitJson0;
-using ServerUtilities;
+using LitJson;
+using static ServerUtilities;
 
 public class EchoTestGUI : MonoBehaviour {
 

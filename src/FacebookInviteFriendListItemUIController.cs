@@ -1,5 +1,4 @@
 using UnityEngine;
-using TeamUtility.IO;
 
 /// <summary>
 /// One row in the friend invite list: name, coin reward, avatar and a selection checkbox.

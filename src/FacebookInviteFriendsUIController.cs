@@ -245,9 +245,9 @@ public class FacebookInviteFriendsUIController : MonoBehaviour {
 					case SocialManager.ResponseServerType.Success:
 						// Invitations are reported to the server only after the dialog reports
 						// Success; Cancel and failures change nothing.
-						Singleton<SocialManager>.instance.SendFBInvitedFriendList (selectedFriends, (LitJson0.JsonObject json) => {
+						Singleton<SocialManager>.instance.SendFBInvitedFriendList (selectedFriends, (LitJson.JsonObject json) => {
 							if (json != null && json.Contains ("rewards")) {
-								List<LitJson0.JsonObject> rewardArray = json.GetObjectList ("rewards");
+								List<LitJson.JsonObject> rewardArray = json.GetObjectList ("rewards");
 								int coinValue = 0;
 								List<RewardDataModel> rewards = new List<RewardDataModel>();
 								// Currency entries are credited to the profile at once; if several

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ServerUtilities;
+using static ServerUtilities;
 using IxdalorTools;
 
 public class FacebookLeaderBoardUI : MonoBehaviour

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Holoville.HOTween;
-using ServerUtilities;
+using static ServerUtilities;
 
 public class FacebookMapFriendUI : MonoBehaviour 
 {

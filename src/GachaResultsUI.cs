@@ -1,5 +1,5 @@
 using UnityEngine;
-using ServerUtilities;
+using static ServerUtilities;
 
 public class GachaResultsUI : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using LitJson0;
+using LitJson;
 
 /// <summary>
 /// Polls the server inbox every refreshRate seconds while enabled and keeps only rewards inside

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using GR.Level;
 
 using UnityEngine;
-using Singletons;
-using ZalraLix.Dalmatinec;
 using SimpleJSON;
 
 public class LevelDataHandler : Singleton<LevelDataHandler> 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Prime31;
 
 /// <summary>
 /// Marker for one level on the map: chooses the Spine look from boss or regular and locked or
@@ -88,12 +87,12 @@ public class LevelRunnerBehaviour : MonoBehaviour
 		// Any bossId above zero gives the boss look; zero or below gives the regular look.
 		if (_bossId > 0) // Boss mission
 		{
-			// States other than unlock and lock_state leave the current animation in place.
+			// States other than unlock and Lock leave the current animation in place.
 			if (_state == LevelManager.State.unlock)
 			{
 				spineAnim.PlayAnimation(bossUnlockedAnimName, false, true);
 			}
-			else if (_state == LevelManager.State.lock_state)
+			else if (_state == LevelManager.State.Lock)
 			{
 				spineAnim.PlayAnimation(bossLockedAnimName, false, true);
 			}
@@ -104,7 +103,7 @@ public class LevelRunnerBehaviour : MonoBehaviour
 			{
 				spineAnim.PlayAnimation(regularUnlockedAnimName, false, true);
 			}
-			else if (_state == LevelManager.State.lock_state)
+			else if (_state == LevelManager.State.Lock)
 			{
 				spineAnim.PlayAnimation(regularLockedAnimName, false, true);
 			}

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ServerUtilities;
+using static ServerUtilities;
 
 public class MapController : MonoBehaviour
 {
@@ -862,7 +862,7 @@ public class MapController : MonoBehaviour
 			
 			if( missionIcon != null ) {
 				// Only the first star condition and value are shown in the dialog.
-				int[] missionObjectiveTypes = RunnerProtoController.ParseMissionStarData(missionModelData.star1Condition);
+				string[] missionObjectiveTypes = RunnerProtoController.ParseMissionStarData(missionModelData.star1Condition);
                 missionIcon.SetIconImage(missionObjectiveTypes[0]);
 			}
 			

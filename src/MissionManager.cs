@@ -350,7 +350,7 @@ public class MissionManager : MonoBehaviour
         {
             // Records the server timestamp so the free continue can be rate-limited against it.
             Singleton<UserProfileManager>.instance.UserProfile.LastUsedFreeContinue = TimeUtility.ServerTs;
-            Singleton<SessionManager>.instance.SendRunContinue(true);
+            Singleton<SessionManager>.instance.SendRunContinue(true, null);
 
         }
     }

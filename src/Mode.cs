@@ -1,11 +1,9 @@
 using Ixdalor;
-using Nugget;
-using LitJson0;
+using LitJson;
 
 using UnityEngine;
 
-using ServerUtilities;
-using ModuleApp;
+using static ServerUtilities;
 using Holoville.HOTween;
 
 /// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// An empty name plays nothing.
 /// </summary>
-public class PlayJukeBoxOnEnable : MonoBehaviour
+public class PlayJukeboxOnEnable : MonoBehaviour
 {
 	[SerializeField]
 	string sfxName = string.Empty;

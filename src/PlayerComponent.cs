@@ -1134,7 +1134,7 @@ public class PlayerComponent : MonoBehaviour
 		
 		// The projectile isn't added to playerProjectile, so CheckPosition never sees it; it is
 		// repooled by PlayExplosion after hitting the boss.
-		GameObject newPlayerProjectile = objPool.GetItem("playerProjectile");
+		GameObject newPlayerProjectile = objPool.GetItem("playerProjectile", true);
 		
 		var myAnimation = newPlayerProjectile.GetComponentInChildren<SkeletonAnimation>();
 		if(attackMultiplier > 0)

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using RunnerGame.Gameboard.Sprite.Utilities;
 using System;
-using CodeStage.AntiCheat.ObscuredTypes;
 using LocomotionControllerNS;
 
 public class PlayerMountController : MonoBehaviour 

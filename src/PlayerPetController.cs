@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using RunnerGame.Gameboard.Sprite.Utilities;
 using System.Collections.Generic;
 using System;
-using CodeStage.AntiCheat.ObscuredTypes;
 using LocomotionControllerNS;
 
 public class PlayerPetController : MonoBehaviour 

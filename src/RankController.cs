@@ -2,13 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Ixdalor;
-using Nugget;
-using LitJson0;
+using LitJson;
 
 using UnityEngine;
 
-using ServerUtilities;
-using ModuleApp;
+using static ServerUtilities;
 
 public class RankController : MonoBehaviour 
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using LitJson0;
+using LitJson;
 using System.Collections.Generic;
 using System;
 

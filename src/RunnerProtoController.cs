@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using LitJson0;
+using LitJson;
 
 /// <summary>
 /// Sets up a run from the RunnerGameModel kept in LoadingManager.persistentStore: level sections,

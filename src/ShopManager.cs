@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ServerUtilities;
 using Ixdalor;
 
 
@@ -1006,7 +1005,7 @@ public class ShopManager : MonoBehaviour
         Handheld.PlayFullScreenMovie(videoName, Color.black, FullScreenMovieControlMode.CancelOnInput);
         
         // Set results dialog as ready to show
-        Singleton<SessionManager>.instance.GetPets(delegate(BaseResponse resp, LitJson.JsonObject json)
+        Singleton<SessionManager>.instance.GetPets(delegate(ServerUtilities.BaseResponse resp, LitJson.JsonObject json)
         {
             gachaResultsDialog.SetActive(true);
         });

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using LitJson0;
-using ServerUtilities;
+using LitJson;
+using static ServerUtilities;
 using UnityEngine;
 
 /// <summary>

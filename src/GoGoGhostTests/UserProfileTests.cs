@@ -1,5 +1,5 @@
 using NUnit.Framework;
-using LitJson0;
+using LitJson;
 
 
 namespace GoGoGhostTests
@@ -47,47 +47,65 @@ namespace GoGoGhostTests
         }
         
         [Test]
+        public void TestProfileLoaded()
+        {
+            var up = GetUser();
+            Assert.That(up.CurrencyCount, Is.EqualTo(5302));
+            Assert.That(up.HighScore, Is.EqualTo(11037));
+            Assert.That(up.ReachedMissionId, Is.EqualTo(12));
+            Assert.That(up.HasSeenMap, Is.True);
+            Assert.That(up.IxdalorId, Is.EqualTo(197529));
+            Assert.That(up.Energy, Is.EqualTo(4));
+
+            up.SetEnergySource(new JsonObject(energyData));
+            Assert.That(up.Energy, Is.EqualTo(5));
+        }
+
+        [Test]
         public void TestMissionHistoryLoaded()
         {
-            // Passes as long as loading the mission list throws nothing.
             var up = GetUser();
             
             JsonObject data = new JsonObject(missionData);
             up.SetMissionJSON(data.GetObjectList("userMissions"));
+            Assert.That(up.MissionHistory.Count, Is.EqualTo(12));
+            Assert.That(up.MissionHistory.ContainsKey("21"), Is.True);
+            Assert.That(up.MissionHistory.ContainsKey("5"), Is.False);
         }
 
         [Test]
         public void TestMissionStarsLoaded() {
-            // Same check as the test above, against the same sample missions.
             var up = GetUser();
             JsonObject data = new JsonObject(missionData);
             up.SetMissionJSON(data.GetObjectList("userMissions"));
-        }
+            Assert.That(up.GetStars("1"), Is.EqualTo(3));
+            Assert.That(up.GetStars("3"), Is.EqualTo(2));
+            Assert.That(up.GetStars("12"), Is.EqualTo(1));
+            Assert.That(up.GetStars("21"), Is.EqualTo(0));
+            Assert.That(up.GetStars("5"), Is.EqualTo(0));
+            // Mission 12 is the last one with a star (as the profile's stats say), so 13 is next.
+            var fromMissions = new UserProfile();
+            fromMissions.SetMissionJSON(data.GetObjectList("userMissions"));
+            Assert.That(fromMissions.ReachedMissionId, Is.EqualTo(12));
 
-
-        [Test]
-        public void TestPartsPrices() {
-            
-        }
-
-        [Test]
-        public void TestEnoughCash() {
-            
-        }
-
-        [Test]
-        public void TestNotEnoughCash() {
-        
+            up.SaveMissionHistory("13", 2, 900);
+            Assert.That(up.GetStars("13"), Is.EqualTo(2));
+            Assert.That(up.ReachedMissionId, Is.EqualTo(13));
         }
 
         [Test]
-        public void TestNotEnoughCashUseGems() {
-        
-        }
-
-        [Test]
-        public void TestNotEnoughCashOrGems() {
-        
+        public void TestItemsPetsMountsLoaded() {
+            var up = GetUser();
+            up.SetItemJSON(new JsonObject("{" + itemsData + "}").GetObjectList("userItems"));
+            up.SetPetJSON(new JsonObject("{" + creatureData + "}").GetObjectList("userCreatures"));
+            up.SetMountJSON(new JsonObject("{" + mountData + "}").GetObjectList("userMounts"));
+            Assert.That(up.Items["9000201"], Is.EqualTo(2));
+            Assert.That(up.Items["4000201"], Is.EqualTo(0));
+            Assert.That(up.Pets.Length, Is.EqualTo(11));
+            Assert.That(up.GetPetAbilityPointsByID("2000201"), Is.EqualTo(7));
+            Assert.That(up.SelectedPets, Is.EqualTo(new string[] { "2003001" }));
+            Assert.That(up.Mounts.Length, Is.EqualTo(0));
+            Assert.That(up.SelectedMount, Is.EqualTo(string.Empty));
         }
 	}
 }

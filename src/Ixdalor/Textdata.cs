@@ -1,6 +1,6 @@
 using System.Security.Cryptography;
 using UnityEngine;
-using LitJson0;
+using LitJson;
 
 namespace Ixdalor 
 {

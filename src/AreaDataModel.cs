@@ -1,0 +1,4 @@
+public class AreaDataModel : LocalizedDataModel
+{
+	public int bgmId, bossEnd, bossStart, endPoint, releaseAreaId, releaseMapId, startPoint;
+}

@@ -1,0 +1,5 @@
+public class AssetBundlesDataModel : BaseDataModel
+{
+	public int priority;
+	public string androidHash, iphoneHash, osxeditorHash;
+}

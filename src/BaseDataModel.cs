@@ -1,0 +1,7 @@
+/// <summary>
+/// A row of a content table; id is the row's id as a decimal string.
+/// </summary>
+public class BaseDataModel
+{
+	public string id;
+}

@@ -1,0 +1,5 @@
+public class CharacterGrowthDataModel : BaseDataModel
+{
+	public int cost, level, quantity;
+	public string curve;
+}

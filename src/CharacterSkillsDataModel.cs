@@ -1,0 +1,4 @@
+public class CharacterSkillsDataModel : BaseDataModel
+{
+	public int skillType;
+}

@@ -1,0 +1,4 @@
+public class ConfigDataModel : BaseDataModel
+{
+	public string key, value;
+}

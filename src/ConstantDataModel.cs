@@ -1,0 +1,4 @@
+public class ConstantDataModel : BaseDataModel
+{
+	public string key, value;
+}

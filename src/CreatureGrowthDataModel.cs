@@ -1,0 +1,5 @@
+public class CreatureGrowthDataModel : BaseDataModel
+{
+	public int cost, level, quantity;
+	public string curve;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A gacha_extra row; the table has no id column.
+/// </summary>
+public class GachaExtraDataModel : LocalizedDataModel
+{
+	public int gachaId, giftId, num;
+}

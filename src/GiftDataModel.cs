@@ -1,0 +1,4 @@
+public class GiftDataModel : BaseDataModel
+{
+	public int objectId, quantity, type;
+}

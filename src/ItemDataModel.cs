@@ -1,0 +1,4 @@
+public class ItemDataModel : LocalizedDataModel
+{
+	public string spriteName;
+}

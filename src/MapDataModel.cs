@@ -1,0 +1,4 @@
+public class MapDataModel : LocalizedDataModel
+{
+	public int assetBundleId, eventId;
+}

@@ -1,0 +1,4 @@
+public class MissionPopupTextDataModel : LocalizedDataModel
+{
+	public int endDistance, missionId, startDistance;
+}

@@ -1,0 +1,5 @@
+public class MountGrowthDataModel : BaseDataModel
+{
+	public int cost, level, quantity;
+	public string curve;
+}

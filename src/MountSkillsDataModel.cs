@@ -1,0 +1,4 @@
+public class MountSkillsDataModel : BaseDataModel
+{
+	public int skillType;
+}

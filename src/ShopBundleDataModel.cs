@@ -1,0 +1,4 @@
+public class ShopBundleDataModel : BaseDataModel
+{
+	public int bundledId, bundledNum, shopId;
+}

@@ -1,0 +1,5 @@
+public class ShopDataModel : LocalizedDataModel
+{
+	public int num, objectId, objectType, paymentType, price, unlockedAftMissionId;
+	public string closedAt, openedAt;
+}

@@ -1,0 +1,4 @@
+public class TipsDataModel : LocalizedDataModel
+{
+	public int probability;
+}
