@@ -94,7 +94,10 @@ INSERT INTO item VALUES
 (4000102, 'Shield', 'item_name_4000102', 'item_desc_4000102'),
 (4000103, 'SilverCoins', 'item_name_4000103', 'item_desc_4000103'),
 (4000104, 'AttackBoost', 'item_name_4000104', 'item_desc_4000104'),
-(4000105, 'SuperTornado', 'item_name_4000105', 'item_desc_4000105');
+(4000105, 'SuperTornado', 'item_name_4000105', 'item_desc_4000105'),
+(9000201, 'Continue', 'shop_name_continue', 'shop_desc_continue'),
+(9000202, 'Continue', 'shop_name_continue', 'shop_desc_continue'),
+(9000203, 'Continue', 'shop_name_continue', 'shop_desc_continue');
 
 CREATE TABLE shop (id INTEGER PRIMARY KEY, object_id INTEGER, object_type INTEGER, payment_type INTEGER, price INTEGER, num INTEGER,
 	unlocked_aft_mission_id INTEGER, opened_at TEXT, closed_at TEXT, key_name TEXT, key_description TEXT);

@@ -86,9 +86,10 @@ public class AccessBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs sql and hands the reader, before its first row, to read. Throws on any failure.
+	/// Runs sql, its ? placeholders bound to values in order, and hands the reader, before its
+	/// first row, to read. Throws on any failure.
 	/// </summary>
-	public void OpenReader(string sql, Action<SqliteDataReader> read)
+	public void OpenReader(string sql, Action<SqliteDataReader> read, params object[] values)
 	{
 		if (!IsConnected())
 		{
@@ -97,6 +98,12 @@ public class AccessBase : MonoBehaviour
 		using (SqliteCommand cmd = db.CreateCommand())
 		{
 			cmd.CommandText = sql;
+			foreach (object value in values)
+			{
+				SqliteParameter parameter = cmd.CreateParameter();
+				parameter.Value = value;
+				cmd.Parameters.Add(parameter);
+			}
 			using (SqliteDataReader reader = cmd.ExecuteReader())
 			{
 				read(reader);

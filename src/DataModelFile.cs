@@ -19,7 +19,8 @@ public class DataModelFile : Singleton<DataModelFile>
 
 	/// <summary>
 	/// Calls cb with null once the file is in place, or with the error; a failed download leaves
-	/// the old file as it was.
+	/// the old file as it was. The new file replaces the old one whole, so an open connection
+	/// goes on reading the old one until it connects again.
 	/// </summary>
 	public void DownloadDynamic(string url, DownloadCallback cb)
 	{
@@ -37,8 +38,7 @@ public class DataModelFile : Singleton<DataModelFile>
 			{
 				string temp = path + ".part";
 				File.WriteAllBytes(temp, download.bytes);
-				File.Copy(temp, path, true);
-				File.Delete(temp);
+				File.Move(temp, path, true);
 			}
 			catch (System.Exception x)
 			{

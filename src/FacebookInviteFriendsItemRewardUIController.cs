@@ -74,8 +74,7 @@ public class FacebookInviteFriendsItemRewardUIController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Icons are parented without a position, so each keeps the prefab's spawn position;
-	/// ITEM_X_OFFSET is not applied here.
+	/// Each icon keeps the prefab's spawn position, moved right by ITEM_X_OFFSET per icon before it.
 	/// </summary>
 	private void CreateItemList (List<RewardDataModel> rewardItems) {
 		for (int i = 0; i < rewardItems.Count; i++) {
@@ -83,6 +82,7 @@ public class FacebookInviteFriendsItemRewardUIController : MonoBehaviour {
 			FacebookInviteFriendsRewardIcon iconController = iconInstance.GetComponent<FacebookInviteFriendsRewardIcon>();
 			iconController.SetRewardItem (rewardItems[i]);
 			iconInstance.transform.parent = itemListContainer.transform;
+			iconInstance.transform.localPosition += Vector3.right * (ITEM_X_OFFSET * i);
 		}
 	}
 

@@ -162,6 +162,9 @@ public class FacebookInviteFriendsUIController : MonoBehaviour {
 			// Every distinct threshold needs its own slot in rewardContainers, or indexing past
 			// its length throws.
 			foreach(KeyValuePair<int, List<RewardDataModel>> item in invitationRewards) {
+				if (item.Key <= 1) {
+					AddRewardPerOneReferral (item.Value);
+				}
 				AddRewardThreshold (item.Value, index++);
 			}
 
@@ -267,6 +270,7 @@ public class FacebookInviteFriendsUIController : MonoBehaviour {
 									}
 								}
 								string notificationTitleText = CreateInviteFriendsRewardText (coinValue, rewards);
+								PopupManager.ShowPopup (PopupDataModel.Ok (notificationInvitesOkTitle, notificationTitleText));
 								// Rebuilding the list drops invited friends and clears the
 								// selection.
 								UpdateFriendList ();
@@ -460,8 +464,8 @@ public class FacebookInviteFriendsUIController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The login handler is added on every call made while disconnected, so repeated taps can
-	/// subscribe it more than once.
+	/// The login handler is added on every call made while disconnected; SocialManager drops it
+	/// after the login result.
 	/// </summary>
 	public void ConnectToFacebook () {
 		if (!Singleton<SocialManager>.instance.IsFacebookConnected()) {

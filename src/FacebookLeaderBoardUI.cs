@@ -175,8 +175,7 @@ public class FacebookLeaderBoardUI : MonoBehaviour
             switch (response)
             {
                 case IxdalorTools.IxdalorHelper.ResponseType.Success:
-					// The handler is added on every successful check and never removed here, so
-					// repeated attempts can run ConnectToFacebookCallback more than once.
+					// The handler hears only this login's result: SocialManager drops it after.
 					Singleton<SocialManager>.instance.loginSucess += this.ConnectToFacebookCallback;
 					Singleton<SocialManager>.instance.FacebookLogin();
                     break;

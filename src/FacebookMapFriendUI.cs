@@ -47,6 +47,11 @@ public class FacebookMapFriendUI : MonoBehaviour
 	
 	public void Init ()
 	{
+		for (int i = 0; i < frameInfoList.Count; i++)
+		{
+			Destroy(frameInfoList[i].frame);
+		}
+		frameInfoList.Clear();
 		baseFrame.SetActive(false);
 		
 		collapsedFrameSprite.Alpha = 0.0f;

@@ -909,8 +909,10 @@ public class MapController : MonoBehaviour
             return;
         }
 
-		// Energy is spent before the selection is checked. A null _selectedLevel consumes energy
-		// without launching anything.
+		// Nothing is launched, and no energy spent, until a level is selected.
+		if (_selectedLevel == null) {
+			return;
+		}
 		if (Singleton<UserProfileManager>.instance.UseEnergyForMission(1)) {
 			if (_selectedLevel != null ) {
                 levelLaunched = true;

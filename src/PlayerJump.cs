@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Reads the space key each frame, asks PlayerPhysics to jump and maps the result to animation and
-/// stats.
+/// Reads the space key and new touches each frame, asks PlayerPhysics to jump and maps the result
+/// to animation and stats.
 /// </summary>
 public class PlayerJump : MonoBehaviour 
 {
@@ -73,7 +73,7 @@ public class PlayerJump : MonoBehaviour
 
 	void CheckInput()
 	{
-		if (Input.GetKeyDown(KeyCode.Space))
+		if (Input.GetKeyDown(KeyCode.Space) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began))
 		{
 			InputJump();
 		}

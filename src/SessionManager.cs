@@ -709,6 +709,14 @@ public class SessionManager : Singleton<SessionManager>
 		};
 		loginAction();
 		
+		while (! requestDone) {
+			yield return 0;
+		}
+		
+		if (connectionError) {
+			yield break;
+		}
+		
 		if (Singleton< InitializationManager >.instance.dataModelHash != Session.dataModelHash ||
 			Singleton< InitializationManager >.instance.dataModelVersion != Session.dataModelVersion) {
 			Reporting.StartupFunnelEvent(InitializationManager.StartupStep.UpdateDataModel);
@@ -895,7 +903,7 @@ public class SessionManager : Singleton<SessionManager>
 		if (Session != null) {
 			ServerUtilities.AddCommonHeadersToRequest(request);
 			ServerUtilities.AddSessionToRequest(Session, request);
-			ServerUtilities.AddUniqueRequestId(null, request);
+			ServerUtilities.AddUniqueRequestId(Session, request);
 		}
 		
 		if(currentRequest == null)

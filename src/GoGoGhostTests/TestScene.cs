@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Microsoft.Data.Sqlite;
+using NUnit.Framework;
 using UnityEngine;
 
 namespace GoGoGhostTests
@@ -14,19 +16,56 @@ namespace GoGoGhostTests
 		public static void Reset()
 		{
 			EngineLoop.Reset();
+			// Singleton<T> keeps its instance in a static field, which would outlive the objects.
 			foreach (Type type in typeof(Singleton<>).Assembly.GetTypes())
 			{
-				for (Type t = type.BaseType; t != null; t = t.BaseType)
+				if (typeof(MonoBehaviour).IsAssignableFrom(type) && !type.ContainsGenericParameters)
 				{
-					if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Singleton<>) && !t.ContainsGenericParameters)
-					{
-						t.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-					}
+					typeof(Singleton<>).MakeGenericType(type).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 				}
 			}
 			string dir = Path.Combine(Path.GetTempPath(), "gogoghost-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			Application.persistentDataPath = dir;
+			Application.streamingAssetsPath = DataDir;
+		}
+
+		/// <summary>
+		/// The repository's data folder, found upward from the test binaries.
+		/// </summary>
+		public static string DataDir
+		{
+			get
+			{
+				string dir = AppContext.BaseDirectory;
+				while (!File.Exists(Path.Combine(dir, "data", "content.sql")))
+				{
+					dir = Path.GetDirectoryName(dir);
+				}
+				return Path.Combine(dir, "data");
+			}
+		}
+
+		/// <summary>
+		/// Builds the content database from data/content.sql where the game downloads it to, and
+		/// connects the game's DMAccessManager to it.
+		/// </summary>
+		public static void ConnectContent()
+		{
+			BuildContentDb(DataModelFile.path);
+			ConnectDataModel connect;
+			Assert.That(Singleton<DMAccessManager>.instance.Connect(DataModelFile.path, out connect), Is.Null);
+		}
+
+		public static void BuildContentDb(string path)
+		{
+			using (SqliteConnection db = new SqliteConnection("Data Source=" + path + ";Pooling=False"))
+			{
+				db.Open();
+				SqliteCommand command = db.CreateCommand();
+				command.CommandText = File.ReadAllText(Path.Combine(DataDir, "content.sql"));
+				command.ExecuteNonQuery();
+			}
 		}
 	}
 }

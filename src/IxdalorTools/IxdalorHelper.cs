@@ -267,8 +267,8 @@ namespace IxdalorTools {
 		}
 
 		/// <summary>
-		/// A Facebook failure returns without calling callback. Otherwise callback runs right after
-		/// the request is sent, and again from the success handler.
+		/// A Facebook failure returns without calling callback. Otherwise callback runs from the
+		/// success handler, once the upgrade succeeded.
 		/// </summary>
 		public void UpgradeGuestUserWithFacebook (System.Action callback) {
 			LoginIntoFacebookAndGetParameters((keys, values, success)=>{
@@ -279,9 +279,6 @@ namespace IxdalorTools {
 				values.Add("facebook");
 				upgradeAccountCallback = callback;
 				Ixdalor.Auth.executeUserUpgradeWithParams (keys, values, UpgradeGuestUserHandlerFromFacebook);
-				if(callback!=null) {
-					callback();
-				}
 			});
 		}
 
@@ -308,10 +305,6 @@ namespace IxdalorTools {
 			values.Add("ixdalor");
 			upgradeAccountCallback = callback;
 			Ixdalor.Auth.executeUserUpgradeWithParams (keys, values, UpgradeGuestUserHandlerFromIxdalor);
-			if(callback!=null) {
-				callback();
-			}else{
-			}
 		}
 		
 		void LinkGuestUserHandlerFromFacebook(Ixdalor.SimpleAPIStatus status, Ixdalor.Error error, System.Collections.Generic.List<string>ixdalorAccountKeys, System.Collections.Generic.List<string> ixdalorAccountValues){

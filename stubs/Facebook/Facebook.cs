@@ -1,4 +1,4 @@
-// Stand-in for the Prime31-style Facebook plugin: signs in one plain stand-in user, no network.
+// Stand-in for the Prime31-style Facebook plugin: signs in one plain stand-in user and keeps what it sends, no network.
 using System.Collections.Generic;
 
 public class Facebook
@@ -35,6 +35,32 @@ public class Facebook
 	public bool isSessionValid()
 	{
 		return accessToken != null;
+	}
+
+	// What the signed-in user sent: the friend ids asked by app requests, and the posted messages.
+	public readonly List<string> requestedIds = new List<string>();
+	public readonly List<string> posts = new List<string>();
+
+	// Sends an app request with the message to each friend id; false when signed out or nothing to send.
+	public bool appRequest(string message, string[] to)
+	{
+		if (!isSessionValid() || string.IsNullOrEmpty(message) || to == null || to.Length == 0)
+		{
+			return false;
+		}
+		requestedIds.AddRange(to);
+		return true;
+	}
+
+	// Posts the message on the user's wall; false when signed out or the message is empty.
+	public bool postMessage(string message)
+	{
+		if (!isSessionValid() || string.IsNullOrEmpty(message))
+		{
+			return false;
+		}
+		posts.Add(message);
+		return true;
 	}
 
 	// The signed-in user's profile fields, as the Graph "me" request names them; null when signed out.
