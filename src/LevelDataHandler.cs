@@ -543,11 +543,10 @@ public class LevelDataHandler : Singleton<LevelDataHandler>
 		for (int i = 0; i < coins.Length; i++) 
 		{
 			// A new group starts when a coin is more than 34 units right of the previous coin, or
-			// when the current group already holds more than MAX_COINS_IN_GROUP coins. So a group
-			// can reach 41. The first coin always opens a group because xRef begins at
-			// float.MinValue.
+			// when the current group already holds MAX_COINS_IN_GROUP coins. The first coin always
+			// opens a group because xRef begins at float.MinValue.
 			if (coins[i].x - xRef > 34 ||
-			    isFoundGroup && coinGroup.children.Count > MAX_COINS_IN_GROUP) 
+			    isFoundGroup && coinGroup.children.Count >= MAX_COINS_IN_GROUP) 
 			{
 				coinGroup = new GRGroup("CoinGroup", coins[i].x, coins[i].y);
 				isFoundGroup = true;

@@ -733,6 +733,8 @@ public class SessionManager : Singleton<SessionManager>
 			}
 		}
 	
+		UpdateLevelFile(Session.levelUrl, Singleton<LevelDataHandler>.instance.LoadLevels);
+		
 		GetMissionHistory(delegate(ServerUtilities.BaseResponse response, JsonObject json) {
 		});
 		

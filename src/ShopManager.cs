@@ -822,7 +822,7 @@ public class ShopManager : MonoBehaviour
         }
         else if(IsMount(objectId))
         {
-            transactionManager.PurchaseMount(id, playerLastMission, objectId, OnPurchaseResponse);
+            transactionManager.PurchaseMount(id, objectId, playerLastMission, OnPurchaseResponse);
         }
         else if(IsEnergyByObjectId(objectId))
         {
@@ -1132,6 +1132,10 @@ public class ShopManager : MonoBehaviour
             Singleton<LocalizationManager>.instance.Get(NOTIFICATION_PURCHASE_ERROR_MESSAGE)));
         }
 
+        if(loadingSpinner)
+        {
+            loadingSpinner.SetActive(false);
+        }
         CancelPurchase();
     }
     

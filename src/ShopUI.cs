@@ -264,7 +264,7 @@ public class ShopUI : MonoBehaviour {
 		scrollableArea.ContentLength = 0;
 		Vector3 currentButtonOffset = offsetMarkerFirst.transform.position;
 		int currentButtonLoopIndex = 0;
-		bool firstActivatedMount = false;
+		bool firstActivatedMount = true;
 		
 		string newestPetId = Singleton<UserProfileManager>.instance.UserProfile.NewestPet;
 		string selectedMountId = Singleton<UserProfileManager>.instance.UserProfile.SelectedMount;

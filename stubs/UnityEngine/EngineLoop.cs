@@ -55,6 +55,14 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// Like quitting the player: every object gets OnDisable and OnDestroy.
+			foreach (GameObject go in objects.ToArray())
+			{
+				if (!go.destroyed && go.trans.parent == null)
+				{
+					DestroyNow(go);
+				}
+			}
 			foreach (GameObject go in objects)
 			{
 				go.destroyed = true;
