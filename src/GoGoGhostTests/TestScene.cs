@@ -57,6 +57,28 @@ namespace GoGoGhostTests
 			Assert.That(Singleton<DMAccessManager>.instance.Connect(DataModelFile.path, out connect), Is.Null);
 		}
 
+		/// <summary>
+		/// Starts the game server's stand-in on a free loopback port and points the game at it.
+		/// The caller stops it.
+		/// </summary>
+		public static GameServer.Server StartServer()
+		{
+			GameServer.Server server = GameServer.Server.Start(0, DataDir);
+			AppConfig.LocalServer = server.Url;
+			AppConfig.ServerDev = server.Url;
+			return server;
+		}
+
+		/// <summary>
+		/// Connects the game's session to the server as the startup does: sign-in, session, content
+		/// database, user data.
+		/// </summary>
+		public static void ConnectSession()
+		{
+			Singleton<SessionManager>.instance.Init();
+			Assert.That(EngineLoop.RunUntil(delegate { return Singleton<SessionManager>.instance.connectedState == SessionManager.ConnectedState.Connected; }, 600), Is.True);
+		}
+
 		public static void BuildContentDb(string path)
 		{
 			using (SqliteConnection db = new SqliteConnection("Data Source=" + path + ";Pooling=False"))
