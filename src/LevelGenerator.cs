@@ -98,7 +98,8 @@ public class LevelGenerator : MonoBehaviour
 
 	void Update()
 	{
-		if (player == null || !MissionManager.IsMissionPlaying())
+		// A warp runs to its end even past the mission's end (the boss's warp aims at the end).
+		if (player == null || !MissionManager.IsMissionPlaying() && !player.IsWarping())
 		{
 			return;
 		}
