@@ -138,7 +138,8 @@ public class SessionManager : Singleton<SessionManager>
 				}
 				else if (response.error.code == ServerUtilities.Error.Code.SessionExpired)
 				{
-					// Reconnect
+					// Reconnect; the connect's own requests must not wait behind this one
+					currentRequest = null;
 					Singleton<SessionManager>.instance.Connect(() => {
 						QueueRequest(request);
 						ProcessNextRequest();
