@@ -141,7 +141,10 @@ INSERT INTO reward VALUES
 (2, 1, 1, 4000101, '1', 5, 300, 0, 168, '', 'reward_desc_2'),
 (3, 6, 8, 7000201, '5', 0, 500, 0, 168, '', 'reward_desc_3'),
 (4, 2, 9, 8000101, '5', 0, 50, 0, 168, '', 'reward_desc_4'),
-(5, 3, 7, 7000101, '200', 0, 200, 0, 168, '', 'reward_desc_5');
+(5, 3, 7, 7000101, '200', 0, 200, 0, 168, '', 'reward_desc_5'),
+(6, 2, 5, 2000201, '1', 0, 300, 0, 168, '', 'reward_desc_6'),
+(7, 2, 2, 3000101, '1', 0, 500, 0, 168, '', 'reward_desc_7'),
+(8, 1, 1, 4000102, '1', 5, 300, 0, 168, '', 'reward_desc_8');
 
 CREATE TABLE help (id INTEGER PRIMARY KEY, key_name TEXT, key_description TEXT);
 INSERT INTO help VALUES (1, 'help_name_1', 'help_desc_1'), (2, 'help_name_2', 'help_desc_2'), (3, 'help_name_3', 'help_desc_3');
@@ -237,6 +240,8 @@ INSERT INTO localization (key, en) VALUES
 ('reward_desc_1', '100 coins for inviting a friend'), ('reward_desc_2', 'A quick start for inviting 5 friends'),
 ('reward_desc_3', '5 diamonds for defeating the boss'), ('reward_desc_4', 'A gift of 5 energy'),
 ('reward_desc_5', '200 coins for logging in with Facebook'),
+('reward_desc_6', 'A rare creature as a gift'), ('reward_desc_7', 'A mount as a gift'),
+('reward_desc_8', 'A shield for inviting 5 friends'),
 ('help_name_1', 'Running'), ('help_desc_1', 'Tap to jump, tap again in the air to jump twice.'),
 ('help_name_2', 'Pets'), ('help_desc_2', 'Pets collect ghost coins and use their ability when full.'),
 ('help_name_3', 'Energy'), ('help_desc_3', 'Each run costs energy; it refills over time.'),

@@ -125,14 +125,14 @@ public class InboxManager : Singleton<InboxManager>
 		    // The window is from available_at to available_at plus the expiration, both in ms and
 		    // both ends excluded. For example, available_at 1,000,000 with 2 hours gives an end of
 		    // 8,200,000.
-		    availableTS = (long)(HoursToMS(data.expiration) + rewardList[i].GetFloat("available_at"));
-            long startTime = (long)rewardList[i].GetFloat("available_at");
+		    availableTS = (long)(HoursToMS(data.expiration) + rewardList[i].GetLong("available_at"));
+            long startTime = (long)rewardList[i].GetLong("available_at");
 
 		    if (TimeUtility.ServerTs < availableTS && TimeUtility.ServerTs > startTime)
 		    {
 			    newReward.Add( rewardList[i] );
                 // Add throws if two messages share the same id.
-                rewardIdByMessageId.Add("" + rewardList[i].GetFloat("id"), "" + rewardList[i].GetInt("reward_id"));
+                rewardIdByMessageId.Add("" + rewardList[i].GetInt("id"), "" + rewardList[i].GetInt("reward_id"));
             }
         }
 

@@ -426,7 +426,9 @@ public class MessageInboxUI : MonoBehaviour {
 					user.SetPetJSON(json.GetObjectList(CREATURES_KEY));
 					// Passing an empty object id matches no shop button, so this broadcast
 					// refreshes none of the item buttons shown.
-					ShopManager.PurchaseRequestSuccessAction(string.Empty);
+					if(ShopManager.PurchaseRequestSuccessAction != null) {
+						ShopManager.PurchaseRequestSuccessAction(string.Empty);
+					}
 				}
 				
 				if(json.Contains(ENERGY_KEY)) {
