@@ -144,7 +144,8 @@ INSERT INTO reward VALUES
 (5, 3, 7, 7000101, '200', 0, 200, 0, 168, '', 'reward_desc_5');
 
 CREATE TABLE help (id INTEGER PRIMARY KEY, key_name TEXT, key_description TEXT);
-INSERT INTO help VALUES (1, 'help_name_1', 'help_desc_1'), (2, 'help_name_2', 'help_desc_2'), (3, 'help_name_3', 'help_desc_3');
+INSERT INTO help VALUES (1, 'help_name_1', 'help_desc_1'), (2, 'help_name_2', 'help_desc_2'), (3, 'help_name_3', 'help_desc_3'),
+(11, 'help_name_11', 'help_desc_11'), (12, 'help_name_12', 'help_desc_12');
 
 CREATE TABLE tips (id INTEGER PRIMARY KEY, probability INTEGER, key_name TEXT, key_description TEXT);
 INSERT INTO tips VALUES (1, 40, 'tip_name_1', 'tip_desc_1'), (2, 30, 'tip_name_2', 'tip_desc_2'), (3, 30, 'tip_name_3', 'tip_desc_3');
@@ -240,6 +241,8 @@ INSERT INTO localization (key, en) VALUES
 ('help_name_1', 'Running'), ('help_desc_1', 'Tap to jump, tap again in the air to jump twice.'),
 ('help_name_2', 'Pets'), ('help_desc_2', 'Pets collect ghost coins and use their ability when full.'),
 ('help_name_3', 'Energy'), ('help_desc_3', 'Each run costs energy; it refills over time.'),
+('help_name_11', 'Terms of use'), ('help_desc_11', 'Please read our terms of use: http://app.ixdalor.com/terms'),
+('help_name_12', 'Privacy'), ('help_desc_12', 'Please read our privacy policy: http://app.ixdalor.com/privacy'),
 ('tip_name_1', 'Tip'), ('tip_desc_1', 'Jump on obstacles to destroy them.'),
 ('tip_name_2', 'Tip'), ('tip_desc_2', 'Pets of the same color as the ghost coins earn more.'),
 ('tip_name_3', 'Tip'), ('tip_desc_3', 'Items bought before a run help you reach the goal.');

@@ -240,6 +240,8 @@ public class MapController : MonoBehaviour
 	}
 	void ContinueLoadMission()
     {
+        // The progression clears UISceneId, so the screen the map was reached from is read first.
+        string fromSceneId = prevModel != null ? prevModel.UISceneId : null;
         // notify mission progression of completion
         // (emulates that the level already has exited)
         if (missionProgression != null) {
@@ -278,8 +280,7 @@ public class MapController : MonoBehaviour
         }
 
         // No update info is requested when returning from the pet shop or inbox progression.
-        if (prevModel != null 
-            && (prevModel.UISceneId == "PetShop" || prevModel.UISceneId == "InboxProgression"))
+        if (fromSceneId == "PetShop" || fromSceneId == "InboxProgression")
         {
             
         } else {

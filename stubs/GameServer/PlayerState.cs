@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the one player's state, kept in memory from plain initial values, and its JSON
-// in the shapes the client reads (user, energy, userMissions, userItems, userCreatures, userMounts, rewards).
+// in the shapes the client reads (user, energy, userMissions, userItems, userCreatures, userMounts, rewards, notices).
 using System;
 using System.Collections.Generic;
 using LitJson;
@@ -61,6 +61,9 @@ namespace GameServer
 		public int NextMessageId = 1;
 		public List<Friend> Friends = new List<Friend>();
 		public List<string> InviteRewardsGiven = new List<string>();
+		// the update notice /api/notice answers (none while the title is empty)
+		public string NoticeTitle = "";
+		public string NoticeMessage = "";
 		// each analytics/report body (the inner JSON: evid, evpl)
 		public List<string> Analytics = new List<string>();
 
@@ -280,6 +283,19 @@ namespace GameServer
 				JsonData e = Json.Obj();
 				e["mount_id"] = m;
 				e["selected"] = m == SelectedMount;
+				list.Add(e);
+			}
+			return list;
+		}
+
+		public JsonData NoticesJson()
+		{
+			JsonData list = Json.Arr();
+			if (NoticeTitle != "")
+			{
+				JsonData e = Json.Obj();
+				e["title"] = NoticeTitle;
+				e["message"] = NoticeMessage;
 				list.Add(e);
 			}
 			return list;

@@ -364,7 +364,7 @@ namespace GameServer
 					Player.MapSeen = Json.Flag(Signed(call), "success");
 					return Json.Obj();
 				case "GET /api/notice":
-					return Wrap("notices", Json.Arr());
+					return Wrap("notices", Player.NoticesJson());
 				case "GET /api/groupranking":
 					return Ranking();
 				case "GET /getNonPlayingFriends":

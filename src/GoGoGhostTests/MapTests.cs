@@ -1,0 +1,913 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using NUnit.Framework;
+using UnityEngine;
+
+namespace GoGoGhostTests
+{
+	[TestFixture]
+	public class MapTests
+	{
+		private static readonly string[] ProgressionStates = { "mountShopState", "petShopState", "petShopNormalState", "progressionTravelState", "unlockLevelState", "levelReplayState", "noAdditionalLevelsState", "newPlayerPopupState", "inboxState", "inboxStateProgression", "friendInviteState" };
+
+		private GameServer.Server server;
+		private MapController map;
+		private Camera mapCamera;
+		private GameObject home;
+		private GameObject missionDialog;
+		private GameObject upgradePopup;
+		private PostLevelProgression post;
+		private UpdateInfoUI updateInfo;
+		private Dictionary<string, GameObject> states;
+
+		[SetUp]
+		public void SetUp()
+		{
+			TestScene.Reset();
+			LoadingManager.persistentStore.Clear();
+			server = TestScene.StartServer();
+		}
+
+		[TearDown]
+		public void TearDown()
+		{
+			Facebook.instance.logout();
+			Ixdalor.SocialService.executeLogout(delegate { });
+			server.Stop();
+		}
+
+		[Test]
+		public void OpeningTheMapGivesEachLevelNodeItsStateScoreAndStars()
+		{
+			server.Player.MissionStars["1"] = 1;
+			server.Player.MissionScores["1"] = 1234;
+			server.Player.ReachedMission = 1;
+			OpenMap(new MapSceneModel());
+
+			LevelManager[] levels = Levels();
+			Assert.That(levels[0].GetIsLevelUnlock() && levels[1].GetIsLevelUnlock() && !levels[2].GetIsLevelUnlock(), Is.True);
+			Assert.That(levels[0].GetLevelScore(), Is.EqualTo(1234));
+			Assert.That(Get(levels[0].GetComponent<LevelRunnerBehaviour>(), "_stars"), Is.EqualTo(1));
+			Assert.That(levels[1].GetComponent<LevelRunnerBehaviour>().missionRing.activeSelf, Is.True);
+			Assert.That(Singleton<UserProfileManager>.instance.UserProfile.LastSelectedMission, Is.EqualTo("2"));
+			Assert.That(Text(map, "missionNumberText"), Is.EqualTo("2"));
+			Assert.That(home.activeSelf, Is.True);
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void PanningAndPinchingMoveAndScaleTheMapWithinItsEdges()
+		{
+			OpenMap(new MapSceneModel());
+			Transform visual = ((MapProxy)Get(map, "visualMap")).transform;
+			float x = visual.position.x;
+
+			Drag(new Vector2(300, 300), new Vector2(20, 0), 3);
+			Assert.That(visual.position.x, Is.GreaterThan(x));
+
+			Pinch(5);
+			Assert.That(visual.localScale.x, Is.GreaterThan(1f));
+			Pinch(40);
+			Assert.That(visual.localScale.x, Is.InRange(2.4f, 2.5f));
+
+			// Dragged far to the right, the map stops where its left edge meets the screen's.
+			Drag(new Vector2(100, 300), new Vector2(50, 0), 20);
+			float screenLeft = mapCamera.ScreenToWorldPoint(new Vector3(1, Screen.height / 2, -110)).x;
+			Assert.That(GameObject.Find("LeftBorder").transform.position.x, Is.EqualTo(screenLeft).Within(0.5f));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void TappingAnUnlockedLevelOpensItsDialogAndLaunchingItStartsTheRun()
+		{
+			server.Player.MissionStars["1"] = 2;
+			server.Player.ReachedMission = 1;
+			OpenMap(new MapSceneModel());
+			UserProfile profile = Singleton<UserProfileManager>.instance.UserProfile;
+			int energy = profile.Energy;
+
+			Tap(3);
+			Assert.That(missionDialog.activeSelf, Is.False);
+			Tap(1);
+			Assert.That(missionDialog.activeSelf && !home.activeSelf, Is.True);
+			Assert.That(profile.LastSelectedMission, Is.EqualTo("1"));
+
+			GameObject launch = Inactive("PlayButtonState");
+			Set(launch.AddComponent<LaunchSelectedLevelOnEnable>(), "mapController", map);
+			launch.SetActive(true);
+			// A second launch (a double tap) is refused.
+			map.LaunchSelectedLevel();
+			EngineLoop.Frames(3);
+
+			Assert.That(profile.Energy, Is.EqualTo(energy - 1));
+			RunnerGameModel game = (RunnerGameModel)LoadingManager.persistentStore["RunnerGameModel"];
+			Assert.That(game.missionData.id, Is.EqualTo("1"));
+			Assert.That(EngineLoop.LoadedLevels, Does.Contain("RunnerProtoScene"));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void NoLevelOrNoEnergyLaunchesNothing()
+		{
+			TestScene.ConnectContent();
+			TestScene.ConnectSession();
+			BuildMap(new MapSceneModel());
+			UserProfile profile = Singleton<UserProfileManager>.instance.UserProfile;
+			int energy = profile.Energy;
+			map.LaunchSelectedLevel();
+			Assert.That(profile.Energy, Is.EqualTo(energy));
+
+			// Without energy the shop's dialog leads to the energy shop.
+			RunUntilMapCreated();
+			ShopManager shop = EngineLoop.AddSceneComponent<ShopManager>(new GameObject("ShopManager"));
+			EngineLoop.Frames(5);
+			profile.Energy = 0;
+			map.LaunchSelectedLevel();
+			EngineLoop.Frames(5);
+			UnityEngine.Object.FindObjectOfType<ErrorDialogController>().SendMessage("Okay");
+			Assert.That(((GobStateMachine)Get(shop, "shopStateMachine")).currentState, Is.SameAs(Get(shop, "energyShopState")));
+			Assert.That(EngineLoop.LoadedLevels, Does.Not.Contain("RunnerProtoScene"));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void ANewlyUnlockedLevelIsTravelledToThenOfferedToReplay()
+		{
+			server.Player.MissionStars["1"] = 3;
+			server.Player.MissionStars["2"] = 1;
+			server.Player.ReachedMission = 2;
+			MapSceneModel model = Model("", "3", "3");
+			OpenMap(model);
+			Assert.That(states["progressionTravelState"].activeSelf, Is.True);
+
+			VisualMapBehaviour visual = UnityEngine.Object.FindObjectOfType<VisualMapBehaviour>();
+			Assert.That(EngineLoop.RunUntil(delegate { return visual.travellingLevel; }, 200), Is.True);
+			Vector3 start = visual.levelToLevelTraveller.transform.localPosition;
+			EngineLoop.Frames(20);
+			Assert.That(visual.levelToLevelTraveller.transform.localPosition, Is.Not.EqualTo(start));
+
+			Assert.That(EngineLoop.RunUntil(delegate { return states["levelReplayState"].activeSelf; }, 3000), Is.True);
+			Assert.That(model.UnlockMissionId, Is.Null);
+			Assert.That(states["progressionTravelState"].activeSelf, Is.False);
+			Assert.That(Singleton<UserProfileManager>.instance.UserProfile.LastSelectedMission, Is.EqualTo("3"));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void EachPostRunSceneOpensItsState()
+		{
+			OpenMap(Model("MountShop", null, null));
+			Assert.That(states["mountShopState"].activeSelf && !home.activeSelf, Is.True);
+
+			string[][] cases = {
+				new string[] { "PetShop", "petShopState" }, new string[] { "PetShopNoBuy", "petShopNormalState" },
+				new string[] { "UnlockedItem", "progressionTravelState" }, new string[] { "Inbox", "inboxState" },
+				new string[] { "InboxProgression", "inboxStateProgression" }, new string[] { "FriendInvite", "friendInviteState" },
+				new string[] { "NoFurtherLevels", "noAdditionalLevelsState" } };
+			foreach (string[] c in cases)
+			{
+				post.OnBeginTransition(Model(c[0], null, null));
+				Assert.That(states[c[1]].activeSelf, Is.True, c[0]);
+			}
+			post.OnBeginTransition(new MapSceneModel());
+			Assert.That(home.activeSelf, Is.True);
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void ResumingTheGameRefreshesTheUser()
+		{
+			OpenMap(new MapSceneModel());
+			server.Player.Coin = 4321;
+
+			map.SendMessage("OnApplicationPause", false);
+
+			Assert.That(EngineLoop.RunUntil(delegate { return Singleton<UserProfileManager>.instance.UserProfile.CurrencyCount == 4321; }, 300), Is.True);
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void TheBackKeyLeavesTheMissionDialogForHome()
+		{
+			OpenMap(new MapSceneModel());
+			Tap(1);
+			Assert.That(missionDialog.activeSelf, Is.True);
+
+			Input.PressKey(KeyCode.Escape);
+			EngineLoop.Frame();
+
+			Assert.That(missionDialog.activeSelf, Is.False);
+			Assert.That(home.activeSelf, Is.True);
+		}
+
+		[Test]
+		public void AGuestWithAPendingInviteIsOfferedTheUpgradeThenTheInvite()
+		{
+			PlayerPrefs.SetInt("NeedsToSeeInvite", 1);
+			OpenMap(new MapSceneModel());
+			UpgradeAccountUIController upgrade = upgradePopup.GetComponent<UpgradeAccountUIController>();
+			Assert.That(upgradePopup.activeSelf && !home.activeSelf, Is.True);
+			Assert.That(((GameObject)Get(upgrade, "guestText")).activeSelf, Is.True);
+			Assert.That(((GameObject)Get(upgrade, "ixdalorUserText")).activeSelf, Is.False);
+
+			upgradePopup.SendMessage("IxdalorButton");
+			EngineLoop.Frames(5);
+
+			Assert.That(upgradePopup.activeSelf, Is.False);
+			Assert.That(states["friendInviteState"].activeSelf, Is.True);
+			Assert.That(PlayerPrefs.GetInt("NeedsToSeeInvite", 0), Is.EqualTo(0));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void PromptsFollowTheAccountAndTheMissionJustPlayed()
+		{
+			// A guest back from mission 10 is offered the upgrade.
+			OpenMap(Model("", "11", null));
+			Assert.That(upgradePopup.activeSelf, Is.True);
+
+			// A guest who declines the pending invite goes home, the invite dropped.
+			PlayerPrefs.SetInt("NeedsToSeeInvite", 1);
+			Reopen(new MapSceneModel());
+			upgradePopup.SendMessage("LaterButton");
+			EngineLoop.Frames(5);
+			Assert.That(home.activeSelf && !upgradePopup.activeSelf, Is.True);
+			Assert.That(PlayerPrefs.GetInt("NeedsToSeeInvite", 0), Is.EqualTo(0));
+
+			// A registered player with Facebook back from mission 10 is offered the friend invite.
+			Ixdalor.Auth.executeUserUpgradeWithParams(new List<string> { "UPGRADE_TYPE" }, new List<string> { "facebook" }, delegate { });
+			Facebook.instance.login();
+			Reopen(Model("Inbox", "11", null), delegate
+			{
+				ChangeStateButton button = new GameObject("FriendInvitePopup").AddComponent<ChangeStateButton>();
+				button.gameObject.AddComponent<FriendInvitePopupHelper>();
+				button.stateMachine = (GobStateMachine)Get(post, "progressionStateMachine");
+				button.state = states["friendInviteState"];
+			});
+			Assert.That(upgradePopup.activeSelf, Is.False);
+			Assert.That(states["friendInviteState"].activeSelf, Is.True);
+
+			// A platform account without Facebook is asked to link it.
+			Facebook.instance.logout();
+			Reopen(new MapSceneModel());
+			Assert.That(upgradePopup.activeSelf, Is.True);
+			Assert.That(((GameObject)Get(upgradePopup.GetComponent<UpgradeAccountUIController>(), "ixdalorUserText")).activeSelf, Is.True);
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void TheServersNoticeIsShownUntilClosed()
+		{
+			server.Player.NoticeTitle = "Update";
+			server.Player.NoticeMessage = "A new version is out.";
+			OpenMap(new MapSceneModel());
+
+			GameObject dialog = (GameObject)Get(updateInfo, "dialog");
+			Assert.That(EngineLoop.RunUntil(delegate { return dialog.activeSelf; }, 200), Is.True);
+			Assert.That(Text(updateInfo, "titleText"), Is.EqualTo("Update"));
+			Assert.That(Text(updateInfo, "messageText"), Is.EqualTo("A new version is out."));
+
+			updateInfo.SendMessage("OnCloseButton");
+			Assert.That(dialog.activeSelf, Is.False);
+
+			// Back from the pet shop the notice is not asked for.
+			Reopen(Model("PetShop", null, null));
+			EngineLoop.Frames(30);
+			Assert.That(((GameObject)Get(updateInfo, "dialog")).activeSelf, Is.False);
+		}
+
+		[Test]
+		public void TheMapsHelpWebViewShowsTheServersHelpPageWhileOpen()
+		{
+			OpenMap(new MapSceneModel());
+			WebViewDisplay help = (WebViewDisplay)Get(map, "helpWebView");
+			WebViewObject page = (WebViewObject)Get(help, "webView");
+			Assert.That(page.url, Is.EqualTo(server.Url + "/api/help"));
+			Assert.That(page.visible, Is.False);
+
+			help.gameObject.SetActive(true);
+			Assert.That(page.visible, Is.True);
+			help.gameObject.SetActive(false);
+			Assert.That(page.visible, Is.False);
+		}
+
+		[Test]
+		public void TheHelpPageListsItsEntriesWithTheTermsAndPrivacyLinks()
+		{
+			TestScene.ConnectContent();
+			GameObject entry = Child(Inactive("Prefabs"), "HelpEntry", true);
+			HelpEntryUIController entryUI = entry.AddComponent<HelpEntryUIController>();
+			foreach (string name in new string[] { "titleTextMesh", "descriptionTextMesh", "termsOfUseLinkTextMesh", "privacyPolicyLinkTextMesh" })
+			{
+				Set(entryUI, name, Child(entry, name, !name.EndsWith("LinkTextMesh")).AddComponent<tk2dTextMesh>());
+			}
+			GameObject page = Inactive("Help");
+			HelpUIController helpUI = EngineLoop.AddSceneComponent<HelpUIController>(page);
+			Set(helpUI, "HelpEntryPrefab", entry);
+			page.SetActive(true);
+			EngineLoop.Frames(2);
+
+			List<string> titles = new List<string>();
+			foreach (Transform child in ((GameObject)Get(helpUI, "container")).transform)
+			{
+				HelpEntryUIController shown = child.GetComponent<HelpEntryUIController>();
+				string title = Text(shown, "titleTextMesh");
+				titles.Add(title);
+				Assert.That(((tk2dTextMesh)Get(shown, "termsOfUseLinkTextMesh")).gameObject.activeSelf, Is.EqualTo(title == "Terms of use"), title);
+				Assert.That(((tk2dTextMesh)Get(shown, "privacyPolicyLinkTextMesh")).gameObject.activeSelf, Is.EqualTo(title == "Privacy"), title);
+				Assert.That(Text(shown, "descriptionTextMesh"), Does.Not.Contain("http"));
+				shown.GoTo();
+			}
+			Assert.That(titles, Is.EqualTo(new string[] { "Running", "Pets", "Energy", "Terms of use", "Privacy" }));
+			Assert.That(((tk2dUIScrollableArea)Get(helpUI, "scrollableArea")).ContentLength, Is.GreaterThan(0));
+			Assert.That(EngineLoop.OpenedUrls, Is.EqualTo(new string[] { "http://app.ixdalor.com/terms", "http://app.ixdalor.com/privacy" }));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void TheWebPageSceneShowsTheStoredUrl()
+		{
+			LoadingManager.persistentStore["URL"] = server.Url + "/api/help";
+
+			new GameObject("WebView").AddComponent<WebViewController>();
+			EngineLoop.Frames(2);
+
+			WebViewObject page = UnityEngine.Object.FindObjectOfType<WebViewObject>();
+			Assert.That(page.url, Is.EqualTo(server.Url + "/api/help"));
+			Assert.That(page.visible, Is.True);
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void AnOpenUrlButtonOpensItsUrl()
+		{
+			GameObject button = new GameObject("CommunityLink");
+			Set(button.AddComponent<OpenURLButton>(), "urlName", "http://app.ixdalor.com/community");
+
+			button.SendMessage("OnActivateURL");
+
+			Assert.That(EngineLoop.OpenedUrls, Is.EqualTo(new string[] { "http://app.ixdalor.com/community" }));
+		}
+
+		[Test]
+		public void TheCommunityButtonShowsThePlatformsCommunityUI()
+		{
+			GameObject button = Inactive("CommunityButton");
+			IxdalorCommunityButtonHandler handler = button.AddComponent<IxdalorCommunityButtonHandler>();
+			handler.normalStateSprite = "community_normal";
+			handler.downStateSprite = "community_down";
+			tk2dSprite sprite = Child(button, "Sprite", true).AddComponent<tk2dSprite>();
+			button.SetActive(true);
+			EngineLoop.Frame();
+
+			button.SendMessage("OnIxdalorButtonDown");
+			Assert.That(sprite.CurrentSprite.name, Is.EqualTo("community_down"));
+			button.SendMessage("OnIxdalorButtonRelease");
+			Assert.That(sprite.CurrentSprite.name, Is.EqualTo("community_normal"));
+
+			List<bool> shown = new List<bool>();
+			Ixdalor.Ixdalor.IxdalorUIVisibleHandler record = delegate(Ixdalor.Ixdalor.IxdalorUIVisibleNotification n) { shown.Add(n.visible); };
+			Ixdalor.Ixdalor.IxdalorUIVisible += record;
+			button.SendMessage("ShowCommunityUIAction");
+			Ixdalor.Ixdalor.IxdalorUIVisible -= record;
+			Assert.That(shown, Is.EqualTo(new bool[] { true, false }));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void SettingsTurnMusicAndSoundOffThroughTheAudioManagerAndKeepThem()
+		{
+			UIOnOffButton music, sound;
+			OpenSettings(out music, out sound);
+			Assert.That(music.OffButton.gameObject.activeSelf && !music.OnButton.gameObject.activeSelf, Is.True);
+
+			music.OffButton.SimulateClick();
+			sound.OffButton.SimulateClick();
+			Assert.That(music.OnButton.gameObject.activeSelf && !music.OffButton.gameObject.activeSelf, Is.True);
+			Assert.That(PlayerPrefs.GetFloat("MusicVolume", 1f), Is.EqualTo(0f));
+			Assert.That(PlayerPrefs.GetFloat("SfxVolume", 1f), Is.EqualTo(0f));
+
+			// Opened again, the settings show both off; music plays silent and button sounds not at all.
+			OpenSettings(out music, out sound);
+			Assert.That(music.OnButton.gameObject.activeSelf && sound.OnButton.gameObject.activeSelf, Is.True);
+			Jukebox.PlayBGM("Main");
+			AudioClip press = new AudioClip();
+			GameObject button = new GameObject("Button");
+			button.AddComponent<PlayButtonSound>().pressSound = press;
+			button.SendMessage("OnClick");
+			AudioSource[] sources = AudioManager.instance.GetComponentsInChildren<AudioSource>();
+			AudioSource musicSource = Array.Find(sources, delegate(AudioSource a) { return a.loop; });
+			AudioSource sfxSource = Array.Find(sources, delegate(AudioSource a) { return a.clip == press; });
+			Assert.That(musicSource.isPlaying && musicSource.volume == 0f, Is.True);
+			Assert.That(sfxSource.isPlaying, Is.False);
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void TheDebugMenuTogglesInvincibilityAndStepsTheStartDistance()
+		{
+			DebugMenuUI debug = EngineLoop.AddSceneComponent<DebugMenuUI>(new GameObject("DebugMenu"));
+			UserProfile profile = Singleton<UserProfileManager>.instance.UserProfile;
+
+			foreach (string message in new string[] { "OnToggleInvincible", "OnIncrementStartValue", "OnIncrementStartValue", "OnDecrementStartValue" })
+			{
+				debug.SendMessage(message);
+			}
+			Assert.That(profile.debugInvincible, Is.EqualTo(1));
+			Assert.That(profile.debugStartDistance, Is.EqualTo(250));
+			Assert.That(Text(debug, "startValueTextMesh"), Is.EqualTo("250"));
+
+			foreach (string message in new string[] { "OnToggleInvincible", "OnDecrementStartValue", "OnDecrementStartValue" })
+			{
+				debug.SendMessage(message);
+			}
+			Assert.That(profile.debugInvincible, Is.EqualTo(0));
+			Assert.That(profile.debugStartDistance, Is.EqualTo(0));
+		}
+
+		[Test]
+		public void TheFpsCounterDrawsItsBarsAndLogsOnlyOnTheTestServers()
+		{
+			AppConfig.ServerDev = "http://dev-stack-01.example";
+			FPSCounter counter = AddFpsCounter();
+			EngineLoop.Frames(3);
+			List<tk2dSprite> bars = (List<tk2dSprite>)Get(counter, "performanceTickList");
+			Assert.That(bars.FindAll(delegate(tk2dSprite bar) { return bar.gameObject.activeSelf; }).Count, Is.EqualTo(17));
+			Assert.That(System.IO.Directory.GetFiles(Application.persistentDataPath, "*.csv"), Has.Length.EqualTo(1));
+			UnityEngine.Object.Destroy(counter.gameObject);
+			EngineLoop.Frame();
+
+			AppConfig.ServerDev = server.Url;
+			counter = AddFpsCounter();
+			EngineLoop.Frames(3);
+			Assert.That(((tk2dTextMesh)Get(counter, "fpsText")).gameObject.activeSelf, Is.False);
+			Assert.That(System.IO.Directory.GetFiles(Application.persistentDataPath, "*.csv"), Has.Length.EqualTo(1));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void BalloonButtonsShowOneSetAtATimeAndSendTheirMessage()
+		{
+			HomeButtonsManager manager = new GameObject("HomeButtonsManager").AddComponent<HomeButtonsManager>();
+			GameObject homeButton = new GameObject("HomeButton");
+			homeButton.AddComponent<HomeButton>();
+			BalloonButtonsBehaviour shop = Balloons("ShopIsland", manager, new GameObject("Shop"), string.Empty);
+			BalloonButtonsBehaviour map = Balloons("MapIsland", manager, homeButton, "OnClick");
+			int shopIndex = manager.RegisterButtons(shop), mapIndex = manager.RegisterButtons(map);
+
+			manager.ShowButtons(shopIndex);
+			Assert.That(Balloon(shop).collider.enabled && Pivot(shop).activeSelf, Is.True);
+			manager.ShowButtons(mapIndex);
+			Assert.That(Balloon(shop).collider.enabled, Is.False);
+			Assert.That(Balloon(map).collider.enabled && Pivot(map).activeSelf, Is.True);
+
+			// Shown balloons hide by themselves after three seconds.
+			EngineLoop.Frames(80);
+			Assert.That(Balloon(map).collider.enabled, Is.True);
+			EngineLoop.Frames(20);
+			Assert.That(Balloon(map).collider.enabled, Is.False);
+
+			// The map balloon sends OnClick to the home button, which goes back to the map.
+			manager.ShowButtons(mapIndex);
+			Balloon(map).SimulateClick();
+			EngineLoop.Frames(2);
+			Assert.That(EngineLoop.LoadedLevels, Does.Contain("MapScene"));
+			Assert.That(manager.GetActiveIndex(), Is.EqualTo(-1));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void CloudsScrollFromRightToLeftEndlessly()
+		{
+			GameObject left = new GameObject("LeftSide"), right = new GameObject("RightSide");
+			left.transform.position = new Vector3(-5, 0, 0);
+			right.transform.position = new Vector3(5, 0, 0);
+			HomeCloudScroll cloud = Inactive("Cloud").AddComponent<HomeCloudScroll>();
+			cloud.duration = 20;
+			cloud.leftSide = left.transform;
+			cloud.rightSide = right.transform;
+			cloud.gameObject.SetActive(true);
+
+			// From the middle the first leg takes half the duration.
+			EngineLoop.Frames(150);
+			Assert.That(cloud.transform.position.x, Is.EqualTo(-2.55f).Within(0.1f));
+			Assert.That(EngineLoop.RunUntil(delegate { return cloud.transform.position.x > 5; }, 160), Is.True);
+			EngineLoop.Frames(300);
+			Assert.That(cloud.transform.position.x, Is.EqualTo(0f).Within(0.1f));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void TheLoadingSpinnerSceneComesAndGoesWithItsRequests()
+		{
+			ResetStatics(typeof(LoadingSpinnerManager));
+			GameObject spinner = Child(Inactive("Prefabs"), "Spinner", true);
+			EngineLoop.BuildLevel = delegate(string level)
+			{
+				GameObject scene = Inactive("LoadingSpinner");
+				LoadingSpinnerController controller = scene.AddComponent<LoadingSpinnerController>();
+				Wire(controller, "spinnerPrefab", spinner.transform, "container", Child(scene, "Container", true));
+				scene.SetActive(true);
+			};
+
+			// Cleared before its delay passes, a spinner never shows.
+			LoadingSpinnerManager.ClearLoadingSpinner(LoadingSpinnerManager.ShowLoadingSpinner(0.5f));
+			EngineLoop.Frames(30);
+			Assert.That(EngineLoop.LoadedLevels, Is.Empty);
+
+			int first = LoadingSpinnerManager.ShowLoadingSpinner(), second = LoadingSpinnerManager.ShowLoadingSpinner();
+			EngineLoop.Frames(5);
+			Assert.That(EngineLoop.LoadedLevels, Is.EqualTo(new string[] { "LoadingSpinnerScene" }));
+			Assert.That(GameObject.Find("Container").transform.childCount, Is.EqualTo(1));
+			LoadingSpinnerManager.ClearLoadingSpinner(first);
+			EngineLoop.Frames(5);
+			Assert.That(GameObject.Find("LoadingSpinner") != null, Is.True);
+			LoadingSpinnerManager.ClearLoadingSpinner(second);
+			EngineLoop.Frames(5);
+			Assert.That(GameObject.Find("LoadingSpinner") == null, Is.True);
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void ALoadingTipIsOneOfTheTipsLocalized()
+		{
+			TestScene.ConnectContent();
+			GameObject tips = Inactive("LoadingTips");
+			tk2dTextMesh text = new GameObject("Tip").AddComponent<tk2dTextMesh>();
+			Set(tips.AddComponent<LoadingTipsUI>(), "textMesh", text);
+
+			tips.SetActive(true);
+
+			Assert.That(text.text, Is.AnyOf("Jump on obstacles to destroy them.", "Pets of the same color as the ghost coins earn more.", "Items bought before a run help you reach the goal."));
+		}
+
+		[Test]
+		public void TheMapWaitsForItsAssetBundlesWithAProgressPopup()
+		{
+			Singleton<AssetBundleManager>.instance.bundlesRemainingToDownload.AddRange(new int[] { 10000201, 5000101 });
+			GameObject display = new GameObject("LoadingAssetBundles");
+			LoadingAssetBundlesDisplay bundles = EngineLoop.AddSceneComponent<LoadingAssetBundlesDisplay>(display);
+			GameObject popup = (GameObject)Get(bundles, "informationPopup");
+			tk2dTextMesh progress = (tk2dTextMesh)Get(bundles, "informationText");
+			popup.transform.parent = display.transform;
+			progress.transform.parent = display.transform;
+			UnityEngine.Object.DontDestroyOnLoad(display);
+
+			Application.LoadLevel("MapScene");
+			EngineLoop.Frames(30);
+			Assert.That(popup.activeSelf, Is.True);
+			Assert.That(Get(bundles, "waitAssetBundles"), Is.EqualTo(new int[] { 10000201 }));
+			Assert.That(float.Parse(progress.text, System.Globalization.CultureInfo.InvariantCulture), Is.GreaterThan(0f).And.LessThan(50f));
+
+			Singleton<AssetBundleManager>.instance.bundlesRemainingToDownload.Remove(10000201);
+			EngineLoop.Frames(2);
+			Assert.That(popup.activeSelf, Is.False);
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void TextMeshesThatHoldALocalizationKeyShowItsText()
+		{
+			TestScene.ConnectContent();
+			GameObject root = new GameObject("SceneRoot");
+			tk2dTextMesh title = Child(root, "Title", true).AddComponent<tk2dTextMesh>();
+			tk2dTextMesh hidden = Child(root, "Hidden", false).AddComponent<tk2dTextMesh>();
+			tk2dTextMesh plain = Child(root, "Plain", true).AddComponent<tk2dTextMesh>();
+			title.text = "help_name_1";
+			hidden.text = " help_name_2 ";
+			plain.text = "Score";
+			GameObject localization = Inactive("Localization");
+			Set(EngineLoop.AddSceneComponent<TextMeshLocalization>(localization), "rootScene", root);
+			localization.SetActive(true);
+			Assert.That(new string[] { title.text, hidden.text, plain.text }, Is.EqualTo(new string[] { "Running", "Pets", "Score" }));
+
+			GameObject label = Inactive("Label");
+			tk2dTextMesh labelText = label.AddComponent<tk2dTextMesh>();
+			labelText.text = "tip_name_1";
+			Set(label.AddComponent<LocalizeTextMesh>(), "textMesh", labelText);
+			label.SetActive(true);
+			Assert.That(labelText.text, Is.EqualTo("Tip"));
+		}
+
+		// ---- the map scene
+
+		// What a run hands to the map: the screen to open, the mission to select and the one to unlock.
+		private static MapSceneModel Model(string uiSceneId, string levelAutoStartId, string unlockMissionId)
+		{
+			MapSceneModel model = new MapSceneModel();
+			model.UISceneId = uiSceneId;
+			model.LevelAutoStartId = levelAutoStartId;
+			model.UnlockMissionId = unlockMissionId;
+			return model;
+		}
+
+		private void OpenMap(MapSceneModel model)
+		{
+			TestScene.ConnectContent();
+			TestScene.ConnectSession();
+			BuildMap(model);
+			RunUntilMapCreated();
+		}
+
+		// The same player and server, the map scene loaded again.
+		private void Reopen(MapSceneModel model, Action sceneExtras = null)
+		{
+			Application.LoadLevel("MapScene");
+			EngineLoop.Frame();
+			BuildMap(model);
+			if (sceneExtras != null)
+			{
+				sceneExtras();
+			}
+			RunUntilMapCreated();
+		}
+
+		private void RunUntilMapCreated()
+		{
+			Assert.That(EngineLoop.RunUntil(delegate { return (bool)Get(map, "mapCreated"); }, 600), Is.True);
+			EngineLoop.Frames(10);
+		}
+
+		// The map scene's objects as the scene holds them: the map prefab of bundle 10000201, the camera, the
+		// visual map, the UI and progression state machines, the post-run progression, the update notice, the
+		// upgrade popup and the map controller.
+		private void BuildMap(MapSceneModel model)
+		{
+			LoadingManager.persistentStore["MapSceneModel"] = model;
+			EngineLoop.ResourceAssets["10000201/Prefab"] = MapPrefab();
+
+			GameObject cameraGo = new GameObject("tk2dCameraUIMain");
+			mapCamera = cameraGo.AddComponent<Camera>();
+			mapCamera.orthographic = true;
+			mapCamera.orthographicSize = 384;
+			cameraGo.transform.position = new Vector3(0, 0, -200);
+			GameObject visual = new GameObject("VisualMap");
+			visual.AddComponent<MapManager>();
+			MapProxy proxy = EngineLoop.AddSceneComponent<MapProxy>(visual);
+
+			GobStateMachine ui = new GameObject("UIStates").AddComponent<GobStateMachine>();
+			home = Child(ui.gameObject, "Home", false);
+			missionDialog = Child(ui.gameObject, "MissionDialog", false);
+			GobStateMachine progression = new GameObject("ProgressionStates").AddComponent<GobStateMachine>();
+			states = new Dictionary<string, GameObject>();
+			foreach (string name in ProgressionStates)
+			{
+				states[name] = Child(progression.gameObject, name, false);
+			}
+			updateInfo = EngineLoop.AddSceneComponent<UpdateInfoUI>(new GameObject("UpdateInfo"));
+			((GameObject)Get(updateInfo, "dialog")).SetActive(false);
+
+			GameObject postGo = Inactive("PostLevelProgression");
+			post = postGo.AddComponent<PostLevelProgression>();
+			Wire(post, "progressionStateMachine", progression, "mainUITransitions", ui, "homeSceneState", home, "homeSceneStateOpenSlideout", home, "updateInfoDialog", updateInfo);
+			foreach (string name in ProgressionStates)
+			{
+				Set(post, name, states[name]);
+			}
+			postGo.SetActive(true);
+
+			upgradePopup = new GameObject("UpgradeAccountPopup");
+			EngineLoop.AddSceneComponent<UpgradeAccountUIController>(upgradePopup);
+			upgradePopup.SetActive(false);
+
+			GameObject mapGo = Inactive("MapController");
+			map = mapGo.AddComponent<MapController>();
+			Wire(map, "Tk2dCamera", cameraGo.AddComponent<tk2dCamera>(), "visualMap", proxy, "_RunnerLevelPrefab", LevelButtonPrefab().transform, "updateInfoDialog", updateInfo,
+				"missionProgression", post, "upgradeAccountPopup", upgradePopup, "helpWebView", EngineLoop.AddSceneComponent<WebViewDisplay>(Inactive("HelpWebView")),
+				"missionNumberText", new GameObject("MissionNumber").AddComponent<tk2dTextMesh>(), "starIconList", new List<tk2dSprite>(), "_isTouchEnabled", true);
+			ChangeStateOnLevelSelected onLevel = mapGo.AddComponent<ChangeStateOnLevelSelected>();
+			onLevel.stateMachine = ui;
+			onLevel.levelSelectedState = missionDialog;
+			ChangeStateOnBackButton onBack = mapGo.AddComponent<ChangeStateOnBackButton>();
+			onBack.stateMachine = ui;
+			onBack.backState = home;
+			mapGo.SetActive(true);
+		}
+
+		// The map prefab: three level nodes along the path, its four edges and the traveller. A prefab's root is
+		// kept under an inactive holder so that only its copies run.
+		private static GameObject MapPrefab()
+		{
+			GameObject root = Child(new GameObject("Prefabs"), "MapPrefab", true);
+			root.transform.parent.gameObject.SetActive(false);
+			VisualMapBehaviour visual = root.AddComponent<VisualMapBehaviour>();
+			visual.LevelsContainer = Child(root, "Levels", true);
+			visual._visualLevels = new VisualLevelBehaviour[3];
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject level = Child(visual.LevelsContainer, "Level" + (i + 1), true);
+				level.transform.localPosition = new Vector3(100 * i, 50 * i, 0);
+				visual._visualLevels[i] = level.AddComponent<VisualLevelBehaviour>();
+				visual._visualLevels[i].GameLevelID = "" + (i + 1);
+				visual._visualLevels[i].TimeStep = 0.4f * i;
+			}
+			visual.levelToLevelTraveller = Child(root, "Traveller", true);
+			visual._pathMarkers = Child(root, "PathMarkers", true);
+			visual._particles = Child(root, "Particles", true);
+			string[] edges = { "Top", "Bottom", "Left", "Right" };
+			Vector3[] at = { new Vector3(0, 500, 0), new Vector3(0, -500, 0), new Vector3(-800, 0, 0), new Vector3(800, 0, 0) };
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject edge = Child(root, edges[i] + "Border", true);
+				edge.transform.localPosition = at[i];
+				edge.AddComponent<EdgeVisibleBehaviour>();
+				Set(visual, edges[i] + "VisualBorder", edge);
+			}
+			return root;
+		}
+
+		// The level button prefab: a LevelManager and LevelRunnerBehaviour with ring, number, stars and a collider.
+		private static GameObject LevelButtonPrefab()
+		{
+			GameObject root = Child(new GameObject("Prefabs"), "RunnerLevel", true);
+			root.transform.parent.gameObject.SetActive(false);
+			root.AddComponent<LevelManager>();
+			root.AddComponent<BoxCollider>().size = new Vector3(60, 60, 10);
+			LevelRunnerBehaviour runner = root.AddComponent<LevelRunnerBehaviour>();
+			runner.missionRing = Child(root, "Ring", true);
+			runner.missionRingProgression = Child(root, "RingProgression", true);
+			runner.missionNumTextMesh = Child(root, "Number", true).AddComponent<tk2dTextMesh>();
+			runner.spineAnim = Child(root, "Spine", true).AddComponent<SkeletonAnimation>();
+			runner.starIconList = new List<GameObject>();
+			for (int i = 0; i < 3; i++)
+			{
+				runner.starIconList.Add(Child(root, "Star" + i, true));
+			}
+			return root;
+		}
+
+		private LevelManager[] Levels()
+		{
+			VisualMapBehaviour visual = UnityEngine.Object.FindObjectOfType<VisualMapBehaviour>();
+			return Array.ConvertAll(visual._visualLevels, delegate(VisualLevelBehaviour level) { return level.GetComponentInChildren<LevelManager>(); });
+		}
+
+		// ---- home screen objects
+
+		private static void OpenSettings(out UIOnOffButton music, out UIOnOffButton sound)
+		{
+			GameObject popup = Inactive("SettingsPopUp");
+			SettingsPopUpController settings = EngineLoop.AddSceneComponent<SettingsPopUpController>(popup);
+			music = OnOffButton(popup, "Music");
+			sound = OnOffButton(popup, "SoundFx");
+			Wire(settings, "_musicOnOffButton", music, "_soundFxOnOffButton", sound, "_notificationOnOffButton", OnOffButton(popup, "Notification"));
+			popup.SetActive(true);
+			EngineLoop.Frames(2);
+		}
+
+		private static UIOnOffButton OnOffButton(GameObject parent, string name)
+		{
+			UIOnOffButton button = Child(parent, name, true).AddComponent<UIOnOffButton>();
+			button.OnButton = Child(button.gameObject, "On", true).AddComponent<tk2dButton>();
+			button.OffButton = Child(button.gameObject, "Off", true).AddComponent<tk2dButton>();
+			return button;
+		}
+
+		private static FPSCounter AddFpsCounter()
+		{
+			GameObject go = Inactive("FPSCounter");
+			FPSCounter counter = go.AddComponent<FPSCounter>();
+			GameObject tick = Child(go, "Tick", true);
+			tick.AddComponent<MeshRenderer>();
+			tick.AddComponent<tk2dSprite>();
+			Wire(counter, "fpsText", Child(go, "Text", true).AddComponent<tk2dTextMesh>(), "performanceTick", tick);
+			go.SetActive(true);
+			return counter;
+		}
+
+		// An island's balloon set of one button that sends message to target.
+		private static BalloonButtonsBehaviour Balloons(string name, ButtonsManager manager, GameObject target, string message)
+		{
+			GameObject island = Inactive(name);
+			BalloonButtonsBehaviour balloons = island.AddComponent<BalloonButtonsBehaviour>();
+			GameObject pivot = Child(island, "Pivot", true);
+			GameObject button = Child(pivot, "Balloon", true);
+			button.AddComponent<Animation>();
+			button.AddComponent<BoxCollider>();
+			Wire(balloons, "_buttons", new GameObject[] { button }, "_pivots", new GameObject[] { pivot }, "_tkd2Buttons", new tk2dButton[] { button.AddComponent<tk2dButton>() },
+				"_targets", new GameObject[] { target }, "_messages", new string[] { message }, "_buttonsMgr", manager);
+			island.SetActive(true);
+			return balloons;
+		}
+
+		private static tk2dButton Balloon(BalloonButtonsBehaviour balloons)
+		{
+			return ((tk2dButton[])Get(balloons, "_tkd2Buttons"))[0];
+		}
+
+		private static GameObject Pivot(BalloonButtonsBehaviour balloons)
+		{
+			return ((GameObject[])Get(balloons, "_pivots"))[0];
+		}
+
+		// Static state a fresh start of the player would have.
+		private static void ResetStatics(Type type)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			{
+				field.SetValue(null, field.FieldType.IsValueType || field.FieldType.IsGenericType ? Activator.CreateInstance(field.FieldType) : null);
+			}
+		}
+
+		// ---- touches
+
+		private static Touch Finger(int id, Vector2 position, TouchPhase phase)
+		{
+			return new Touch { fingerId = id, position = position, phase = phase };
+		}
+
+		private void Tap(int level)
+		{
+			Vector3 at = mapCamera.WorldToScreenPoint(Levels()[level - 1].transform.position);
+			Vector2 point = new Vector2(at.x, at.y);
+			Input.SetTouches(Finger(0, point, TouchPhase.Began));
+			EngineLoop.Frame();
+			Input.SetTouches(Finger(0, point, TouchPhase.Ended));
+			EngineLoop.Frame();
+			EngineLoop.Frame();
+		}
+
+		// Two fingers moving apart, 10 pixels each a frame.
+		private static void Pinch(int steps)
+		{
+			Vector2 a = new Vector2(400, 300), b = new Vector2(560, 300);
+			Input.SetTouches(Finger(0, a, TouchPhase.Began), Finger(1, b, TouchPhase.Began));
+			EngineLoop.Frame();
+			for (int i = 1; i <= steps; i++)
+			{
+				Input.SetTouches(Finger(0, a - new Vector2(10 * i, 0), TouchPhase.Moved), Finger(1, b + new Vector2(10 * i, 0), TouchPhase.Moved));
+				EngineLoop.Frame();
+			}
+			EngineLoop.Frames(40);
+		}
+
+		private static void Drag(Vector2 from, Vector2 step, int steps)
+		{
+			Input.SetTouches(Finger(0, from, TouchPhase.Began));
+			EngineLoop.Frame();
+			for (int i = 1; i <= steps; i++)
+			{
+				Input.SetTouches(Finger(0, from + step * i, TouchPhase.Moved));
+				EngineLoop.Frame();
+			}
+			Input.SetTouches(Finger(0, from + step * steps, TouchPhase.Ended));
+			EngineLoop.Frame();
+			EngineLoop.Frames(60);
+		}
+
+		// ---- objects and serialized fields
+
+		private static GameObject Child(GameObject parent, string name, bool active)
+		{
+			GameObject child = new GameObject(name);
+			child.transform.parent = parent.transform;
+			child.transform.localPosition = Vector3.zero;
+			child.SetActive(active);
+			return child;
+		}
+
+		private static string Text(object owner, string textMeshField)
+		{
+			return ((tk2dTextMesh)Get(owner, textMeshField)).text;
+		}
+
+		private static GameObject Inactive(string name)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			return go;
+		}
+
+		private static void Wire(object target, params object[] fieldsAndValues)
+		{
+			for (int i = 0; i < fieldsAndValues.Length; i += 2)
+			{
+				Set(target, (string)fieldsAndValues[i], fieldsAndValues[i + 1]);
+			}
+		}
+
+		private static void Set(object target, string name, object value)
+		{
+			Field(target, name).SetValue(target, value);
+		}
+
+		private static object Get(object target, string name)
+		{
+			return Field(target, name).GetValue(target);
+		}
+
+		private static FieldInfo Field(object target, string name)
+		{
+			for (Type type = target.GetType(); type != null; type = type.BaseType)
+			{
+				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (field != null)
+				{
+					return field;
+				}
+			}
+			throw new ArgumentException(name);
+		}
+	}
+}
