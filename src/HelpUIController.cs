@@ -32,11 +32,11 @@ public class HelpUIController : MonoBehaviour {
 	private void GetHelpEntries(){
 		List<HelpDataModel> helpTable;
 		AccessBase.Error getError = Singleton<DMAccessManager>.instance.GetAll<HelpDataModel>(out helpTable);
-		// On a read error helpDataEntries stays null, and PopulateHelpPage then throws reading its
-		// Length.
+		// On a read error the page is left without entries.
 		if(getError != null)
 		{
 			Log.Error ("HelpUIController.GetHelpEntries >>> " + getError.description);
+			helpDataEntries = new HelpDataEntry[0];
 			return;
 		}
 		

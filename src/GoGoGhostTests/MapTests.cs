@@ -92,6 +92,7 @@ namespace GoGoGhostTests
 			Tap(1);
 			Assert.That(missionDialog.activeSelf && !home.activeSelf, Is.True);
 			Assert.That(profile.LastSelectedMission, Is.EqualTo("1"));
+			Assert.That(Text(map, "missionNumberText"), Is.EqualTo("1"));
 
 			GameObject launch = Inactive("PlayButtonState");
 			Set(launch.AddComponent<LaunchSelectedLevelOnEnable>(), "mapController", map);
@@ -296,17 +297,7 @@ namespace GoGoGhostTests
 		public void TheHelpPageListsItsEntriesWithTheTermsAndPrivacyLinks()
 		{
 			TestScene.ConnectContent();
-			GameObject entry = Child(Inactive("Prefabs"), "HelpEntry", true);
-			HelpEntryUIController entryUI = entry.AddComponent<HelpEntryUIController>();
-			foreach (string name in new string[] { "titleTextMesh", "descriptionTextMesh", "termsOfUseLinkTextMesh", "privacyPolicyLinkTextMesh" })
-			{
-				Set(entryUI, name, Child(entry, name, !name.EndsWith("LinkTextMesh")).AddComponent<tk2dTextMesh>());
-			}
-			GameObject page = Inactive("Help");
-			HelpUIController helpUI = EngineLoop.AddSceneComponent<HelpUIController>(page);
-			Set(helpUI, "HelpEntryPrefab", entry);
-			page.SetActive(true);
-			EngineLoop.Frames(2);
+			HelpUIController helpUI = OpenHelpPage();
 
 			List<string> titles = new List<string>();
 			foreach (Transform child in ((GameObject)Get(helpUI, "container")).transform)
@@ -322,6 +313,15 @@ namespace GoGoGhostTests
 			Assert.That(titles, Is.EqualTo(new string[] { "Running", "Pets", "Energy", "Terms of use", "Privacy" }));
 			Assert.That(((tk2dUIScrollableArea)Get(helpUI, "scrollableArea")).ContentLength, Is.GreaterThan(0));
 			Assert.That(EngineLoop.OpenedUrls, Is.EqualTo(new string[] { "http://app.ixdalor.com/terms", "http://app.ixdalor.com/privacy" }));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void WithoutItsContentTheHelpPageIsEmpty()
+		{
+			HelpUIController helpUI = OpenHelpPage();
+
+			Assert.That(((GameObject)Get(helpUI, "container")).transform.childCount, Is.EqualTo(0));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -762,6 +762,23 @@ namespace GoGoGhostTests
 			button.OnButton = Child(button.gameObject, "On", true).AddComponent<tk2dButton>();
 			button.OffButton = Child(button.gameObject, "Off", true).AddComponent<tk2dButton>();
 			return button;
+		}
+
+		// The help page with its entry prefab: title, description and the two link texts, hidden.
+		private static HelpUIController OpenHelpPage()
+		{
+			GameObject entry = Child(Inactive("Prefabs"), "HelpEntry", true);
+			HelpEntryUIController entryUI = entry.AddComponent<HelpEntryUIController>();
+			foreach (string name in new string[] { "titleTextMesh", "descriptionTextMesh", "termsOfUseLinkTextMesh", "privacyPolicyLinkTextMesh" })
+			{
+				Set(entryUI, name, Child(entry, name, !name.EndsWith("LinkTextMesh")).AddComponent<tk2dTextMesh>());
+			}
+			GameObject page = Inactive("Help");
+			HelpUIController helpUI = EngineLoop.AddSceneComponent<HelpUIController>(page);
+			Set(helpUI, "HelpEntryPrefab", entry);
+			page.SetActive(true);
+			EngineLoop.Frames(2);
+			return helpUI;
 		}
 
 		private static FPSCounter AddFpsCounter()
