@@ -20,7 +20,6 @@ namespace GoGoGhostTests
 		{
 			TestScene.Reset();
 			server = TestScene.StartServer();
-			SignOutOfThePlatform();
 			dialogPrefab = AddDialogPrefab();
 		}
 
@@ -28,9 +27,6 @@ namespace GoGoGhostTests
 		public void TearDown()
 		{
 			server.Stop();
-			// a fetched server list replaces the settings' one for the app's life
-			AppConfig.SERVER_PROD = null;
-			typeof(AppConfig).GetField("serverListReset", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		}
 
 		[Test]
@@ -181,7 +177,7 @@ namespace GoGoGhostTests
 			string[] buttons = { "SkipButton", "IxdalorLoginButton", "FacebookLoginButton" };
 			foreach (string button in buttons)
 			{
-				SignOutOfThePlatform();
+				TestScene.SignOutOfThePlatform();
 				LoginController login = LoginScreen();
 				login.SendMessage(button);
 				EngineLoop.Frame();
@@ -303,16 +299,6 @@ namespace GoGoGhostTests
 			Assert.That(GetField(echo, "echoOutput"), Is.EqualTo("{\"message\":\"hello\"}"));
 			Assert.That(GetField(echo, "echoOutput2"), Is.EqualTo("{\"message\":\"signed hello\"}"));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
-		}
-
-		/// <summary>
-		/// The platform SDK and the helpers over it keep their signed-in user for the app's life.
-		/// </summary>
-		private static void SignOutOfThePlatform()
-		{
-			Ixdalor.SocialService.executeLogout(delegate { });
-			Facebook.instance.logout();
-			typeof(IxdalorHelper).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		}
 
 		/// <summary>

@@ -25,15 +25,12 @@ namespace GoGoGhostTests
 		public void SetUp()
 		{
 			TestScene.Reset();
-			LoadingManager.persistentStore.Clear();
 			server = TestScene.StartServer();
 		}
 
 		[TearDown]
 		public void TearDown()
 		{
-			Facebook.instance.logout();
-			Ixdalor.SocialService.executeLogout(delegate { });
 			server.Stop();
 		}
 

@@ -20,7 +20,6 @@ namespace GoGoGhostTests
 		public void SetUp()
 		{
 			TestScene.Reset();
-			Facebook.instance.logout();
 			server = TestScene.StartServer();
 			TestScene.ConnectSession();
 			prefabs = new GameObject("Prefabs");
@@ -31,8 +30,6 @@ namespace GoGoGhostTests
 		public void TearDown()
 		{
 			server.Stop();
-			Facebook.instance.logout();
-			Ixdalor.SocialService.executeLogout(delegate(Ixdalor.SimpleAPIStatus status, Ixdalor.Error error) { });
 		}
 
 		[Test]

@@ -24,10 +24,26 @@ namespace GoGoGhostTests
 					typeof(Singleton<>).MakeGenericType(type).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 				}
 			}
+			// AppConfig and LoadingManager keep their state for the app's life.
+			SignOutOfThePlatform();
+			AppConfig.SERVER_PROD = null;
+			typeof(AppConfig).GetField("serverListReset", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+			LoadingManager.persistentStore.Clear();
 			string dir = Path.Combine(Path.GetTempPath(), "gogoghost-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			Application.persistentDataPath = dir;
 			Application.streamingAssetsPath = DataDir;
+		}
+
+		/// <summary>
+		/// The platform and Facebook stand-ins and the helper over them keep their signed-in user
+		/// for the app's life.
+		/// </summary>
+		public static void SignOutOfThePlatform()
+		{
+			Ixdalor.SocialService.executeLogout(delegate { });
+			Facebook.instance.logout();
+			typeof(IxdalorTools.IxdalorHelper).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		}
 
 		/// <summary>
