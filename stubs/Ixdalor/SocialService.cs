@@ -195,7 +195,8 @@ namespace Ixdalor
 			onComplete(SimpleAPIStatus.SimpleAPIStatusSuccess, null, "ASC", "", balance);
 		}
 
-		// Unpaid: fails unless a test allowed purchases; then the item's price is added to the balance.
+		// The bank's purchase screen shows the player the item and the outcome. Unpaid: fails unless a test
+		// allowed purchases; then the item's price is added to the balance.
 		public static void purchaseASCItem(ItemData item, purchaseASCItem_onCompleteCallback onComplete)
 		{
 			Error error = null;
@@ -207,7 +208,11 @@ namespace Ixdalor
 			{
 				error = NotSignedIn();
 			}
-			else if (!purchasesAllowed)
+			else
+			{
+				Ixdalor.ShowDialog();
+			}
+			if (error == null && !purchasesAllowed)
 			{
 				error = new Error(ERROR_NOT_PAID, "The stand-in bank takes no payment");
 			}
