@@ -900,6 +900,8 @@ public class SessionManager : Singleton<SessionManager>
 	
 	private void GoToHome()
 	{
+		ClearRequestQueue();
+		LoadingManager.LoadMap();
 	}
 	
 	private void QueueRequest(NetworkQueue.Request request) {

@@ -114,6 +114,21 @@ namespace GoGoGhostTests
 		}
 
 		[Test]
+		public void ARefusedRequestShowsTheOutOfSyncPopupWhoseButtonGoesHomeAndFreesTheQueue()
+		{
+			TestScene.ConnectSession();
+			Singleton<SessionManager>.instance.SetSelectedMount("3999999", null);
+			Assert.That(EngineLoop.RunUntil(() => Popup() != null, 100), Is.True);
+
+			Popup().SendMessage("Okay");
+			EngineLoop.Frame();
+			Assert.That(EngineLoop.LoadedLevels, Does.Contain("MapScene"));
+			bool answered = false;
+			Singleton<SessionManager>.instance.GetUser((response, json) => answered = response.error == null);
+			Assert.That(EngineLoop.RunUntil(() => answered, 100), Is.True);
+		}
+
+		[Test]
 		public void AForcedUpdateAtStartShowsAPopupThatOpensTheStoreAndStays()
 		{
 			server.UpdateRequired = true;
