@@ -584,10 +584,9 @@ public class PlayerComponent : MonoBehaviour
 					}
 					else
 					{
-						// closestBounceDist stays float.MaxValue, so each new candidate replaces
-						// the previous one.
 						closestBounceCol = DetermineClosestRect(c, collidableRect, closestBounceCol, closestBounceDist);
 					}
+					closestBounceDist = (closestBounceCol.GetColliderRect().center - GetPlayerCollider().center).sqrMagnitude;
 					
 					// turn off the collider so we don't hit it again accidentally when second collides
 					c.DisableCollider();
