@@ -354,7 +354,7 @@ namespace GoGoGhostTests
 			IxdalorCommunityButtonHandler handler = button.AddComponent<IxdalorCommunityButtonHandler>();
 			handler.normalStateSprite = "community_normal";
 			handler.downStateSprite = "community_down";
-			tk2dSprite sprite = Child(button, "Sprite", true).AddComponent<tk2dSprite>();
+			tk2dSprite sprite = RunScene.Child(button, "Sprite", true).AddComponent<tk2dSprite>();
 			button.SetActive(true);
 			EngineLoop.Frame();
 
@@ -499,12 +499,12 @@ namespace GoGoGhostTests
 		public void TheLoadingSpinnerSceneComesAndGoesWithItsRequests()
 		{
 			ResetStatics(typeof(LoadingSpinnerManager));
-			GameObject spinner = Child(Inactive("Prefabs"), "Spinner", true);
+			GameObject spinner = RunScene.Child(Inactive("Prefabs"), "Spinner", true);
 			EngineLoop.BuildLevel = delegate(string level)
 			{
 				GameObject scene = Inactive("LoadingSpinner");
 				LoadingSpinnerController controller = scene.AddComponent<LoadingSpinnerController>();
-				Wire(controller, "spinnerPrefab", spinner.transform, "container", Child(scene, "Container", true));
+				Wire(controller, "spinnerPrefab", spinner.transform, "container", RunScene.Child(scene, "Container", true));
 				scene.SetActive(true);
 			};
 
@@ -568,9 +568,9 @@ namespace GoGoGhostTests
 		{
 			TestScene.ConnectContent();
 			GameObject root = new GameObject("SceneRoot");
-			tk2dTextMesh title = Child(root, "Title", true).AddComponent<tk2dTextMesh>();
-			tk2dTextMesh hidden = Child(root, "Hidden", false).AddComponent<tk2dTextMesh>();
-			tk2dTextMesh plain = Child(root, "Plain", true).AddComponent<tk2dTextMesh>();
+			tk2dTextMesh title = RunScene.Child(root, "Title", true).AddComponent<tk2dTextMesh>();
+			tk2dTextMesh hidden = RunScene.Child(root, "Hidden", false).AddComponent<tk2dTextMesh>();
+			tk2dTextMesh plain = RunScene.Child(root, "Plain", true).AddComponent<tk2dTextMesh>();
 			title.text = "help_name_1";
 			hidden.text = " help_name_2 ";
 			plain.text = "Score";
@@ -644,13 +644,13 @@ namespace GoGoGhostTests
 			MapProxy proxy = EngineLoop.AddSceneComponent<MapProxy>(visual);
 
 			GobStateMachine ui = new GameObject("UIStates").AddComponent<GobStateMachine>();
-			home = Child(ui.gameObject, "Home", false);
-			missionDialog = Child(ui.gameObject, "MissionDialog", false);
+			home = RunScene.Child(ui.gameObject, "Home", false);
+			missionDialog = RunScene.Child(ui.gameObject, "MissionDialog", false);
 			GobStateMachine progression = new GameObject("ProgressionStates").AddComponent<GobStateMachine>();
 			states = new Dictionary<string, GameObject>();
 			foreach (string name in ProgressionStates)
 			{
-				states[name] = Child(progression.gameObject, name, false);
+				states[name] = RunScene.Child(progression.gameObject, name, false);
 			}
 			updateInfo = EngineLoop.AddSceneComponent<UpdateInfoUI>(new GameObject("UpdateInfo"));
 			((GameObject)Get(updateInfo, "dialog")).SetActive(false);
@@ -686,27 +686,27 @@ namespace GoGoGhostTests
 		// kept under an inactive holder so that only its copies run.
 		private static GameObject MapPrefab()
 		{
-			GameObject root = Child(new GameObject("Prefabs"), "MapPrefab", true);
+			GameObject root = RunScene.Child(new GameObject("Prefabs"), "MapPrefab", true);
 			root.transform.parent.gameObject.SetActive(false);
 			VisualMapBehaviour visual = root.AddComponent<VisualMapBehaviour>();
-			visual.LevelsContainer = Child(root, "Levels", true);
+			visual.LevelsContainer = RunScene.Child(root, "Levels", true);
 			visual._visualLevels = new VisualLevelBehaviour[3];
 			for (int i = 0; i < 3; i++)
 			{
-				GameObject level = Child(visual.LevelsContainer, "Level" + (i + 1), true);
+				GameObject level = RunScene.Child(visual.LevelsContainer, "Level" + (i + 1), true);
 				level.transform.localPosition = new Vector3(100 * i, 50 * i, 0);
 				visual._visualLevels[i] = level.AddComponent<VisualLevelBehaviour>();
 				visual._visualLevels[i].GameLevelID = "" + (i + 1);
 				visual._visualLevels[i].TimeStep = 0.4f * i;
 			}
-			visual.levelToLevelTraveller = Child(root, "Traveller", true);
-			visual._pathMarkers = Child(root, "PathMarkers", true);
-			visual._particles = Child(root, "Particles", true);
+			visual.levelToLevelTraveller = RunScene.Child(root, "Traveller", true);
+			visual._pathMarkers = RunScene.Child(root, "PathMarkers", true);
+			visual._particles = RunScene.Child(root, "Particles", true);
 			string[] edges = { "Top", "Bottom", "Left", "Right" };
 			Vector3[] at = { new Vector3(0, 500, 0), new Vector3(0, -500, 0), new Vector3(-800, 0, 0), new Vector3(800, 0, 0) };
 			for (int i = 0; i < 4; i++)
 			{
-				GameObject edge = Child(root, edges[i] + "Border", true);
+				GameObject edge = RunScene.Child(root, edges[i] + "Border", true);
 				edge.transform.localPosition = at[i];
 				edge.AddComponent<EdgeVisibleBehaviour>();
 				Set(visual, edges[i] + "VisualBorder", edge);
@@ -717,19 +717,19 @@ namespace GoGoGhostTests
 		// The level button prefab: a LevelManager and LevelRunnerBehaviour with ring, number, stars and a collider.
 		private static GameObject LevelButtonPrefab()
 		{
-			GameObject root = Child(new GameObject("Prefabs"), "RunnerLevel", true);
+			GameObject root = RunScene.Child(new GameObject("Prefabs"), "RunnerLevel", true);
 			root.transform.parent.gameObject.SetActive(false);
 			root.AddComponent<LevelManager>();
 			root.AddComponent<BoxCollider>().size = new Vector3(60, 60, 10);
 			LevelRunnerBehaviour runner = root.AddComponent<LevelRunnerBehaviour>();
-			runner.missionRing = Child(root, "Ring", true);
-			runner.missionRingProgression = Child(root, "RingProgression", true);
-			runner.missionNumTextMesh = Child(root, "Number", true).AddComponent<tk2dTextMesh>();
-			runner.spineAnim = Child(root, "Spine", true).AddComponent<SkeletonAnimation>();
+			runner.missionRing = RunScene.Child(root, "Ring", true);
+			runner.missionRingProgression = RunScene.Child(root, "RingProgression", true);
+			runner.missionNumTextMesh = RunScene.Child(root, "Number", true).AddComponent<tk2dTextMesh>();
+			runner.spineAnim = RunScene.Child(root, "Spine", true).AddComponent<SkeletonAnimation>();
 			runner.starIconList = new List<GameObject>();
 			for (int i = 0; i < 3; i++)
 			{
-				runner.starIconList.Add(Child(root, "Star" + i, true));
+				runner.starIconList.Add(RunScene.Child(root, "Star" + i, true));
 			}
 			return root;
 		}
@@ -755,20 +755,20 @@ namespace GoGoGhostTests
 
 		private static UIOnOffButton OnOffButton(GameObject parent, string name)
 		{
-			UIOnOffButton button = Child(parent, name, true).AddComponent<UIOnOffButton>();
-			button.OnButton = Child(button.gameObject, "On", true).AddComponent<tk2dButton>();
-			button.OffButton = Child(button.gameObject, "Off", true).AddComponent<tk2dButton>();
+			UIOnOffButton button = RunScene.Child(parent, name, true).AddComponent<UIOnOffButton>();
+			button.OnButton = RunScene.Child(button.gameObject, "On", true).AddComponent<tk2dButton>();
+			button.OffButton = RunScene.Child(button.gameObject, "Off", true).AddComponent<tk2dButton>();
 			return button;
 		}
 
 		// The help page with its entry prefab: title, description and the two link texts, hidden.
 		private static HelpUIController OpenHelpPage()
 		{
-			GameObject entry = Child(Inactive("Prefabs"), "HelpEntry", true);
+			GameObject entry = RunScene.Child(Inactive("Prefabs"), "HelpEntry", true);
 			HelpEntryUIController entryUI = entry.AddComponent<HelpEntryUIController>();
 			foreach (string name in new string[] { "titleTextMesh", "descriptionTextMesh", "termsOfUseLinkTextMesh", "privacyPolicyLinkTextMesh" })
 			{
-				Set(entryUI, name, Child(entry, name, !name.EndsWith("LinkTextMesh")).AddComponent<tk2dTextMesh>());
+				Set(entryUI, name, RunScene.Child(entry, name, !name.EndsWith("LinkTextMesh")).AddComponent<tk2dTextMesh>());
 			}
 			GameObject page = Inactive("Help");
 			HelpUIController helpUI = EngineLoop.AddSceneComponent<HelpUIController>(page);
@@ -782,10 +782,10 @@ namespace GoGoGhostTests
 		{
 			GameObject go = Inactive("FPSCounter");
 			FPSCounter counter = go.AddComponent<FPSCounter>();
-			GameObject tick = Child(go, "Tick", true);
+			GameObject tick = RunScene.Child(go, "Tick", true);
 			tick.AddComponent<MeshRenderer>();
 			tick.AddComponent<tk2dSprite>();
-			Wire(counter, "fpsText", Child(go, "Text", true).AddComponent<tk2dTextMesh>(), "performanceTick", tick);
+			Wire(counter, "fpsText", RunScene.Child(go, "Text", true).AddComponent<tk2dTextMesh>(), "performanceTick", tick);
 			go.SetActive(true);
 			return counter;
 		}
@@ -795,8 +795,8 @@ namespace GoGoGhostTests
 		{
 			GameObject island = Inactive(name);
 			BalloonButtonsBehaviour balloons = island.AddComponent<BalloonButtonsBehaviour>();
-			GameObject pivot = Child(island, "Pivot", true);
-			GameObject button = Child(pivot, "Balloon", true);
+			GameObject pivot = RunScene.Child(island, "Pivot", true);
+			GameObject button = RunScene.Child(pivot, "Balloon", true);
 			button.AddComponent<Animation>();
 			button.AddComponent<BoxCollider>();
 			Wire(balloons, "_buttons", new GameObject[] { button }, "_pivots", new GameObject[] { pivot }, "_tkd2Buttons", new tk2dButton[] { button.AddComponent<tk2dButton>() },
@@ -871,15 +871,6 @@ namespace GoGoGhostTests
 		}
 
 		// ---- objects and serialized fields
-
-		private static GameObject Child(GameObject parent, string name, bool active)
-		{
-			GameObject child = new GameObject(name);
-			child.transform.parent = parent.transform;
-			child.transform.localPosition = Vector3.zero;
-			child.SetActive(active);
-			return child;
-		}
 
 		private static string Text(object owner, string textMeshField)
 		{
