@@ -53,7 +53,7 @@ public class CoinReleaseEffect : CollisionEffect
 		{
 			MakeCoin(player);
 		}
-		faction.SetFactionType(CreatureFaction.Type.Green);
+		faction = new CreatureFaction(CreatureFaction.Type.Green);
 		ob.SetFaction(faction);
 		ob.SetGhostCoinType("Bronze");
 		for(int count = 0; count < greenFactBronze; count++)
@@ -70,7 +70,7 @@ public class CoinReleaseEffect : CollisionEffect
 		{
 			MakeCoin(player);
 		}
-		faction.SetFactionType(CreatureFaction.Type.Red);
+		faction = new CreatureFaction(CreatureFaction.Type.Red);
 		ob.SetFaction(faction);
 		ob.SetGhostCoinType("Bronze");
 		for(int count = 0; count < redFactBronze; count++)

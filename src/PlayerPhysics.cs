@@ -437,7 +437,7 @@ public class PlayerPhysics : BasePhysics
 	}
     public void BossKillJump()
     {
-        this.ApplyJump(JUMP_VELOCITY);
+        this.ApplyJump(BOSSKILL_JUMP_VELOCITY);
     }
 	public int Jump()
 	{// 1 = single jump; 2 = double jump

@@ -51,6 +51,7 @@ public class ShootProjectile : MonoBehaviour
     void Awake()
     {
         stopped = false;
+        fNextShotY = UNSPECIFIED_Y;
         if(!leftSide)
             leftSide = GameObject.Find("XKillzone");
 

@@ -35,10 +35,6 @@ public class WarpEffect : CollisionEffect
             myParent = this.transform.parent.gameObject;
             _portalEnabler = myParent.GetComponent<PortalEnabler>();
         }
-
-        // Start resets the trigger to NORMAL, so a SetWarpSettings call made before Start loses
-        // its trigger.
-        warpTrigger = WarpTrigger.NORMAL;
     }
 
     public override void DoEffect(PlayerComponent player)
