@@ -347,7 +347,6 @@ namespace GoGoGhostTests
 			AddBossParts();
 			AddMount();
 			AddResults();
-			player.gameObject.AddComponent<PlayerPoints>();
 			EngineLoop.AddSceneComponent<PointsDisplay>(new GameObject("Points").AddComponent<tk2dTextMesh>().gameObject);
 			EngineLoop.AddSceneComponent<ShopManager>(new GameObject("ShopManager"));
 			EngineLoop.AddSceneComponent<TimeManager>(new GameObject("TimeManager"));
@@ -482,16 +481,10 @@ namespace GoGoGhostTests
 		}
 
 		/// <summary>
-		/// The player's mount slot and the mounts' prefabs (bundle id = mount id).
+		/// The mounts' prefabs (bundle id = mount id).
 		/// </summary>
 		private void AddMount()
 		{
-			GameObject mount = RunScene.Child(player.gameObject, "Mount", true);
-			EngineLoop.AddSceneComponent<PrefabProxy>(mount);
-			PlayerMountController controller = player.GetComponent<PlayerMountController>();
-			RunScene.Set(controller, "mount", mount);
-			RunScene.Set(controller, "mountLocoAnimController", mount.AddComponent<LocomotionControllerNS.LocomotionAnimController>());
-			RunScene.Set(player, "mountedStateMachine", RunScene.Child(player.gameObject, "MountedSM", true).AddComponent<GobStateMachine>());
 			foreach (string id in new string[] { "3000101", "3000201" })
 			{
 				GameObject prefab = RunScene.Child(prefabs, id, true);
