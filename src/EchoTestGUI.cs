@@ -1,6 +1,4 @@
 using UnityEngine;
-using LitJson;
-using static ServerUtilities;
 
 public class EchoTestGUI : MonoBehaviour {
 

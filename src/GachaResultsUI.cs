@@ -1,5 +1,4 @@
 using UnityEngine;
-using static ServerUtilities;
 
 public class GachaResultsUI : MonoBehaviour
 {

@@ -51,15 +51,15 @@ public class MetadataListCompiler : MonoBehaviour
 			mountGroup = Group(mountGroup, "Mounts");
 			itemGroup = Group(itemGroup, "Items");
 			
-			foreach(CreatureDataModel creature in All<CreatureDataModel>())
+			foreach(CreatureDataModel creature in Singleton<DMAccessManager>.instance.GetAll<CreatureDataModel>())
 			{
 				StartCoroutine(CompilePrefab(petGroup, creature.id, creature.assetBundleId));
 			}
-			foreach(MountDataModel mount in All<MountDataModel>())
+			foreach(MountDataModel mount in Singleton<DMAccessManager>.instance.GetAll<MountDataModel>())
 			{
 				StartCoroutine(CompilePrefab(mountGroup, mount.id, mount.assetBundleId));
 			}
-			foreach(ShopDataModel shop in All<ShopDataModel>())
+			foreach(ShopDataModel shop in Singleton<DMAccessManager>.instance.GetAll<ShopDataModel>())
 			{
 				ItemDataModel item = ShopManager.IsItem("" + shop.objectId) ? Singleton<DMAccessManager>.instance.GetSingle<ItemDataModel>(shop.objectId) : null;
 				if(item != null && itemGroup.transform.Find(item.id) == null)
@@ -92,12 +92,6 @@ public class MetadataListCompiler : MonoBehaviour
 			}
 		}
 		return null;
-	}
-
-	private List<T> All<T>() where T : BaseDataModel, new()
-	{
-		List<T> list = Singleton<DMAccessManager>.instance.GetAll<T>();
-		return list != null ? list : new List<T>();
 	}
 
 	private GameObject Group(GameObject group, string name)

@@ -12,8 +12,6 @@ public class MissionGoalManager
 	{
 		public string name;
 		public List<StatAnalyst> analysts = new List<StatAnalyst>();
-		public List<string> names;
-		public List<string> descs;
 		public bool complete;
 
 		public void OnStatChanged(StatHandler.StatInfo stat)
@@ -51,8 +49,6 @@ public class MissionGoalManager
 	{
 		Goal goal = new Goal();
 		goal.name = goalName;
-		goal.names = names;
-		goal.descs = descs;
 		goals[goalName] = goal;
 		for (int i = 0; i < stats.Length; i++)
 		{

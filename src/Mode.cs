@@ -1,9 +1,7 @@
 using Ixdalor;
-using LitJson;
 
 using UnityEngine;
 
-using static ServerUtilities;
 using Holoville.HOTween;
 
 /// <summary>

@@ -2,11 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Ixdalor;
-using LitJson;
 
 using UnityEngine;
 
-using static ServerUtilities;
 
 public class RankController : MonoBehaviour 
 {

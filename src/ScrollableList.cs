@@ -26,10 +26,7 @@ public class ScrollableList : UIDraggablePanel
 
 	protected virtual void Start()
 	{
-		for(Transform t = transform; t != null && mRoot == null; t = t.parent)
-		{
-			mRoot = t.GetComponent<UIRoot>();
-		}
+		mRoot = GetComponentInParent<UIRoot>();
 	}
 
 	// Subclasses move the content themselves.

@@ -1,6 +1,5 @@
 using System.Security.Cryptography;
 using UnityEngine;
-using LitJson;
 
 namespace Ixdalor 
 {
