@@ -59,42 +59,17 @@ namespace UnityEngine
 
 		public static void LoadLevel(string name)
 		{
-			EngineLoop.RequestLoad(name, -1, false);
-		}
-
-		public static void LoadLevel(int index)
-		{
-			EngineLoop.RequestLoad(null, index, false);
-		}
-
-		public static AsyncOperation LoadLevelAsync(string name)
-		{
-			return EngineLoop.RequestLoad(name, -1, false);
-		}
-
-		public static AsyncOperation LoadLevelAsync(int index)
-		{
-			return EngineLoop.RequestLoad(null, index, false);
+			EngineLoop.RequestLoad(name, false);
 		}
 
 		public static void LoadLevelAdditive(string name)
 		{
-			EngineLoop.RequestLoad(name, -1, true);
-		}
-
-		public static void LoadLevelAdditive(int index)
-		{
-			EngineLoop.RequestLoad(null, index, true);
+			EngineLoop.RequestLoad(name, true);
 		}
 
 		public static AsyncOperation LoadLevelAdditiveAsync(string name)
 		{
-			return EngineLoop.RequestLoad(name, -1, true);
-		}
-
-		public static AsyncOperation LoadLevelAdditiveAsync(int index)
-		{
-			return EngineLoop.RequestLoad(null, index, true);
+			return EngineLoop.RequestLoad(name, true);
 		}
 
 		public static void OpenURL(string url)

@@ -46,7 +46,10 @@ namespace UnityEngine
 					CopyFields(from, (Component)kv.Value, map);
 				}
 			}
-			EngineLoop.ApplyActivation(new List<GameObject>(), root.ActiveSubtree());
+			foreach (GameObject go in root.ActiveSubtree())
+			{
+				go.ActivateComponents();
+			}
 			return (Object)map[original];
 		}
 

@@ -102,7 +102,6 @@ namespace UnityEngine
 				ForEachBehaviour("FixedUpdate");
 				ResumeWaiting(typeof(WaitForFixedUpdate));
 			}
-			Time.EndFixedSteps();
 			RunStarts();
 			ForEachBehaviour("Update");
 			RunInvokes();
@@ -296,7 +295,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in Behaviours())
 			{
-				if (mb.started && mb.isEnabled && !mb.destroyed && mb.owner.activeInHierarchy && FindMethod(mb.GetType(), message) != null)
+				if (mb.started && mb.isEnabled && !mb.destroyed && mb.owner.activeInHierarchy)
 				{
 					Message(mb, message);
 				}
@@ -320,7 +319,7 @@ namespace UnityEngine
 				{
 					break;
 				}
-				destroys.RemoveAll(delegate(PendingDestroy d) { return ready.Contains(d); });
+				destroys.RemoveAll(delegate(PendingDestroy d) { return Time.Reached(d.time); });
 				foreach (PendingDestroy d in ready)
 				{
 					DestroyNow(d.obj);
@@ -698,38 +697,23 @@ namespace UnityEngine
 				{
 					invokes.Remove(i);
 				}
-				if (FindMethod(i.owner.GetType(), i.name) == null)
+				if (!Message(i.owner, i.name))
 				{
 					Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.name + " couldn't be called.");
-					continue;
 				}
-				Message(i.owner, i.name);
 			}
 		}
 
 		// ---- levels
 
-		internal static AsyncOperation RequestLoad(string name, int index, bool additive)
+		internal static AsyncOperation RequestLoad(string name, bool additive)
 		{
-			if (name == null)
+			int index;
+			if (!levelIndices.TryGetValue(name, out index))
 			{
-				name = index.ToString();
-				foreach (KeyValuePair<string, int> kv in levelIndices)
-				{
-					if (kv.Value == index)
-					{
-						name = kv.Key;
-					}
-				}
+				index = levelIndices.Count;
+				levelIndices[name] = index;
 			}
-			if (index < 0)
-			{
-				if (!levelIndices.TryGetValue(name, out index))
-				{
-					index = levelIndices.Count;
-				}
-			}
-			levelIndices[name] = index;
 			LoadedLevels.Add(name);
 			PendingLoad load = new PendingLoad();
 			load.name = name;
@@ -758,7 +742,6 @@ namespace UnityEngine
 					objects.RemoveAll(delegate(GameObject go) { return go.destroyed; });
 					Application.loadedLevelName = load.name;
 					Application.loadedLevel = load.index;
-					Time.LevelLoaded();
 				}
 				if (BuildLevel != null)
 				{

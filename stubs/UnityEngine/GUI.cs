@@ -13,8 +13,6 @@ namespace UnityEngine
 		public static Color contentColor = Color.white;
 		public static bool enabled = true;
 		public static int depth;
-		// not Unity's: the texts of the buttons drawn since the host or a test last cleared this list
-		public static List<string> DrawnButtons = new List<string>();
 
 		// not Unity's: the next button drawn with this text returns true once
 		public static void Click(string text)
@@ -25,12 +23,10 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			clicks.Clear();
-			DrawnButtons.Clear();
 		}
 
 		internal static bool Pressed(string text)
 		{
-			DrawnButtons.Add(text);
 			return clicks.Remove(text);
 		}
 

@@ -360,7 +360,7 @@ namespace UnityEngine
 			return Cast<T>(list.ToArray());
 		}
 
-		static T[] Cast<T>(Component[] all) where T : Component
+		internal static T[] Cast<T>(Object[] all) where T : Object
 		{
 			T[] result = new T[all.Length];
 			for (int i = 0; i < all.Length; i++)
@@ -395,19 +395,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!EngineLoop.SendToObject(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = trans; t != null; t = t.parentTransform)
-			{
-				received |= EngineLoop.SendToObject(t.owner, methodName, value);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			}

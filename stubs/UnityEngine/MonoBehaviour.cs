@@ -127,10 +127,9 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool finished;
-		internal float progressValue;
 
 		public bool isDone { get { return finished; } }
-		public float progress { get { return finished ? 1f : progressValue; } }
+		public float progress { get { return finished ? 1f : 0f; } }
 		public int priority;
 		public bool allowSceneActivation = true;
 	}

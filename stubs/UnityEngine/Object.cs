@@ -179,13 +179,7 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			Object[] all = FindObjectsOfType(typeof(T));
-			T[] result = new T[all.Length];
-			for (int i = 0; i < all.Length; i++)
-			{
-				result[i] = (T)all[i];
-			}
-			return result;
+			return GameObject.Cast<T>(FindObjectsOfType(typeof(T)));
 		}
 	}
 

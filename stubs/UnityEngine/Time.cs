@@ -13,7 +13,6 @@ namespace UnityEngine
 		static double fixedTimeValue;
 		static float fixedStep = 0.02f;
 		static float scale = 1f;
-		static double levelLoadTime;
 		static int frames;
 		static bool inFixedStep;
 
@@ -25,7 +24,6 @@ namespace UnityEngine
 			fixedTimeValue = 0f;
 			fixedStep = 0.02f;
 			scale = 1f;
-			levelLoadTime = 0f;
 			frames = 0;
 			inFixedStep = false;
 		}
@@ -38,25 +36,17 @@ namespace UnityEngine
 			gameTime += scale / 30.0;
 		}
 
+		// moves fixed time one step if game time has reached it; time and deltaTime read the fixed clock until it returns false
 		internal static bool NextFixedStep()
 		{
 			if (fixedStep <= 0f || fixedTimeValue + fixedStep > gameTime + Epsilon)
 			{
+				inFixedStep = false;
 				return false;
 			}
 			fixedTimeValue += fixedStep;
 			inFixedStep = true;
 			return true;
-		}
-
-		internal static void EndFixedSteps()
-		{
-			inFixedStep = false;
-		}
-
-		internal static void LevelLoaded()
-		{
-			levelLoadTime = gameTime;
 		}
 
 		// timers (WaitForSeconds, Invoke, Destroy delays, clips) count as done this close to their end
@@ -74,7 +64,6 @@ namespace UnityEngine
 		public static float unscaledTime { get { return (float)unscaled; } }
 		public static float fixedTime { get { return (float)fixedTimeValue; } }
 		public static float realtimeSinceStartup { get { return (float)unscaled; } }
-		public static float timeSinceLevelLoad { get { return (float)(gameTime - levelLoadTime); } }
 		public static int frameCount { get { return frames; } }
 
 		public static float fixedDeltaTime
