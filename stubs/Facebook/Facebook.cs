@@ -37,9 +37,8 @@ public class Facebook
 		return accessToken != null;
 	}
 
-	// What the signed-in user sent: the friend ids asked by app requests, and the posted messages.
+	// What the signed-in user sent: the friend ids asked by app requests.
 	public readonly List<string> requestedIds = new List<string>();
-	public readonly List<string> posts = new List<string>();
 
 	// Sends an app request with the message to each friend id; false when signed out or nothing to send.
 	public bool appRequest(string message, string[] to)
@@ -59,7 +58,6 @@ public class Facebook
 		{
 			return false;
 		}
-		posts.Add(message);
 		return true;
 	}
 

@@ -13,6 +13,13 @@ namespace GameServer
 			return d;
 		}
 
+		public static JsonData Obj(string key, JsonData value)
+		{
+			JsonData d = Obj();
+			d[key] = value;
+			return d;
+		}
+
 		public static JsonData Arr()
 		{
 			JsonData d = new JsonData();

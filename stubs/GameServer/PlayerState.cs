@@ -174,9 +174,7 @@ namespace GameServer
 		{
 			if (changes != null)
 			{
-				JsonData c = Json.Obj();
-				c[key] = value;
-				changes.Add(c);
+				changes.Add(Json.Obj(key, value));
 			}
 		}
 

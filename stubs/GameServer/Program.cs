@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the console program, `GameServer [--port N] [--data DIR]`; DIR defaults to the
-// repo's data/ (../../data from this project, else ./data), the port to the one of DIR/settings.json's "server".
+// data/ holding settings.json in the program's folder or the nearest one above it (the repo's), else ./data, the
+// port to the one of DIR/settings.json's "server".
 using System;
 using System.IO;
 using System.Threading;
@@ -45,13 +46,10 @@ namespace GameServer
 		{
 			for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
 			{
-				if (File.Exists(Path.Combine(d.FullName, "GameServer.csproj")))
+				string data = Path.Combine(d.FullName, "data");
+				if (File.Exists(Path.Combine(data, "settings.json")))
 				{
-					string data = Path.Combine(d.FullName, "..", "..", "data");
-					if (Directory.Exists(data))
-					{
-						return data;
-					}
+					return data;
 				}
 			}
 			return Path.Combine(Environment.CurrentDirectory, "data");

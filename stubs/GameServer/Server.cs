@@ -33,21 +33,20 @@ namespace GameServer
 
 		HttpListener listener;
 		Thread thread;
-		string levelFile;
 		Content content;
 		string oauthKey;
 		string oauthSecret;
 		Dictionary<string, Session> sessions = new Dictionary<string, Session>();
 		int transactions;
-		DateTime levelTime;
-		string levelStamp;
+		// the zipped dataDir/levels.json and its path on this server, "/levels/<n>/level.json.zip" (n from the file's
+		// MD5), or null when the file does not exist; the client fetches level_url + ".zip"
 		byte[] levelZip;
+		string levelPath;
 
 		class Session
 		{
 			public string Id;
 			public string Token;
-			public string UserId;
 		}
 
 		// a refused call, answered with success false and reason {code, message}
@@ -80,8 +79,24 @@ namespace GameServer
 		public static Server Start(int port, string dataDir)
 		{
 			Server s = new Server();
-			s.levelFile = Path.Combine(dataDir, "levels.json");
 			s.content = Content.Build(Path.Combine(dataDir, "content.sql"));
+			string levelFile = Path.Combine(dataDir, "levels.json");
+			if (File.Exists(levelFile))
+			{
+				byte[] text = File.ReadAllBytes(levelFile);
+				using (MemoryStream ms = new MemoryStream())
+				{
+					using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+					{
+						using (Stream entry = zip.CreateEntry("levels.json").Open())
+						{
+							entry.Write(text, 0, text.Length);
+						}
+					}
+					s.levelZip = ms.ToArray();
+				}
+				s.levelPath = "/levels/" + Convert.ToHexString(MD5.HashData(text), 0, 4).ToLowerInvariant() + "/level.json.zip";
+			}
 			JsonData settings = Json.Parse(File.ReadAllText(Path.Combine(dataDir, "settings.json")));
 			s.oauthKey = Json.Str(settings, "oauthKey");
 			s.oauthSecret = Json.Str(settings, "oauthKeySecret");
@@ -173,7 +188,7 @@ namespace GameServer
 			}
 			else if (call.Path.StartsWith("/levels/"))
 			{
-				bytes = LevelPath() == call.Path ? levelZip : null;
+				bytes = call.Path == levelPath ? levelZip : null;
 				status = bytes == null ? 404 : 200;
 				type = "application/zip";
 			}
@@ -201,35 +216,6 @@ namespace GameServer
 			ctx.Response.ContentLength64 = bytes.Length;
 			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			ctx.Response.Close();
-		}
-
-		// the level file's path on this server, "/levels/<n>/level.json.zip" (n from the file's MD5), or null while
-		// dataDir/levels.json does not exist; the client fetches level_url + ".zip"
-		string LevelPath()
-		{
-			if (!File.Exists(levelFile))
-			{
-				return null;
-			}
-			DateTime time = File.GetLastWriteTimeUtc(levelFile);
-			if (levelZip == null || time != levelTime)
-			{
-				byte[] text = File.ReadAllBytes(levelFile);
-				using (MemoryStream ms = new MemoryStream())
-				{
-					using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-					{
-						using (Stream entry = zip.CreateEntry("levels.json").Open())
-						{
-							entry.Write(text, 0, text.Length);
-						}
-					}
-					levelZip = ms.ToArray();
-				}
-				levelStamp = Convert.ToHexString(MD5.HashData(text), 0, 4).ToLowerInvariant();
-				levelTime = time;
-			}
-			return "/levels/" + levelStamp + "/level.json.zip";
 		}
 
 		JsonData Api(Call call, out int status)
@@ -272,10 +258,9 @@ namespace GameServer
 			reply["current_hash"] = content.Hash;
 			reply["server_ts"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			reply["client_md_url"] = Url + "/content.db";
-			string level = LevelPath();
-			if (level != null)
+			if (levelPath != null)
 			{
-				reply["level_url"] = Url + level.Substring(0, level.Length - 4);
+				reply["level_url"] = Url + levelPath.Substring(0, levelPath.Length - 4);
 			}
 			return reply;
 		}
@@ -330,22 +315,22 @@ namespace GameServer
 				case "GET /api/getuser":
 					return UserReply(call);
 				case "GET /api/userMissions":
-					return Wrap("userMissions", Player.MissionsJson());
+					return Json.Obj("userMissions", Player.MissionsJson());
 				case "GET /api/userMounts":
-					return Wrap("userMounts", Player.MountsJson());
+					return Json.Obj("userMounts", Player.MountsJson());
 				case "GET /api/userItems":
-					return Wrap("userItems", Player.ItemsJson());
+					return Json.Obj("userItems", Player.ItemsJson());
 				case "POST /api/userItems":
 					// the client's UseItem names no item: nothing to change
 					return Json.Obj();
 				case "GET /api/userCreatures":
-					return Wrap("userCreatures", Player.PetsJson());
+					return Json.Obj("userCreatures", Player.PetsJson());
 				case "POST /api/userMounts/select":
 					return SelectMount(Json.Parse(call.Body));
 				case "POST /api/userCreatures/select":
 					return SelectPets(Json.Parse(call.Body));
 				case "GET /api/userRewards":
-					return Wrap("rewards", Player.RewardsJson());
+					return Json.Obj("rewards", Player.RewardsJson());
 				case "POST /api/userRewards/redeem":
 					return Redeem(Signed(call), false);
 				case "POST /api/userRewards/asc_redeem":
@@ -357,14 +342,14 @@ namespace GameServer
 				case "POST /api/runcontinue":
 					Signed(call);
 					Player.Continues++;
-					return Wrap("user", Player.UserJson(true));
+					return Json.Obj("user", Player.UserJson(true));
 				case "POST /api/runresult":
 					return RunResult(call, Signed(call));
 				case "POST /api/user/seeMap":
 					Player.MapSeen = Json.Flag(Signed(call), "success");
 					return Json.Obj();
 				case "GET /api/notice":
-					return Wrap("notices", Player.NoticesJson());
+					return Json.Obj("notices", Player.NoticesJson());
 				case "GET /api/groupranking":
 					return Ranking();
 				case "GET /getNonPlayingFriends":
@@ -385,13 +370,6 @@ namespace GameServer
 					return Json.Obj();
 			}
 			throw new Refusal("API", "Unknown endpoint " + call.Method + " " + p, 404);
-		}
-
-		static JsonData Wrap(string key, JsonData value)
-		{
-			JsonData d = Json.Obj();
-			d[key] = value;
-			return d;
 		}
 
 		// a signed body {"content": "<inner JSON>", "hash": sha1(inner + salt)}: the inner JSON, or a refusal
@@ -424,7 +402,7 @@ namespace GameServer
 
 		JsonData TempToken(Call call)
 		{
-			if (!VerifyOAuth(call))
+			if (!VerifyOAuth(call, OAuthParams(call)))
 			{
 				throw new Refusal("API", "Bad OAuth signature");
 			}
@@ -441,7 +419,8 @@ namespace GameServer
 		JsonData Login(Call call)
 		{
 			string token;
-			OAuthParams(call).TryGetValue("oauth_token", out token);
+			Dictionary<string, string> oauth = OAuthParams(call);
+			oauth.TryGetValue("oauth_token", out token);
 			foreach (Session s in sessions.Values)
 			{
 				if (s.Token == token)
@@ -449,7 +428,7 @@ namespace GameServer
 					call.Session = s;
 				}
 			}
-			if (call.Session == null || !VerifyOAuth(call))
+			if (call.Session == null || !VerifyOAuth(call, oauth))
 			{
 				throw new Refusal("API", "Bad OAuth token or signature");
 			}
@@ -468,7 +447,6 @@ namespace GameServer
 			{
 				throw new Refusal("DataModelUpdateRequired", "");
 			}
-			call.Session.UserId = userId;
 			long ixdalorId;
 			if (long.TryParse(userId, out ixdalorId))
 			{
@@ -509,9 +487,8 @@ namespace GameServer
 
 		// OAuth 1.0a HMAC-SHA1 with the app key and secret and an empty token secret; the form body's parameters
 		// may or may not be part of the signed ones
-		bool VerifyOAuth(Call call)
+		bool VerifyOAuth(Call call, Dictionary<string, string> oauth)
 		{
-			Dictionary<string, string> oauth = OAuthParams(call);
 			string signature;
 			string key;
 			if (!oauth.TryGetValue("oauth_signature", out signature) || !oauth.TryGetValue("oauth_consumer_key", out key) || key != oauthKey)
@@ -635,7 +612,7 @@ namespace GameServer
 			// coin travels as a delta in changes, so the user object goes without it
 			call.Top["user"] = Player.UserJson(false);
 			call.Top["energy"] = Player.EnergyJson();
-			return Wrap("changes", changes);
+			return Json.Obj("changes", changes);
 		}
 
 		void Pay(int paymentType, int price, JsonData changes)
@@ -647,9 +624,7 @@ namespace GameServer
 					throw new Refusal("API", "NotEnoughCoins");
 				}
 				Player.Coin -= price;
-				JsonData coin = Json.Obj();
-				coin["coin"] = -price;
-				changes.Add(coin);
+				changes.Add(Json.Obj("coin", -price));
 			}
 			else if (paymentType == 1)
 			{
@@ -719,7 +694,7 @@ namespace GameServer
 			}
 			if (asc)
 			{
-				return Wrap("amount", amount);
+				return Json.Obj("amount", amount);
 			}
 			JsonData r = Json.Obj();
 			r["coin"] = Player.Coin;
@@ -751,7 +726,7 @@ namespace GameServer
 				}
 				Player.AddMessage(int.Parse(id), Json.Str(body, "origin") ?? "", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - 1000);
 			}
-			return Wrap("rewards", Player.RewardsJson());
+			return Json.Obj("rewards", Player.RewardsJson());
 		}
 
 		// {"mission": {"id"}}: a run spends one energy
@@ -767,7 +742,7 @@ namespace GameServer
 				throw new Refusal("API", "NotEnoughEnergy");
 			}
 			Player.Energy--;
-			return Wrap("energy", Player.EnergyJson());
+			return Json.Obj("energy", Player.EnergyJson());
 		}
 
 		// {coin, distance, score, items: [used item ids], mission {id, stars, value}, analytics {.., creatures [{creature_id, ap}]}}
@@ -845,7 +820,7 @@ namespace GameServer
 					list.Add(e);
 				}
 			}
-			JsonData r = Wrap("friends", list);
+			JsonData r = Json.Obj("friends", list);
 			r["invited_count"] = invited;
 			return r;
 		}
@@ -869,7 +844,7 @@ namespace GameServer
 				e["status"] = 0;
 				list.Add(e);
 			}
-			return Wrap("ranking", list);
+			return Json.Obj("ranking", list);
 		}
 
 		// any array of friend ids in the body: those friends count as invited; each friend-invite reward
@@ -917,7 +892,7 @@ namespace GameServer
 					rewards.Add(e);
 				}
 			}
-			JsonData r = Wrap("rewards", rewards);
+			JsonData r = Json.Obj("rewards", rewards);
 			r["invited_count"] = invited;
 			return r;
 		}

@@ -36,27 +36,9 @@ public class GoSpline
 		}
 	}
 
-	public GoSpline(List<Vector3> nodes, bool useStraightLines = false)
-	{
-		this.nodes = new List<Vector3>(nodes);
-		straight = useStraightLines;
-	}
-
 	private static bool Parse(string s, out float v)
 	{
 		return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
-	}
-
-	public float pathLength
-	{
-		get
-		{
-			if (lengths == null)
-			{
-				buildPath();
-			}
-			return total;
-		}
 	}
 
 	/// <summary>Measures each segment so positions along the path go by distance.</summary>

@@ -22,11 +22,6 @@ public abstract class AbstractTweenProperty
 		}
 		return tr;
 	}
-
-	internal static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-	{
-		return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-	}
 }
 
 public class PositionTweenProperty : AbstractTweenProperty
@@ -56,11 +51,11 @@ public class PositionTweenProperty : AbstractTweenProperty
 		Transform tr = TransformOf(target);
 		if (useLocalPosition)
 		{
-			tr.localPosition = Lerp(start, end, t);
+			tr.localPosition = start + (end - start) * t;
 		}
 		else
 		{
-			tr.position = Lerp(start, end, t);
+			tr.position = start + (end - start) * t;
 		}
 	}
 }
@@ -86,7 +81,7 @@ public class ScaleTweenProperty : AbstractTweenProperty
 
 	internal override void Apply(object target, float t, bool atEnd)
 	{
-		TransformOf(target).localScale = Lerp(start, end, t);
+		TransformOf(target).localScale = start + (end - start) * t;
 	}
 }
 
@@ -116,7 +111,7 @@ public class ColorTweenProperty : AbstractTweenProperty
 
 	internal override void Apply(object target, float t, bool atEnd)
 	{
-		Color c = new Color(start.r + (end.r - start.r) * t, start.g + (end.g - start.g) * t, start.b + (end.b - start.b) * t, start.a + (end.a - start.a) * t);
+		Color c = start + (end - start) * t;
 		PropertyInfo p = target.GetType().GetProperty(propertyName, Flags);
 		if (p != null)
 		{

@@ -19,7 +19,6 @@ namespace Holoville.HOTween
 		private bool killed;
 
 		public bool hasStarted { get { return started; } }
-		public bool isComplete { get { return complete; } }
 
 		public void Play()
 		{

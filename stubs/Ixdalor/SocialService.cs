@@ -23,7 +23,6 @@ namespace Ixdalor
 		internal static List<ItemData> items = new List<ItemData>();
 		static int balance;
 		static bool purchasesAllowed;
-		internal static bool webViewCorePaused;
 
 		// Tests only: the bank's balance, whether purchases complete, the bank's item list.
 		public static void TestSetBalance(int value)
@@ -82,8 +81,7 @@ namespace Ixdalor
 			user.nickname = string.IsNullOrEmpty(firstName) ? "Player" : firstName;
 			if (withFacebook)
 			{
-				string fbId = Get(p, "FACEBOOK_ID");
-				facebookId = fbId != null ? fbId : "";
+				facebookId = Get(p, "FACEBOOK_ID") ?? "";
 			}
 		}
 
@@ -154,8 +152,7 @@ namespace Ixdalor
 				onComplete(SimpleAPIStatus.SimpleAPIStatusError, error, null, null);
 				return;
 			}
-			string fbId = Get(p, "FACEBOOK_ID");
-			facebookId = fbId != null ? fbId : "";
+			facebookId = Get(p, "FACEBOOK_ID") ?? "";
 			List<string> accountKeys;
 			List<string> accountValues;
 			SocialAccount(out accountKeys, out accountValues);
@@ -232,12 +229,12 @@ namespace Ixdalor
 
 		public static void pauseWebViewCoreThread()
 		{
-			webViewCorePaused = true;
+			// the stand-in has no web view
 		}
 
 		public static void resumeWebViewCoreThread()
 		{
-			webViewCorePaused = false;
+			// the stand-in has no web view
 		}
 	}
 }

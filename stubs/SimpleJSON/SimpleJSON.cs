@@ -27,34 +27,6 @@ namespace SimpleJSON
 		public virtual int Count { get { return 0; } }
 		public virtual IEnumerable<JSONNode> Childs { get { yield break; } }
 
-		public int AsInt
-		{
-			get
-			{
-				int v;
-				return int.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : (int)AsFloat;
-			}
-		}
-
-		public float AsFloat
-		{
-			get
-			{
-				float v;
-				return float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0f;
-			}
-		}
-
-		public bool AsBool
-		{
-			get
-			{
-				bool v;
-				return bool.TryParse(Value, out v) ? v : AsInt != 0;
-			}
-		}
-
-		public JSONArray AsArray { get { return this as JSONArray; } }
 		public JSONClass AsObject { get { return this as JSONClass; } }
 
 		public static implicit operator string(JSONNode d)

@@ -14,21 +14,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	private bool playing;
 	private float clipTime;
 
-	public tk2dSpriteAnimationClip CurrentClip
-	{
-		get { return currentClip; }
-	}
-
-	public bool Playing
-	{
-		get { return playing; }
-	}
-
-	public bool IsPlaying(string name)
-	{
-		return playing && currentClip != null && currentClip.name == name;
-	}
-
 	// Plays the current clip again, or the library's default clip.
 	public void Play()
 	{

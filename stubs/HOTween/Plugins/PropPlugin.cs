@@ -94,27 +94,19 @@ namespace Holoville.HOTween.Plugins
 			}
 			if (a is Vector2)
 			{
-				Vector2 v2a = (Vector2)a;
-				Vector2 v2b = (Vector2)b;
-				return new Vector2(v2a.x + (v2b.x - v2a.x) * t, v2a.y + (v2b.y - v2a.y) * t);
+				return (Vector2)a + ((Vector2)b - (Vector2)a) * t;
 			}
 			if (a is Vector3)
 			{
-				Vector3 v3a = (Vector3)a;
-				Vector3 v3b = (Vector3)b;
-				return new Vector3(v3a.x + (v3b.x - v3a.x) * t, v3a.y + (v3b.y - v3a.y) * t, v3a.z + (v3b.z - v3a.z) * t);
+				return (Vector3)a + ((Vector3)b - (Vector3)a) * t;
 			}
 			if (a is Vector4)
 			{
-				Vector4 v4a = (Vector4)a;
-				Vector4 v4b = (Vector4)b;
-				return new Vector4(v4a.x + (v4b.x - v4a.x) * t, v4a.y + (v4b.y - v4a.y) * t, v4a.z + (v4b.z - v4a.z) * t, v4a.w + (v4b.w - v4a.w) * t);
+				return (Vector4)a + ((Vector4)b - (Vector4)a) * t;
 			}
 			if (a is Color)
 			{
-				Color ca = (Color)a;
-				Color cb = (Color)b;
-				return new Color(ca.r + (cb.r - ca.r) * t, ca.g + (cb.g - ca.g) * t, ca.b + (cb.b - ca.b) * t, ca.a + (cb.a - ca.a) * t);
+				return (Color)a + ((Color)b - (Color)a) * t;
 			}
 			return t >= 1f ? b : a;
 		}
