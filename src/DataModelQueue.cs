@@ -10,7 +10,6 @@ public static class DataModelQueue
 		T model = DMAccessManager.instance.GetSingle<T>(id);
 		if (model == null)
 		{
-			Log.Error("DataModelQueue: no {0} with id {1}", typeof(T).Name, id);
 			return;
 		}
 		done(model);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
@@ -14,7 +13,6 @@ public class KeyValueStorage
 		TUTORIAL
 	}
 
-	private static Dictionary<Storage, KeyValueStorage> storages = new Dictionary<Storage, KeyValueStorage>();
 	private string prefix;
 
 	private KeyValueStorage(Storage storage)
@@ -24,13 +22,7 @@ public class KeyValueStorage
 
 	public static KeyValueStorage Instance(Storage storage)
 	{
-		KeyValueStorage kvs;
-		if (!storages.TryGetValue(storage, out kvs))
-		{
-			kvs = new KeyValueStorage(storage);
-			storages[storage] = kvs;
-		}
-		return kvs;
+		return new KeyValueStorage(storage);
 	}
 
 	/// <summary>

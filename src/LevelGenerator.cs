@@ -85,11 +85,15 @@ public class LevelGenerator : MonoBehaviour
 
 	private void SetSpeed(float newSpeed)
 	{
-		if (newSpeed != speed && OnLevelGenSpeedEventChanged != null && speed > 0f)
+		if (newSpeed == speed)
+		{
+			return;
+		}
+		if (OnLevelGenSpeedEventChanged != null && speed > 0f)
 		{
 			OnLevelGenSpeedEventChanged(speed, newSpeed);
 		}
-		if (newSpeed != speed && OnUpdateLevelSpeed != null)
+		if (OnUpdateLevelSpeed != null)
 		{
 			OnUpdateLevelSpeed(newSpeed);
 		}

@@ -3,7 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Times scene transitions step by step, and nested loads between LoadTimeBegin and
-/// LoadTimeFinish; the times go to the debug log.
+/// LoadTimeFinish. The times go to Log.Info, which is compiled out unless DEVELOPMENT or UNITY_EDITOR
+/// is defined (the .NET build here defines neither, so nothing is written) and then writes only when
+/// Log.LevelsEnabled includes Info.
 /// </summary>
 public class LoadTimeManager : Singleton<LoadTimeManager>
 {

@@ -2,9 +2,10 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// What a popup shows and what its buttons do; PopupManager.ShowPopup puts it on a view. okButton and onOk belong
-/// to the confirming button, cancelButton and onCancel to the other one; a popup with one button runs its callback
-/// from the close button too. A view of its own (a PopupController) may take a subclass with more fields.
+/// What a popup shows and what its buttons do; PopupManager.ShowPopup puts it on a view. onOk belongs to the
+/// confirming button, onCancel to the other one; a popup with one button runs its callback from the close button too.
+/// No view shows a button label from the model, so the factories' button texts go unused. A view of its own (a
+/// PopupController) may take a subclass with more fields.
 /// </summary>
 public class PopupDataModel
 {
@@ -31,8 +32,6 @@ public class PopupDataModel
 	public string message;
 	// sprite name of the icon, null for none
 	public string icon;
-	public string okButton;
-	public string cancelButton;
 	public Action onOk;
 	public Action onCancel;
 	// the buttons run their callback and the popup stays (forced update)
@@ -48,7 +47,7 @@ public class PopupDataModel
 
 	public static PopupDataModel Ok(string title, string message, Action callback)
 	{
-		return One(title, message, Text("ui_ok"), callback);
+		return One(title, message, null, callback);
 	}
 
 	public static PopupDataModel Ok(string title, string message, string icon)
@@ -58,19 +57,19 @@ public class PopupDataModel
 
 	public static PopupDataModel Ok(string title, string message, string icon, Action onDismiss, Action onClose)
 	{
-		PopupDataModel model = Make(title, message, Text("ui_ok"), onDismiss, null, onClose);
+		PopupDataModel model = Make(title, message, onDismiss, onClose);
 		model.icon = icon;
 		return model;
 	}
 
 	public static PopupDataModel NoYes(string title, string message, Action yes, Action no)
 	{
-		return Full(title, message, Text("ui_no"), no, Text("ui_yes"), yes);
+		return Full(title, message, null, no, null, yes);
 	}
 
 	public static PopupDataModel One(string title, string message, string button, Action callback)
 	{
-		return Make(title, message, button, callback, null, callback);
+		return Make(title, message, callback, callback);
 	}
 
 	/// <summary>
@@ -78,7 +77,7 @@ public class PopupDataModel
 	/// </summary>
 	public static PopupDataModel Full(string title, string text, string button1, Action callback1, string button2, Action callback2)
 	{
-		return Make(title, text, button2, callback2, button1, callback1);
+		return Make(title, text, callback2, callback1);
 	}
 
 	public static PopupDataModel BinaryUpdateRequired(BinaryUpdateRequiredConfig config)
@@ -94,12 +93,12 @@ public class PopupDataModel
 
 	public static PopupDataModel Maintenance(string message)
 	{
-		return One(Text("ui_maintenance_title"), message, Text("ui_ok"), null);
+		return One(Text("ui_maintenance_title"), message, null, null);
 	}
 
 	public static PopupDataModel NetworkError(Action callback)
 	{
-		return One(Text("ui_network_error_title"), Text("ui_network_error_description"), Text("ui_ok"), callback);
+		return One(Text("ui_network_error_title"), Text("ui_network_error_description"), null, callback);
 	}
 
 	public static PopupDataModel NetworkErrorNonFatal(Action callback)
@@ -109,22 +108,20 @@ public class PopupDataModel
 
 	public static PopupDataModel NetworkErrorLoginScene(Action callback)
 	{
-		return One(Text("ui_login_error_title"), Text("ui_login_error_description"), Text("ui_ok"), callback);
+		return One(Text("ui_login_error_title"), Text("ui_login_error_description"), null, callback);
 	}
 
 	public static PopupDataModel OutOfSync(Action callback)
 	{
-		return One(Text("ui_notification_popup_error_title"), Text("ui_notification_popup_error_description"), Text("ui_ok"), callback);
+		return One(Text("ui_notification_popup_error_title"), Text("ui_notification_popup_error_description"), null, callback);
 	}
 
-	private static PopupDataModel Make(string title, string message, string okButton, Action onOk, string cancelButton, Action onCancel)
+	private static PopupDataModel Make(string title, string message, Action onOk, Action onCancel)
 	{
 		PopupDataModel model = new PopupDataModel();
 		model.title = title;
 		model.message = message;
-		model.okButton = okButton;
 		model.onOk = onOk;
-		model.cancelButton = cancelButton;
 		model.onCancel = onCancel;
 		return model;
 	}
