@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using IxdalorTools;
 using LitJson;
 using NUnit.Framework;
@@ -10,23 +9,12 @@ using UnityEngine;
 namespace GoGoGhostTests
 {
 	[TestFixture]
-	public class BootTests
+	public class BootTests : ServerFixture
 	{
-		private GameServer.Server server;
-		private GameObject dialogPrefab;
-
 		[SetUp]
 		public void SetUp()
 		{
-			TestScene.Reset();
-			server = TestScene.StartServer();
-			dialogPrefab = AddDialogPrefab();
-		}
-
-		[TearDown]
-		public void TearDown()
-		{
-			server.Stop();
+			TestScene.AddDialogPrefab();
 		}
 
 		[Test]
@@ -83,15 +71,15 @@ namespace GoGoGhostTests
 			SessionManager session = Singleton<SessionManager>.instance;
 			session.Init();
 
-			Assert.That(EngineLoop.RunUntil(() => Popup() != null, 1200), Is.True);
+			Assert.That(EngineLoop.RunUntil(() => TestScene.Popup() != null, 1200), Is.True);
 			Assert.That(server.FailNextRequests, Is.EqualTo(0));
 			Assert.That(session.connectedState, Is.EqualTo(SessionManager.ConnectedState.Connecting));
-			Assert.That(Popup().Title, Is.EqualTo(Singleton<LocalizationManager>.instance.Get("ui_network_error_title")));
+			Assert.That(TestScene.Popup().Title, Is.EqualTo(Singleton<LocalizationManager>.instance.Get("ui_network_error_title")));
 
-			Popup().SendMessage("Okay");
+			TestScene.Popup().SendMessage("Okay");
 			Assert.That(EngineLoop.RunUntil(() => session.connectedState == SessionManager.ConnectedState.Connected, 600), Is.True);
 			EngineLoop.Frames(200);
-			Assert.That(Popup(), Is.Null);
+			Assert.That(TestScene.Popup(), Is.Null);
 		}
 
 		[Test]
@@ -103,10 +91,10 @@ namespace GoGoGhostTests
 			server.Player.Coin = 1234;
 
 			Singleton<SessionManager>.instance.GetUser((response, json) => answers.Add(response.error == null ? "ok" : response.error.code.ToString()));
-			Assert.That(EngineLoop.RunUntil(() => Popup() != null, 100), Is.True);
+			Assert.That(EngineLoop.RunUntil(() => TestScene.Popup() != null, 100), Is.True);
 			Assert.That(answers, Is.Empty);
 
-			Popup().SendMessage("Okay");
+			TestScene.Popup().SendMessage("Okay");
 			Assert.That(EngineLoop.RunUntil(() => answers.Count == 2, 100), Is.True);
 			Assert.That(answers, Is.EqualTo(new string[] { "Communication", "ok" }));
 			Assert.That(Singleton<UserProfileManager>.instance.UserProfile.CurrencyCount, Is.EqualTo(1234));
@@ -118,9 +106,9 @@ namespace GoGoGhostTests
 		{
 			TestScene.ConnectSession();
 			Singleton<SessionManager>.instance.SetSelectedMount("3999999", null);
-			Assert.That(EngineLoop.RunUntil(() => Popup() != null, 100), Is.True);
+			Assert.That(EngineLoop.RunUntil(() => TestScene.Popup() != null, 100), Is.True);
 
-			Popup().SendMessage("Okay");
+			TestScene.Popup().SendMessage("Okay");
 			EngineLoop.Frame();
 			Assert.That(EngineLoop.LoadedLevels, Does.Contain("MapScene"));
 			bool answered = false;
@@ -133,13 +121,13 @@ namespace GoGoGhostTests
 		{
 			server.UpdateRequired = true;
 			Singleton<SessionManager>.instance.Init();
-			Assert.That(EngineLoop.RunUntil(() => Popup() != null, 200), Is.True);
-			Assert.That(Popup().Title, Is.EqualTo("Update needed"));
+			Assert.That(EngineLoop.RunUntil(() => TestScene.Popup() != null, 200), Is.True);
+			Assert.That(TestScene.Popup().Title, Is.EqualTo("Update needed"));
 
-			Popup().SendMessage("Okay");
+			TestScene.Popup().SendMessage("Okay");
 			EngineLoop.Frames(2);
 			Assert.That(EngineLoop.OpenedUrls, Is.EqualTo(new string[] { server.Url + "/update" }));
-			Assert.That(Popup(), Is.Not.Null);
+			Assert.That(TestScene.Popup(), Is.Not.Null);
 			Assert.That(Singleton<SessionManager>.instance.connectedState, Is.EqualTo(SessionManager.ConnectedState.Connecting));
 		}
 
@@ -151,12 +139,12 @@ namespace GoGoGhostTests
 			bool answered = false;
 
 			Singleton<SessionManager>.instance.GetUser((response, json) => answered = true);
-			Assert.That(EngineLoop.RunUntil(() => Popup() != null, 100), Is.True);
-			Assert.That(Popup().Message, Is.EqualTo("The game is under maintenance. Please come back later."));
-			Popup().SendMessage("Okay");
+			Assert.That(EngineLoop.RunUntil(() => TestScene.Popup() != null, 100), Is.True);
+			Assert.That(TestScene.Popup().Message, Is.EqualTo("The game is under maintenance. Please come back later."));
+			TestScene.Popup().SendMessage("Okay");
 			EngineLoop.Frames(20);
 			Assert.That(answered, Is.False);
-			Assert.That(Popup(), Is.Null);
+			Assert.That(TestScene.Popup(), Is.Null);
 		}
 
 		[Test]
@@ -172,7 +160,7 @@ namespace GoGoGhostTests
 			Singleton<SessionManager>.instance.GetUser((response, json) => answer = json);
 			Assert.That(EngineLoop.RunUntil(() => answer != null, 600), Is.True);
 			Assert.That(Singleton<UserProfileManager>.instance.UserProfile.CurrencyCount, Is.EqualTo(4321));
-			Assert.That(Popup(), Is.Null);
+			Assert.That(TestScene.Popup(), Is.Null);
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -210,11 +198,11 @@ namespace GoGoGhostTests
 			LoginController login = LoginScreen();
 			Input.PressKey(KeyCode.Escape);
 			EngineLoop.Frame();
-			Assert.That(Popup().Title, Is.EqualTo("QUIT"));
+			Assert.That(TestScene.Popup().Title, Is.EqualTo("QUIT"));
 
-			Popup().SendMessage("Cancel");
+			TestScene.Popup().SendMessage("Cancel");
 			EngineLoop.Frame();
-			Assert.That(Popup(), Is.Null);
+			Assert.That(TestScene.Popup(), Is.Null);
 			Assert.That(login == null, Is.False);
 			AssertQuitsInAChildProcess("quit-login", "Login Cancelled");
 		}
@@ -238,7 +226,7 @@ namespace GoGoGhostTests
 		public void TheLowPerformancePopupOpensAndCloses()
 		{
 			LoginController login = LoginScreen();
-			GameObject popup = (GameObject)typeof(LoginController).GetField("lowPerfPopup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(login);
+			GameObject popup = RunScene.Get<GameObject>(login, "lowPerfPopup");
 			popup.SetActive(false);
 			login.SendMessage("OpenLowPerfPopup");
 			Assert.That(popup.activeSelf, Is.True);
@@ -256,7 +244,7 @@ namespace GoGoGhostTests
 			Assert.That(results, Is.EqualTo(new bool[] { true }));
 			Assert.That(IxdalorHelper.Instance.IsRegisteredUser(), Is.True);
 			Assert.That(LinkedFacebookId(), Is.Null);
-			Assert.That(Popup().Title, Is.EqualTo("Account upgraded"));
+			Assert.That(TestScene.Popup().Title, Is.EqualTo("Account upgraded"));
 			Assert.That(upgrade.gameObject.activeSelf, Is.False);
 
 			upgrade = UpgradeScreen(results);
@@ -279,7 +267,7 @@ namespace GoGoGhostTests
 			IxdalorHelper.Instance.UpgradeGuestUserWithFacebook(() => calls++);
 			Assert.That(calls, Is.EqualTo(1));
 			EngineLoop.Frame();
-			Assert.That(Popup().Title, Is.EqualTo("Upgrade failed"));
+			Assert.That(TestScene.Popup().Title, Is.EqualTo("Upgrade failed"));
 		}
 
 		[Test]
@@ -287,7 +275,7 @@ namespace GoGoGhostTests
 		{
 			SignInAsGuest();
 			Assert.That(IxdalorHelper.Instance.VerifyRegisteredUser(), Is.False);
-			Popup().SendMessage("Okay");
+			TestScene.Popup().SendMessage("Okay");
 			EngineLoop.Frame();
 			Assert.That(EngineLoop.LoadedLevels, Is.EqualTo(new string[] { "UpgradeAccountScene" }));
 
@@ -303,16 +291,16 @@ namespace GoGoGhostTests
 		{
 			EngineLoop.AddSceneComponent<tk2dCamera>(new GameObject("Camera"));
 			EchoTestGUI echo = EngineLoop.AddSceneComponent<EchoTestGUI>(new GameObject("EchoTest"));
-			SetField(echo, "echoString", "hello");
-			SetField(echo, "echoString2", "signed hello");
+			RunScene.Set(echo, "echoString", "hello");
+			RunScene.Set(echo, "echoString2", "signed hello");
 			EngineLoop.Frame();
 
 			GUI.Click("Echo");
-			Assert.That(EngineLoop.RunUntil(() => GetField(echo, "echoOutput") != "", 100), Is.True);
+			Assert.That(EngineLoop.RunUntil(() => RunScene.Get<string>(echo, "echoOutput") != "", 100), Is.True);
 			GUI.Click("Echo2");
-			Assert.That(EngineLoop.RunUntil(() => GetField(echo, "echoOutput2") != "", 100), Is.True);
-			Assert.That(GetField(echo, "echoOutput"), Is.EqualTo("{\"message\":\"hello\"}"));
-			Assert.That(GetField(echo, "echoOutput2"), Is.EqualTo("{\"message\":\"signed hello\"}"));
+			Assert.That(EngineLoop.RunUntil(() => RunScene.Get<string>(echo, "echoOutput2") != "", 100), Is.True);
+			Assert.That(RunScene.Get<string>(echo, "echoOutput"), Is.EqualTo("{\"message\":\"hello\"}"));
+			Assert.That(RunScene.Get<string>(echo, "echoOutput2"), Is.EqualTo("{\"message\":\"signed hello\"}"));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -347,45 +335,6 @@ namespace GoGoGhostTests
 		}
 
 		/// <summary>
-		/// The dialog prefab PopupManager loads from Resources, its texts inside it.
-		/// </summary>
-		private static GameObject AddDialogPrefab()
-		{
-			GameObject prefab = new GameObject("ErrorDialogController");
-			ErrorDialogController dialog = EngineLoop.AddSceneComponent<ErrorDialogController>(prefab);
-			dialog.titleText.transform.parent = prefab.transform;
-			dialog.messageText.transform.parent = prefab.transform;
-			EngineLoop.ResourceAssets[PopupManager.PREFAB_FOLDER + "ErrorDialogController"] = prefab;
-			return prefab;
-		}
-
-		/// <summary>
-		/// The dialog PopupManager shows in front, or null.
-		/// </summary>
-		private ErrorDialogController Popup()
-		{
-			ErrorDialogController front = null;
-			foreach (ErrorDialogController dialog in Object.FindObjectsOfType<ErrorDialogController>())
-			{
-				if (dialog.gameObject != dialogPrefab && (front == null || dialog.transform.position.z < front.transform.position.z))
-				{
-					front = dialog;
-				}
-			}
-			return front;
-		}
-
-		private static void SetField(object target, string name, string value)
-		{
-			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-		}
-
-		private static string GetField(object target, string name)
-		{
-			return (string)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		/// <summary>
 		/// Runs job in a child process (this test assembly's Main), as QuitUtility kills the process it runs in.
 		/// </summary>
 		private static void AssertQuitsInAChildProcess(string job, string reason)
@@ -414,12 +363,11 @@ namespace GoGoGhostTests
 			TestScene.Reset();
 			if (args[0] == "quit-login")
 			{
-				BootTests fixture = new BootTests();
-				fixture.dialogPrefab = AddDialogPrefab();
+				TestScene.AddDialogPrefab();
 				LoginScreen();
 				Input.PressKey(KeyCode.Escape);
 				EngineLoop.Frame();
-				fixture.Popup().SendMessage("Okay");
+				TestScene.Popup().SendMessage("Okay");
 			}
 			else
 			{

@@ -7,11 +7,10 @@ using UnityEngine;
 namespace GoGoGhostTests
 {
 	[TestFixture]
-	public class MapTests
+	public class MapTests : ServerFixture
 	{
 		private static readonly string[] ProgressionStates = { "mountShopState", "petShopState", "petShopNormalState", "progressionTravelState", "unlockLevelState", "levelReplayState", "noAdditionalLevelsState", "newPlayerPopupState", "inboxState", "inboxStateProgression", "friendInviteState" };
 
-		private GameServer.Server server;
 		private MapController map;
 		private Camera mapCamera;
 		private GameObject home;
@@ -20,19 +19,6 @@ namespace GoGoGhostTests
 		private PostLevelProgression post;
 		private UpdateInfoUI updateInfo;
 		private Dictionary<string, GameObject> states;
-
-		[SetUp]
-		public void SetUp()
-		{
-			TestScene.Reset();
-			server = TestScene.StartServer();
-		}
-
-		[TearDown]
-		public void TearDown()
-		{
-			server.Stop();
-		}
 
 		[Test]
 		public void OpeningTheMapGivesEachLevelNodeItsStateScoreAndStars()
@@ -45,10 +31,10 @@ namespace GoGoGhostTests
 			LevelManager[] levels = Levels();
 			Assert.That(levels[0].GetIsLevelUnlock() && levels[1].GetIsLevelUnlock() && !levels[2].GetIsLevelUnlock(), Is.True);
 			Assert.That(levels[0].GetLevelScore(), Is.EqualTo(1234));
-			Assert.That(Get(levels[0].GetComponent<LevelRunnerBehaviour>(), "_stars"), Is.EqualTo(1));
+			Assert.That(RunScene.Get<int>(levels[0].GetComponent<LevelRunnerBehaviour>(), "_stars"), Is.EqualTo(1));
 			Assert.That(levels[1].GetComponent<LevelRunnerBehaviour>().missionRing.activeSelf, Is.True);
 			Assert.That(Singleton<UserProfileManager>.instance.UserProfile.LastSelectedMission, Is.EqualTo("2"));
-			Assert.That(Text(map, "missionNumberText"), Is.EqualTo("2"));
+			Assert.That(RunScene.Text(map, "missionNumberText"), Is.EqualTo("2"));
 			Assert.That(home.activeSelf, Is.True);
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
@@ -57,7 +43,7 @@ namespace GoGoGhostTests
 		public void PanningAndPinchingMoveAndScaleTheMapWithinItsEdges()
 		{
 			OpenMap(new MapSceneModel());
-			Transform visual = ((MapProxy)Get(map, "visualMap")).transform;
+			Transform visual = RunScene.Get<MapProxy>(map, "visualMap").transform;
 			float x = visual.position.x;
 
 			Drag(new Vector2(300, 300), new Vector2(20, 0), 3);
@@ -89,10 +75,10 @@ namespace GoGoGhostTests
 			Tap(1);
 			Assert.That(missionDialog.activeSelf && !home.activeSelf, Is.True);
 			Assert.That(profile.LastSelectedMission, Is.EqualTo("1"));
-			Assert.That(Text(map, "missionNumberText"), Is.EqualTo("1"));
+			Assert.That(RunScene.Text(map, "missionNumberText"), Is.EqualTo("1"));
 
-			GameObject launch = Inactive("PlayButtonState");
-			Set(launch.AddComponent<LaunchSelectedLevelOnEnable>(), "mapController", map);
+			GameObject launch = RunScene.Root("PlayButtonState");
+			RunScene.Set(launch.AddComponent<LaunchSelectedLevelOnEnable>(), "mapController", map);
 			launch.SetActive(true);
 			// A second launch (a double tap) is refused.
 			map.LaunchSelectedLevel();
@@ -108,7 +94,6 @@ namespace GoGoGhostTests
 		[Test]
 		public void NoLevelOrNoEnergyLaunchesNothing()
 		{
-			TestScene.ConnectContent();
 			TestScene.ConnectSession();
 			BuildMap(new MapSceneModel());
 			UserProfile profile = Singleton<UserProfileManager>.instance.UserProfile;
@@ -123,8 +108,8 @@ namespace GoGoGhostTests
 			profile.Energy = 0;
 			map.LaunchSelectedLevel();
 			EngineLoop.Frames(5);
-			UnityEngine.Object.FindObjectOfType<ErrorDialogController>().SendMessage("Okay");
-			Assert.That(((GobStateMachine)Get(shop, "shopStateMachine")).currentState, Is.SameAs(Get(shop, "energyShopState")));
+			TestScene.Popup().SendMessage("Okay");
+			Assert.That(RunScene.Get<GobStateMachine>(shop, "shopStateMachine").currentState, Is.SameAs(RunScene.Get<GameObject>(shop, "energyShopState")));
 			Assert.That(EngineLoop.LoadedLevels, Does.Not.Contain("RunnerProtoScene"));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
@@ -206,8 +191,8 @@ namespace GoGoGhostTests
 			OpenMap(new MapSceneModel());
 			UpgradeAccountUIController upgrade = upgradePopup.GetComponent<UpgradeAccountUIController>();
 			Assert.That(upgradePopup.activeSelf && !home.activeSelf, Is.True);
-			Assert.That(((GameObject)Get(upgrade, "guestText")).activeSelf, Is.True);
-			Assert.That(((GameObject)Get(upgrade, "ixdalorUserText")).activeSelf, Is.False);
+			Assert.That(RunScene.Get<GameObject>(upgrade, "guestText").activeSelf, Is.True);
+			Assert.That(RunScene.Get<GameObject>(upgrade, "ixdalorUserText").activeSelf, Is.False);
 
 			upgradePopup.SendMessage("IxdalorButton");
 			EngineLoop.Frames(5);
@@ -240,7 +225,7 @@ namespace GoGoGhostTests
 			{
 				ChangeStateButton button = new GameObject("FriendInvitePopup").AddComponent<ChangeStateButton>();
 				button.gameObject.AddComponent<FriendInvitePopupHelper>();
-				button.stateMachine = (GobStateMachine)Get(post, "progressionStateMachine");
+				button.stateMachine = RunScene.Get<GobStateMachine>(post, "progressionStateMachine");
 				button.state = states["friendInviteState"];
 			});
 			Assert.That(upgradePopup.activeSelf, Is.False);
@@ -250,7 +235,7 @@ namespace GoGoGhostTests
 			Facebook.instance.logout();
 			Reopen(new MapSceneModel());
 			Assert.That(upgradePopup.activeSelf, Is.True);
-			Assert.That(((GameObject)Get(upgradePopup.GetComponent<UpgradeAccountUIController>(), "ixdalorUserText")).activeSelf, Is.True);
+			Assert.That(RunScene.Get<GameObject>(upgradePopup.GetComponent<UpgradeAccountUIController>(), "ixdalorUserText").activeSelf, Is.True);
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -261,10 +246,10 @@ namespace GoGoGhostTests
 			server.Player.NoticeMessage = "A new version is out.";
 			OpenMap(new MapSceneModel());
 
-			GameObject dialog = (GameObject)Get(updateInfo, "dialog");
+			GameObject dialog = RunScene.Get<GameObject>(updateInfo, "dialog");
 			Assert.That(EngineLoop.RunUntil(delegate { return dialog.activeSelf; }, 200), Is.True);
-			Assert.That(Text(updateInfo, "titleText"), Is.EqualTo("Update"));
-			Assert.That(Text(updateInfo, "messageText"), Is.EqualTo("A new version is out."));
+			Assert.That(RunScene.Text(updateInfo, "titleText"), Is.EqualTo("Update"));
+			Assert.That(RunScene.Text(updateInfo, "messageText"), Is.EqualTo("A new version is out."));
 
 			updateInfo.SendMessage("OnCloseButton");
 			Assert.That(dialog.activeSelf, Is.False);
@@ -272,15 +257,15 @@ namespace GoGoGhostTests
 			// Back from the pet shop the notice is not asked for.
 			Reopen(Model("PetShop", null, null));
 			EngineLoop.Frames(30);
-			Assert.That(((GameObject)Get(updateInfo, "dialog")).activeSelf, Is.False);
+			Assert.That(RunScene.Get<GameObject>(updateInfo, "dialog").activeSelf, Is.False);
 		}
 
 		[Test]
 		public void TheMapsHelpWebViewShowsTheServersHelpPageWhileOpen()
 		{
 			OpenMap(new MapSceneModel());
-			WebViewDisplay help = (WebViewDisplay)Get(map, "helpWebView");
-			WebViewObject page = (WebViewObject)Get(help, "webView");
+			WebViewDisplay help = RunScene.Get<WebViewDisplay>(map, "helpWebView");
+			WebViewObject page = RunScene.Get<WebViewObject>(help, "webView");
 			Assert.That(page.url, Is.EqualTo(server.Url + "/api/help"));
 			Assert.That(page.visible, Is.False);
 
@@ -297,18 +282,18 @@ namespace GoGoGhostTests
 			HelpUIController helpUI = OpenHelpPage();
 
 			List<string> titles = new List<string>();
-			foreach (Transform child in ((GameObject)Get(helpUI, "container")).transform)
+			foreach (Transform child in RunScene.Get<GameObject>(helpUI, "container").transform)
 			{
 				HelpEntryUIController shown = child.GetComponent<HelpEntryUIController>();
-				string title = Text(shown, "titleTextMesh");
+				string title = RunScene.Text(shown, "titleTextMesh");
 				titles.Add(title);
-				Assert.That(((tk2dTextMesh)Get(shown, "termsOfUseLinkTextMesh")).gameObject.activeSelf, Is.EqualTo(title == "Terms of use"), title);
-				Assert.That(((tk2dTextMesh)Get(shown, "privacyPolicyLinkTextMesh")).gameObject.activeSelf, Is.EqualTo(title == "Privacy"), title);
-				Assert.That(Text(shown, "descriptionTextMesh"), Does.Not.Contain("http"));
+				Assert.That(RunScene.Get<tk2dTextMesh>(shown, "termsOfUseLinkTextMesh").gameObject.activeSelf, Is.EqualTo(title == "Terms of use"), title);
+				Assert.That(RunScene.Get<tk2dTextMesh>(shown, "privacyPolicyLinkTextMesh").gameObject.activeSelf, Is.EqualTo(title == "Privacy"), title);
+				Assert.That(RunScene.Text(shown, "descriptionTextMesh"), Does.Not.Contain("http"));
 				shown.GoTo();
 			}
 			Assert.That(titles, Is.EqualTo(new string[] { "Running", "Pets", "Energy", "Terms of use", "Privacy" }));
-			Assert.That(((tk2dUIScrollableArea)Get(helpUI, "scrollableArea")).ContentLength, Is.GreaterThan(0));
+			Assert.That(RunScene.Get<tk2dUIScrollableArea>(helpUI, "scrollableArea").ContentLength, Is.GreaterThan(0));
 			Assert.That(EngineLoop.OpenedUrls, Is.EqualTo(new string[] { "http://app.ixdalor.com/terms", "http://app.ixdalor.com/privacy" }));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
@@ -318,7 +303,7 @@ namespace GoGoGhostTests
 		{
 			HelpUIController helpUI = OpenHelpPage();
 
-			Assert.That(((GameObject)Get(helpUI, "container")).transform.childCount, Is.EqualTo(0));
+			Assert.That(RunScene.Get<GameObject>(helpUI, "container").transform.childCount, Is.EqualTo(0));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -340,7 +325,7 @@ namespace GoGoGhostTests
 		public void AnOpenUrlButtonOpensItsUrl()
 		{
 			GameObject button = new GameObject("CommunityLink");
-			Set(button.AddComponent<OpenURLButton>(), "urlName", "http://app.ixdalor.com/community");
+			RunScene.Set(button.AddComponent<OpenURLButton>(), "urlName", "http://app.ixdalor.com/community");
 
 			button.SendMessage("OnActivateURL");
 
@@ -350,7 +335,7 @@ namespace GoGoGhostTests
 		[Test]
 		public void TheCommunityButtonShowsThePlatformsCommunityUI()
 		{
-			GameObject button = Inactive("CommunityButton");
+			GameObject button = RunScene.Root("CommunityButton");
 			IxdalorCommunityButtonHandler handler = button.AddComponent<IxdalorCommunityButtonHandler>();
 			handler.normalStateSprite = "community_normal";
 			handler.downStateSprite = "community_down";
@@ -413,7 +398,7 @@ namespace GoGoGhostTests
 			}
 			Assert.That(profile.debugInvincible, Is.EqualTo(1));
 			Assert.That(profile.debugStartDistance, Is.EqualTo(250));
-			Assert.That(Text(debug, "startValueTextMesh"), Is.EqualTo("250"));
+			Assert.That(RunScene.Text(debug, "startValueTextMesh"), Is.EqualTo("250"));
 
 			foreach (string message in new string[] { "OnToggleInvincible", "OnDecrementStartValue", "OnDecrementStartValue" })
 			{
@@ -429,7 +414,7 @@ namespace GoGoGhostTests
 			AppConfig.ServerDev = "http://dev-stack-01.example";
 			FPSCounter counter = AddFpsCounter();
 			EngineLoop.Frames(3);
-			List<tk2dSprite> bars = (List<tk2dSprite>)Get(counter, "performanceTickList");
+			List<tk2dSprite> bars = RunScene.Get<List<tk2dSprite>>(counter, "performanceTickList");
 			Assert.That(bars.FindAll(delegate(tk2dSprite bar) { return bar.gameObject.activeSelf; }).Count, Is.EqualTo(17));
 			Assert.That(System.IO.Directory.GetFiles(Application.persistentDataPath, "*.csv"), Has.Length.EqualTo(1));
 			UnityEngine.Object.Destroy(counter.gameObject);
@@ -438,7 +423,7 @@ namespace GoGoGhostTests
 			AppConfig.ServerDev = server.Url;
 			counter = AddFpsCounter();
 			EngineLoop.Frames(3);
-			Assert.That(((tk2dTextMesh)Get(counter, "fpsText")).gameObject.activeSelf, Is.False);
+			Assert.That(RunScene.Get<tk2dTextMesh>(counter, "fpsText").gameObject.activeSelf, Is.False);
 			Assert.That(System.IO.Directory.GetFiles(Application.persistentDataPath, "*.csv"), Has.Length.EqualTo(1));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
@@ -480,7 +465,7 @@ namespace GoGoGhostTests
 			GameObject left = new GameObject("LeftSide"), right = new GameObject("RightSide");
 			left.transform.position = new Vector3(-5, 0, 0);
 			right.transform.position = new Vector3(5, 0, 0);
-			HomeCloudScroll cloud = Inactive("Cloud").AddComponent<HomeCloudScroll>();
+			HomeCloudScroll cloud = RunScene.Root("Cloud").AddComponent<HomeCloudScroll>();
 			cloud.duration = 20;
 			cloud.leftSide = left.transform;
 			cloud.rightSide = right.transform;
@@ -499,10 +484,10 @@ namespace GoGoGhostTests
 		public void TheLoadingSpinnerSceneComesAndGoesWithItsRequests()
 		{
 			ResetStatics(typeof(LoadingSpinnerManager));
-			GameObject spinner = RunScene.Child(Inactive("Prefabs"), "Spinner", true);
+			GameObject spinner = RunScene.Child(RunScene.Root("Prefabs"), "Spinner", true);
 			EngineLoop.BuildLevel = delegate(string level)
 			{
-				GameObject scene = Inactive("LoadingSpinner");
+				GameObject scene = RunScene.Root("LoadingSpinner");
 				LoadingSpinnerController controller = scene.AddComponent<LoadingSpinnerController>();
 				Wire(controller, "spinnerPrefab", spinner.transform, "container", RunScene.Child(scene, "Container", true));
 				scene.SetActive(true);
@@ -530,9 +515,9 @@ namespace GoGoGhostTests
 		public void ALoadingTipIsOneOfTheTipsLocalized()
 		{
 			TestScene.ConnectContent();
-			GameObject tips = Inactive("LoadingTips");
+			GameObject tips = RunScene.Root("LoadingTips");
 			tk2dTextMesh text = new GameObject("Tip").AddComponent<tk2dTextMesh>();
-			Set(tips.AddComponent<LoadingTipsUI>(), "textMesh", text);
+			RunScene.Set(tips.AddComponent<LoadingTipsUI>(), "textMesh", text);
 
 			tips.SetActive(true);
 
@@ -545,8 +530,8 @@ namespace GoGoGhostTests
 			Singleton<AssetBundleManager>.instance.bundlesRemainingToDownload.AddRange(new int[] { 10000201, 5000101 });
 			GameObject display = new GameObject("LoadingAssetBundles");
 			LoadingAssetBundlesDisplay bundles = EngineLoop.AddSceneComponent<LoadingAssetBundlesDisplay>(display);
-			GameObject popup = (GameObject)Get(bundles, "informationPopup");
-			tk2dTextMesh progress = (tk2dTextMesh)Get(bundles, "informationText");
+			GameObject popup = RunScene.Get<GameObject>(bundles, "informationPopup");
+			tk2dTextMesh progress = RunScene.Get<tk2dTextMesh>(bundles, "informationText");
 			popup.transform.parent = display.transform;
 			progress.transform.parent = display.transform;
 			UnityEngine.Object.DontDestroyOnLoad(display);
@@ -554,7 +539,7 @@ namespace GoGoGhostTests
 			Application.LoadLevel("MapScene");
 			EngineLoop.Frames(30);
 			Assert.That(popup.activeSelf, Is.True);
-			Assert.That(Get(bundles, "waitAssetBundles"), Is.EqualTo(new int[] { 10000201 }));
+			Assert.That(RunScene.Get<List<int>>(bundles, "waitAssetBundles"), Is.EqualTo(new int[] { 10000201 }));
 			Assert.That(float.Parse(progress.text, System.Globalization.CultureInfo.InvariantCulture), Is.GreaterThan(0f).And.LessThan(50f));
 
 			Singleton<AssetBundleManager>.instance.bundlesRemainingToDownload.Remove(10000201);
@@ -574,15 +559,15 @@ namespace GoGoGhostTests
 			title.text = "help_name_1";
 			hidden.text = " help_name_2 ";
 			plain.text = "Score";
-			GameObject localization = Inactive("Localization");
-			Set(EngineLoop.AddSceneComponent<TextMeshLocalization>(localization), "rootScene", root);
+			GameObject localization = RunScene.Root("Localization");
+			RunScene.Set(EngineLoop.AddSceneComponent<TextMeshLocalization>(localization), "rootScene", root);
 			localization.SetActive(true);
 			Assert.That(new string[] { title.text, hidden.text, plain.text }, Is.EqualTo(new string[] { "Running", "Pets", "Score" }));
 
-			GameObject label = Inactive("Label");
+			GameObject label = RunScene.Root("Label");
 			tk2dTextMesh labelText = label.AddComponent<tk2dTextMesh>();
 			labelText.text = "tip_name_1";
-			Set(label.AddComponent<LocalizeTextMesh>(), "textMesh", labelText);
+			RunScene.Set(label.AddComponent<LocalizeTextMesh>(), "textMesh", labelText);
 			label.SetActive(true);
 			Assert.That(labelText.text, Is.EqualTo("Tip"));
 		}
@@ -601,7 +586,6 @@ namespace GoGoGhostTests
 
 		private void OpenMap(MapSceneModel model)
 		{
-			TestScene.ConnectContent();
 			TestScene.ConnectSession();
 			BuildMap(model);
 			RunUntilMapCreated();
@@ -622,7 +606,7 @@ namespace GoGoGhostTests
 
 		private void RunUntilMapCreated()
 		{
-			Assert.That(EngineLoop.RunUntil(delegate { return (bool)Get(map, "mapCreated"); }, 600), Is.True);
+			Assert.That(EngineLoop.RunUntil(delegate { return RunScene.Get<bool>(map, "mapCreated"); }, 600), Is.True);
 			EngineLoop.Frames(10);
 		}
 
@@ -653,14 +637,14 @@ namespace GoGoGhostTests
 				states[name] = RunScene.Child(progression.gameObject, name, false);
 			}
 			updateInfo = EngineLoop.AddSceneComponent<UpdateInfoUI>(new GameObject("UpdateInfo"));
-			((GameObject)Get(updateInfo, "dialog")).SetActive(false);
+			RunScene.Get<GameObject>(updateInfo, "dialog").SetActive(false);
 
-			GameObject postGo = Inactive("PostLevelProgression");
+			GameObject postGo = RunScene.Root("PostLevelProgression");
 			post = postGo.AddComponent<PostLevelProgression>();
 			Wire(post, "progressionStateMachine", progression, "mainUITransitions", ui, "homeSceneState", home, "homeSceneStateOpenSlideout", home, "updateInfoDialog", updateInfo);
 			foreach (string name in ProgressionStates)
 			{
-				Set(post, name, states[name]);
+				RunScene.Set(post, name, states[name]);
 			}
 			postGo.SetActive(true);
 
@@ -668,10 +652,10 @@ namespace GoGoGhostTests
 			EngineLoop.AddSceneComponent<UpgradeAccountUIController>(upgradePopup);
 			upgradePopup.SetActive(false);
 
-			GameObject mapGo = Inactive("MapController");
+			GameObject mapGo = RunScene.Root("MapController");
 			map = mapGo.AddComponent<MapController>();
 			Wire(map, "Tk2dCamera", cameraGo.AddComponent<tk2dCamera>(), "visualMap", proxy, "_RunnerLevelPrefab", LevelButtonPrefab().transform, "updateInfoDialog", updateInfo,
-				"missionProgression", post, "upgradeAccountPopup", upgradePopup, "helpWebView", EngineLoop.AddSceneComponent<WebViewDisplay>(Inactive("HelpWebView")),
+				"missionProgression", post, "upgradeAccountPopup", upgradePopup, "helpWebView", EngineLoop.AddSceneComponent<WebViewDisplay>(RunScene.Root("HelpWebView")),
 				"missionNumberText", new GameObject("MissionNumber").AddComponent<tk2dTextMesh>(), "starIconList", new List<tk2dSprite>(), "_isTouchEnabled", true);
 			ChangeStateOnLevelSelected onLevel = mapGo.AddComponent<ChangeStateOnLevelSelected>();
 			onLevel.stateMachine = ui;
@@ -709,7 +693,7 @@ namespace GoGoGhostTests
 				GameObject edge = RunScene.Child(root, edges[i] + "Border", true);
 				edge.transform.localPosition = at[i];
 				edge.AddComponent<EdgeVisibleBehaviour>();
-				Set(visual, edges[i] + "VisualBorder", edge);
+				RunScene.Set(visual, edges[i] + "VisualBorder", edge);
 			}
 			return root;
 		}
@@ -744,7 +728,7 @@ namespace GoGoGhostTests
 
 		private static void OpenSettings(out UIOnOffButton music, out UIOnOffButton sound)
 		{
-			GameObject popup = Inactive("SettingsPopUp");
+			GameObject popup = RunScene.Root("SettingsPopUp");
 			SettingsPopUpController settings = EngineLoop.AddSceneComponent<SettingsPopUpController>(popup);
 			music = OnOffButton(popup, "Music");
 			sound = OnOffButton(popup, "SoundFx");
@@ -764,15 +748,15 @@ namespace GoGoGhostTests
 		// The help page with its entry prefab: title, description and the two link texts, hidden.
 		private static HelpUIController OpenHelpPage()
 		{
-			GameObject entry = RunScene.Child(Inactive("Prefabs"), "HelpEntry", true);
+			GameObject entry = RunScene.Child(RunScene.Root("Prefabs"), "HelpEntry", true);
 			HelpEntryUIController entryUI = entry.AddComponent<HelpEntryUIController>();
 			foreach (string name in new string[] { "titleTextMesh", "descriptionTextMesh", "termsOfUseLinkTextMesh", "privacyPolicyLinkTextMesh" })
 			{
-				Set(entryUI, name, RunScene.Child(entry, name, !name.EndsWith("LinkTextMesh")).AddComponent<tk2dTextMesh>());
+				RunScene.Set(entryUI, name, RunScene.Child(entry, name, !name.EndsWith("LinkTextMesh")).AddComponent<tk2dTextMesh>());
 			}
-			GameObject page = Inactive("Help");
+			GameObject page = RunScene.Root("Help");
 			HelpUIController helpUI = EngineLoop.AddSceneComponent<HelpUIController>(page);
-			Set(helpUI, "HelpEntryPrefab", entry);
+			RunScene.Set(helpUI, "HelpEntryPrefab", entry);
 			page.SetActive(true);
 			EngineLoop.Frames(2);
 			return helpUI;
@@ -780,7 +764,7 @@ namespace GoGoGhostTests
 
 		private static FPSCounter AddFpsCounter()
 		{
-			GameObject go = Inactive("FPSCounter");
+			GameObject go = RunScene.Root("FPSCounter");
 			FPSCounter counter = go.AddComponent<FPSCounter>();
 			GameObject tick = RunScene.Child(go, "Tick", true);
 			tick.AddComponent<MeshRenderer>();
@@ -793,7 +777,7 @@ namespace GoGoGhostTests
 		// An island's balloon set of one button that sends message to target.
 		private static BalloonButtonsBehaviour Balloons(string name, ButtonsManager manager, GameObject target, string message)
 		{
-			GameObject island = Inactive(name);
+			GameObject island = RunScene.Root(name);
 			BalloonButtonsBehaviour balloons = island.AddComponent<BalloonButtonsBehaviour>();
 			GameObject pivot = RunScene.Child(island, "Pivot", true);
 			GameObject button = RunScene.Child(pivot, "Balloon", true);
@@ -807,12 +791,12 @@ namespace GoGoGhostTests
 
 		private static tk2dButton Balloon(BalloonButtonsBehaviour balloons)
 		{
-			return ((tk2dButton[])Get(balloons, "_tkd2Buttons"))[0];
+			return RunScene.Get<tk2dButton[]>(balloons, "_tkd2Buttons")[0];
 		}
 
 		private static GameObject Pivot(BalloonButtonsBehaviour balloons)
 		{
-			return ((GameObject[])Get(balloons, "_pivots"))[0];
+			return RunScene.Get<GameObject[]>(balloons, "_pivots")[0];
 		}
 
 		// Static state a fresh start of the player would have.
@@ -872,47 +856,12 @@ namespace GoGoGhostTests
 
 		// ---- objects and serialized fields
 
-		private static string Text(object owner, string textMeshField)
-		{
-			return ((tk2dTextMesh)Get(owner, textMeshField)).text;
-		}
-
-		private static GameObject Inactive(string name)
-		{
-			GameObject go = new GameObject(name);
-			go.SetActive(false);
-			return go;
-		}
-
 		private static void Wire(object target, params object[] fieldsAndValues)
 		{
 			for (int i = 0; i < fieldsAndValues.Length; i += 2)
 			{
-				Set(target, (string)fieldsAndValues[i], fieldsAndValues[i + 1]);
+				RunScene.Set(target, (string)fieldsAndValues[i], fieldsAndValues[i + 1]);
 			}
-		}
-
-		private static void Set(object target, string name, object value)
-		{
-			Field(target, name).SetValue(target, value);
-		}
-
-		private static object Get(object target, string name)
-		{
-			return Field(target, name).GetValue(target);
-		}
-
-		private static FieldInfo Field(object target, string name)
-		{
-			for (Type type = target.GetType(); type != null; type = type.BaseType)
-			{
-				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (field != null)
-				{
-					return field;
-				}
-			}
-			throw new ArgumentException(name);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using NUnit.Framework;
 using UnityEngine;
 
@@ -12,29 +11,12 @@ namespace GoGoGhostTests
 	/// out added by Load.
 	/// </summary>
 	[TestFixture]
-	public class RunResultsTests
+	public class RunResultsTests : ServerFixture
 	{
-		private GameServer.Server server;
 		private PlayerComponent player;
 		private ResultsTextDisplay results;
 		// Holds prefabs saved active: their copies start active, they stay out of play.
 		private GameObject prefabs;
-
-		[SetUp]
-		public void SetUp()
-		{
-			TestScene.Reset();
-			server = TestScene.StartServer();
-			AppConfig.ServerDev = null;
-			RunScene.player = null;
-		}
-
-		[TearDown]
-		public void TearDown()
-		{
-			server.Stop();
-			Ixdalor.SocialService.TestSetBalance(0);
-		}
 
 		[Test]
 		public void APetEatsItsFactionsFoodUntilItsAbilityTriggers()
@@ -104,7 +86,7 @@ namespace GoGoGhostTests
 			Run(() => boss.GetHealth() < 10);
 
 			Run(() => !boss.IsAlive());
-			Assert.That(Field<float>(player.GetComponent<PlayerPhysics>(), "velocityY"), Is.EqualTo(1500), "the kill jump");
+			Assert.That(RunScene.Get<float>(player.GetComponent<PlayerPhysics>(), "velocityY"), Is.EqualTo(1500), "the kill jump");
 
 			Run(() => player.bossRef == null);
 			Assert.That(StatHandler.GetStatValue("RunnerStatNumberDefeatedBosses"), Is.EqualTo(1));
@@ -188,28 +170,28 @@ namespace GoGoGhostTests
 		{
 			Decline();
 			Assert.That(results.gameObject.activeSelf, Is.True);
-			Assert.That(Text(results, "missionStatus"), Is.EqualTo(Localized("ui_results_mission_failed")));
+			Assert.That(RunScene.Text(results, "missionStatus"), Is.EqualTo(Localized("ui_results_mission_failed")));
 			Assert.That(results.deathResultScreens[0].activeSelf, Is.True);
 			Assert.That(results.aliveResultScreens[0].activeSelf, Is.False);
-			Assert.That(Field<tk2dSprite>(results, "star1").gameObject.activeSelf, Is.False);
-			Assert.That(Field<GameObject>(results, "energyBonus").activeSelf, Is.False);
+			Assert.That(RunScene.Get<tk2dSprite>(results, "star1").gameObject.activeSelf, Is.False);
+			Assert.That(RunScene.Get<GameObject>(results, "energyBonus").activeSelf, Is.False);
 		}
 
 		[Test]
 		public void FinishingAMissionShowsStarsBonusUnlockEnergyGiftAndRecord()
 		{
 			UserProfile profile = FinishMission("1");
-			Assert.That(Text(results, "missionStatus"), Is.EqualTo(Localized("ui_results_mission_passed")));
-			Assert.That(Field<tk2dSprite>(results, "star1").gameObject.activeSelf, Is.True);
-			Assert.That(Field<tk2dSprite>(results, "star2").gameObject.activeSelf, Is.False);
-			Assert.That(Text(results, "starBonusPercent"), Is.EqualTo("10% Bonus"));
+			Assert.That(RunScene.Text(results, "missionStatus"), Is.EqualTo(Localized("ui_results_mission_passed")));
+			Assert.That(RunScene.Get<tk2dSprite>(results, "star1").gameObject.activeSelf, Is.True);
+			Assert.That(RunScene.Get<tk2dSprite>(results, "star2").gameObject.activeSelf, Is.False);
+			Assert.That(RunScene.Text(results, "starBonusPercent"), Is.EqualTo("10% Bonus"));
 			Assert.That(StatHandler.GetStatValue("RunnerStatGhostGoldBonusFromStars"), Is.EqualTo(Mathf.RoundToInt(0.1f * StatHandler.GetStatValue("RunnerStatGhostGoldEarned"))));
-			Assert.That(Field<GameObject>(results, "unlockPopup").activeSelf, Is.True);
-			Assert.That(Field<tk2dUIItem>(results, "itemUnlockBtn").gameObject.activeSelf, Is.True);
-			Assert.That(Text(results, "unlockItemName"), Is.EqualTo(Localized("item_name_4000105")));
+			Assert.That(RunScene.Get<GameObject>(results, "unlockPopup").activeSelf, Is.True);
+			Assert.That(RunScene.Get<tk2dUIItem>(results, "itemUnlockBtn").gameObject.activeSelf, Is.True);
+			Assert.That(RunScene.Text(results, "unlockItemName"), Is.EqualTo(Localized("item_name_4000105")));
 			Assert.That(profile.Energy, Is.EqualTo(5));
 			Assert.That(profile.HighScore, Is.EqualTo(StatHandler.GetStatValue("RunnerStatPoints")).And.GreaterThan(0));
-			Assert.That(Text(results, "resultsTitle"), Is.EqualTo(Localized("ui_results_title_record")));
+			Assert.That(RunScene.Text(results, "resultsTitle"), Is.EqualTo(Localized("ui_results_title_record")));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -219,12 +201,12 @@ namespace GoGoGhostTests
 			server.Player.ReachedMission = 1;
 			server.Player.HighScore = 100000;
 			UserProfile profile = FinishMission("1");
-			Assert.That(Field<tk2dSprite>(results, "star1").gameObject.activeSelf, Is.True);
-			Assert.That(Field<GameObject>(results, "unlockPopup").activeSelf, Is.False);
-			Assert.That(Field<GameObject>(results, "energyBonus").activeSelf, Is.False);
+			Assert.That(RunScene.Get<tk2dSprite>(results, "star1").gameObject.activeSelf, Is.True);
+			Assert.That(RunScene.Get<GameObject>(results, "unlockPopup").activeSelf, Is.False);
+			Assert.That(RunScene.Get<GameObject>(results, "energyBonus").activeSelf, Is.False);
 			Assert.That(profile.Energy, Is.EqualTo(4));
 			Assert.That(profile.HighScore, Is.EqualTo(100000));
-			Assert.That(Text(results, "weeklyBestScore"), Is.EqualTo("100000pt."));
+			Assert.That(RunScene.Text(results, "weeklyBestScore"), Is.EqualTo("100000pt."));
 		}
 
 		[Test]
@@ -341,11 +323,10 @@ namespace GoGoGhostTests
 		{
 			RunScene.LoadMission(missionId, model);
 			player = RunScene.player;
-			prefabs = Inactive("Prefabs");
+			prefabs = RunScene.Root("Prefabs");
 			AddPetSlots(GameObject.Find("Pets").GetComponent<PetPositioner>());
 			AddGhostObstacle();
 			AddBossParts();
-			AddMount();
 			AddResults();
 			EngineLoop.AddSceneComponent<PointsDisplay>(new GameObject("Points").AddComponent<tk2dTextMesh>().gameObject);
 			EngineLoop.AddSceneComponent<ShopManager>(new GameObject("ShopManager"));
@@ -360,40 +341,6 @@ namespace GoGoGhostTests
 		}
 
 		// ---- the runner scene's parts RunScene leaves out
-
-		private static GameObject Inactive(string name)
-		{
-			GameObject go = new GameObject(name);
-			go.SetActive(false);
-			return go;
-		}
-
-		private static void Pool(GameObject prefab, int count)
-		{
-			ObjectPool.ObjectPoolEntry entry = new ObjectPool.ObjectPoolEntry();
-			entry.PrefabName = prefab.name;
-			entry.Count = count;
-			entry.Prefab = prefab;
-			RunScene.pool.ItemEntries.Add(entry);
-		}
-
-		private static T Field<T>(object target, string field)
-		{
-			for (Type t = target.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null)
-				{
-					return (T)f.GetValue(target);
-				}
-			}
-			throw new ArgumentException("no field " + field + " on " + target.GetType());
-		}
-
-		private static string Text(object target, string field)
-		{
-			return Field<tk2dTextMesh>(target, field).text;
-		}
 
 		private static string Localized(string key)
 		{
@@ -412,7 +359,7 @@ namespace GoGoGhostTests
 			RunScene.Set(positioner, "updateSpeed", 2f);
 			for (int i = 0; i < 3; i++)
 			{
-				GameObject slot = Inactive("PetSlot" + i);
+				GameObject slot = RunScene.Root("PetSlot" + i);
 				slot.transform.parent = positioner.transform;
 				positioner.petOffsets[i] = new Vector3(80 + 60 * i, -120, 0);
 				slot.transform.position = player.transform.position - positioner.petOffsets[i];
@@ -431,7 +378,7 @@ namespace GoGoGhostTests
 		/// </summary>
 		private void AddGhostObstacle()
 		{
-			GameObject food = Inactive("PetFood");
+			GameObject food = RunScene.Root("PetFood");
 			food.tag = "PetFood";
 			RunScene.AddCollidable(food, 34);
 			RunScene.Child(food, "Sprite", true).AddComponent<MeshRenderer>().gameObject.AddComponent<tk2dSprite>();
@@ -441,16 +388,13 @@ namespace GoGoGhostTests
 			feed.bronzeValue = 1;
 			feed.silverValue = 5;
 			feed.goldValue = 10;
-			Pool(food, 30);
+			RunScene.Entry(food.name, 30, RunScene.pool.ItemEntries).Prefab = food;
 
-			GameObject thorn = Inactive("ThornObstacle");
+			GameObject thorn = RunScene.Root("ThornObstacle");
 			ObstacleBehavior obstacle = EngineLoop.AddSceneComponent<ObstacleBehavior>(thorn);
 			obstacle.creatureFaction = new CreatureFaction(CreatureFaction.Type.Red);
 			obstacle.ghostCoin = food;
-			GameObject top = RunScene.Child(thorn, "Top", true);
-			top.tag = "Bounce";
-			EngineLoop.AddSceneComponent<BounceEffect>(top);
-			RunScene.AddCollidable(top, 0).colliderSize = new Vector3(70, 67, 0);
+			RunScene.BounceTop(thorn, 70, 67);
 			EngineLoop.ResourceAssets["ThornObstacle"] = thorn;
 			((GameObject)EngineLoop.ResourceAssets["Boss"]).GetComponent<ObstacleBehavior>().ghostCoin = food;
 		}
@@ -461,37 +405,23 @@ namespace GoGoGhostTests
 		/// </summary>
 		private void AddBossParts()
 		{
-			GameObject bullets = Inactive("BossBulletManager");
+			GameObject bullets = RunScene.Root("BossBulletManager");
 			RunScene.Set(bullets.AddComponent<BossBulletManager>(), "player", player);
 			bullets.SetActive(true);
-			GameObject death = Field<GameObject>(((GameObject)EngineLoop.ResourceAssets["Boss"]).GetComponent<Boss>(), "deathAnimatorPrefab");
+			GameObject death = RunScene.Get<GameObject>(((GameObject)EngineLoop.ResourceAssets["Boss"]).GetComponent<Boss>(), "deathAnimatorPrefab");
 			death.transform.parent = prefabs.transform;
 			death.SetActive(true);
 			RunScene.AddCollidable(player.gameObject, 0).colliderSize = new Vector3(60, 100, 0);
-			GameObject shot = Inactive("petProjectile");
+			GameObject shot = RunScene.Root("petProjectile");
 			RunScene.Child(shot, "Spine", true).AddComponent<SkeletonAnimation>();
 			RunScene.AddCollidable(shot, 30);
 			shot.AddComponent<ProjectileEffect>();
-			Pool(shot, 5);
-			GameObject text = Inactive("WarpBonusText");
+			RunScene.Entry(shot.name, 5, RunScene.pool.ItemEntries).Prefab = shot;
+			GameObject text = RunScene.Root("WarpBonusText");
 			WarpBonusText warpBonus = text.AddComponent<WarpBonusText>();
 			RunScene.Set(warpBonus, "player", player);
 			RunScene.Set(warpBonus, "warpBonusTextBackground", RunScene.Child(text, "Background", true));
 			text.SetActive(true);
-		}
-
-		/// <summary>
-		/// The mounts' prefabs (bundle id = mount id).
-		/// </summary>
-		private void AddMount()
-		{
-			foreach (string id in new string[] { "3000101", "3000201" })
-			{
-				GameObject prefab = RunScene.Child(prefabs, id, true);
-				prefab.AddComponent<SkeletonAnimation>();
-				prefab.AddComponent<MountAttributes>();
-				EngineLoop.ResourceAssets[id + "/Prefab"] = prefab;
-			}
 		}
 
 		/// <summary>
@@ -506,12 +436,12 @@ namespace GoGoGhostTests
 			GameObject dead = RunScene.Child(screen, "Dead", false);
 			dead.AddComponent<TweenScaleFromTo>();
 			results.deathResultScreens = new GameObject[] { dead };
-			GameObject icon = Field<tk2dSlicedSprite>(results, "itemUnlockImage").gameObject;
+			GameObject icon = RunScene.Get<tk2dSlicedSprite>(results, "itemUnlockImage").gameObject;
 			RunScene.Child(icon, "Icon", true).AddComponent<tk2dSprite>();
 			ReturnHomeComponent buttons = RunScene.Child(screen, "Buttons", true).AddComponent<ReturnHomeComponent>();
 			RunScene.Set(buttons, "frameCounter", EngineLoop.AddSceneComponent<FPSCounter>(RunScene.Child(screen, "FPS", true)));
 			screen.SetActive(false);
-			Field<List<GameObject>>(MissionManager.Instance, "missionEndActivate").Add(screen);
+			RunScene.Get<List<GameObject>>(MissionManager.Instance, "missionEndActivate").Add(screen);
 			RunScene.Set(GameObject.Find("RunnerProto").GetComponent<RunnerProtoController>(), "resultsDisplay", results);
 		}
 	}

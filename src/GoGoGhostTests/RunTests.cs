@@ -4,25 +4,8 @@ using UnityEngine;
 namespace GoGoGhostTests
 {
 	[TestFixture]
-	public class RunTests
+	public class RunTests : ServerFixture
 	{
-		private GameServer.Server server;
-
-		[SetUp]
-		public void SetUp()
-		{
-			TestScene.Reset();
-			server = TestScene.StartServer();
-			AppConfig.ServerDev = null;
-			RunScene.player = null;
-		}
-
-		[TearDown]
-		public void TearDown()
-		{
-			server.Stop();
-		}
-
 		private static PlayerComponent Play(string missionId, RunnerGameModel model)
 		{
 			RunScene.LoadMission(missionId, model);
@@ -176,12 +159,6 @@ namespace GoGoGhostTests
 		[Test]
 		public void AMountWithTheTripleJumpSkillJumpsAThirdTime()
 		{
-			// The mount's asset, kept through the scene loads as an asset is.
-			GameObject mount = new GameObject("MountAsset");
-			Object.DontDestroyOnLoad(mount);
-			mount.AddComponent<MountAttributes>();
-			RunScene.Child(mount, "Spine", true).AddComponent<SkeletonAnimation>();
-			EngineLoop.ResourceAssets["3000101/Prefab"] = mount;
 			RunnerGameModel model = new RunnerGameModel();
 			model.vehicleID = 3000101;
 			PlayerComponent player = Play("1", model);
@@ -258,10 +235,7 @@ namespace GoGoGhostTests
 			ghost.SetActive(false);
 			ObstacleBehavior obstacle = EngineLoop.AddSceneComponent<ObstacleBehavior>(ghost);
 			obstacle.creatureFaction = new CreatureFaction(CreatureFaction.Type.Red);
-			GameObject top = RunScene.Child(ghost, "Top", true);
-			top.tag = "Bounce";
-			RunScene.AddCollidable(top, 70);
-			EngineLoop.AddSceneComponent<BounceEffect>(top);
+			GameObject top = RunScene.BounceTop(ghost, 70, 70);
 			Place(ghost, 10f);
 			Collidable thorn = Place(ObjectPool.instance.GetItem("ThornObstacle", false), 40f).GetComponentInChildren<Collidable>();
 

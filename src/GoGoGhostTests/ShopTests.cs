@@ -1,15 +1,13 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using NUnit.Framework;
 using UnityEngine;
 
 namespace GoGoGhostTests
 {
 	[TestFixture]
-	public class ShopTests
+	public class ShopTests : ServerFixture
 	{
-		private GameServer.Server server;
 		private UserProfile profile;
 		private GameObject prefabs;
 		private ShopManager manager;
@@ -17,22 +15,6 @@ namespace GoGoGhostTests
 		private GameObject spinner;
 		private GameObject gachaDialog;
 		private GameObject buyPopup;
-
-		[SetUp]
-		public void SetUp()
-		{
-			TestScene.Reset();
-			server = TestScene.StartServer();
-		}
-
-		[TearDown]
-		public void TearDown()
-		{
-			server.Stop();
-			ShopManager.PremiumBalanceUpdateAction = null;
-			Ixdalor.SocialService.TestSetBalance(0);
-			Ixdalor.SocialService.TestSetItems(null);
-		}
 
 		[Test]
 		public void TheBuyButtonBuysTheActivatedItemWithCoins()
@@ -42,7 +24,7 @@ namespace GoGoGhostTests
 
 			Press(Button("4000102"), "activated");
 			Assert.That(buyPopup.activeSelf, Is.True);
-			Assert.That(Field<GameObject>(shop, "buyButtonStandard").GetComponentInChildren<tk2dTextMesh>().text, Is.EqualTo("300"));
+			Assert.That(RunScene.Get<GameObject>(shop, "buyButtonStandard").GetComponentInChildren<tk2dTextMesh>().text, Is.EqualTo("300"));
 			ClickBuy();
 			Assert.That(spinner.activeSelf, Is.True);
 			Assert.That(EngineLoop.RunUntil(() => !spinner.activeSelf, 300), Is.True);
@@ -131,20 +113,20 @@ namespace GoGoGhostTests
 		{
 			Connect(100, 20, 1);
 			OpenShop("items");
-			GobStateMachine shopScreens = Field<GobStateMachine>(manager, "shopStateMachine");
+			GobStateMachine shopScreens = RunScene.Get<GobStateMachine>(manager, "shopStateMachine");
 
 			Press(Button("4000102"), "activated");
 			ClickBuy();
 			Assert.That(PopupTitles(), Is.EqualTo(new string[] { "Not enough coins" }));
 			Assert.That(spinner.activeSelf, Is.False);
 			CloseShownPopup();
-			Assert.That(shopScreens.currentState, Is.SameAs(Field<GameObject>(manager, "currencyShopState")));
+			Assert.That(shopScreens.currentState, Is.SameAs(RunScene.Get<GameObject>(manager, "currencyShopState")));
 
 			ShopManager.PurchaseRequestObjectId("8000101");
 			EngineLoop.Frames(10);
 			Assert.That(PopupTitles(), Is.EqualTo(new string[] { "Not enough diamonds" }));
 			CloseShownPopup();
-			Assert.That(shopScreens.currentState, Is.SameAs(Field<GameObject>(manager, "premiumShopState")));
+			Assert.That(shopScreens.currentState, Is.SameAs(RunScene.Get<GameObject>(manager, "premiumShopState")));
 
 			EngineLoop.Frames(10);
 			Assert.That(server.Player.Coin, Is.EqualTo(100));
@@ -187,7 +169,7 @@ namespace GoGoGhostTests
 			shop.OnBuyGachaCreature();
 			Assert.That(EngineLoop.RunUntil(() => gachaDialog.activeSelf, 300), Is.True);
 			Assert.That(card.currentPetId, Is.EqualTo("2000201"));
-			Assert.That(Field<tk2dTextMesh>(card, "creatureNameTextMesh").text, Is.EqualTo("Drip"));
+			Assert.That(RunScene.Get<tk2dTextMesh>(card, "creatureNameTextMesh").text, Is.EqualTo("Drip"));
 			Assert.That(server.Player.Coin, Is.EqualTo(900));
 			manager.SendMessage("OnAddResultGachaCreature");
 			RunUntilAnswered(() => server.Player.FindPet("2000201").Selected);
@@ -296,7 +278,7 @@ namespace GoGoGhostTests
 			OpenShop("items");
 
 			List<string> shown = new List<string>();
-			foreach (ShopButton button in Field<List<ShopButton>>(shop, "shopButtons"))
+			foreach (ShopButton button in RunScene.Get<List<ShopButton>>(shop, "shopButtons"))
 			{
 				if (button.gameObject.activeSelf)
 				{
@@ -305,7 +287,7 @@ namespace GoGoGhostTests
 			}
 			// Coin-priced items come dearest first; the first one shown is activated and detailed.
 			Assert.That(shown, Is.EqualTo(new string[] { "4000105*", "4000101", "4000102" }));
-			Assert.That(Field<tk2dTextMesh>(shop, "selectedNameTextMesh").text, Is.EqualTo("Super tornado"));
+			Assert.That(RunScene.Get<tk2dTextMesh>(shop, "selectedNameTextMesh").text, Is.EqualTo("Super tornado"));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -320,8 +302,8 @@ namespace GoGoGhostTests
 			main.deselectedTabButtonColor = new Color[5];
 			for (int i = 0; i < 5; i++)
 			{
-				main.tabViews[i] = Child(screen, "View" + i);
-				main.tabButtons[i] = Child(screen, "Tab" + i).AddComponent<tk2dSprite>();
+				main.tabViews[i] = RunScene.Child(screen, "View" + i, true);
+				main.tabButtons[i] = RunScene.Child(screen, "Tab" + i, true).AddComponent<tk2dSprite>();
 				main.deselectedTabButtonColor[i] = Color.gray;
 			}
 			main.goldCounter = Counter(screen, "Gold");
@@ -360,19 +342,19 @@ namespace GoGoGhostTests
 			tk2dSprite[] abilityIcons = new tk2dSprite[4];
 			for (int i = 0; i < 4; i++)
 			{
-				abilityTexts[i] = Child(deck, "Ability" + i).AddComponent<tk2dTextMesh>();
-				abilityIcons[i] = Child(deck, "Icon" + i).AddComponent<tk2dSprite>();
+				abilityTexts[i] = RunScene.Child(deck, "Ability" + i, true).AddComponent<tk2dTextMesh>();
+				abilityIcons[i] = RunScene.Child(deck, "Icon" + i, true).AddComponent<tk2dSprite>();
 			}
-			Set(boosts, "petAbilityValues", abilityTexts);
-			Set(boosts, "petAbilitySprites", abilityIcons);
+			RunScene.Set(boosts, "petAbilityValues", abilityTexts);
+			RunScene.Set(boosts, "petAbilitySprites", abilityIcons);
 
 			deck.SetActive(true);
 			Assert.That(EngineLoop.RunUntil(() => server.Player.Analytics.Count > 0, 300), Is.True);
 
-			Assert.That(Field<tk2dTextMesh>(boosts, "baseScoreValueTextMesh").text, Is.EqualTo(" +30%"));
-			Assert.That(Field<tk2dTextMesh>(boosts, "redGhostCoinValueTextMesh").text, Does.StartWith("10"));
-			Assert.That(Field<tk2dTextMesh>(boosts, "blueGhostCoinValueTextMesh").text, Does.StartWith("15"));
-			Assert.That(Field<tk2dTextMesh>(boosts, "greenGhostCoinValueTextMesh").text, Does.StartWith("0"));
+			Assert.That(RunScene.Get<tk2dTextMesh>(boosts, "baseScoreValueTextMesh").text, Is.EqualTo(" +30%"));
+			Assert.That(RunScene.Get<tk2dTextMesh>(boosts, "redGhostCoinValueTextMesh").text, Does.StartWith("10"));
+			Assert.That(RunScene.Get<tk2dTextMesh>(boosts, "blueGhostCoinValueTextMesh").text, Does.StartWith("15"));
+			Assert.That(RunScene.Get<tk2dTextMesh>(boosts, "greenGhostCoinValueTextMesh").text, Does.StartWith("0"));
 			Assert.That(abilityTexts[0].text, Is.EqualTo("2s"));
 			Assert.That(abilityTexts[1].text, Is.Empty);
 			Assert.That(abilityIcons[1].gameObject.activeSelf && !abilityIcons[2].gameObject.activeSelf, Is.True);
@@ -387,9 +369,9 @@ namespace GoGoGhostTests
 			OpenShop("items");
 
 			Press(Button("4000102"), "activated");
-			Assert.That(Field<tk2dTextMesh>(shop, "selectedNameTextMesh").text, Is.EqualTo("Shield"));
-			Assert.That(Field<tk2dTextMesh>(shop, "selectedDescriptionTextMesh").text, Is.Not.Empty);
-			Assert.That(Field<tk2dTextMesh>(shop, "selectedPriceTextMesh").text, Is.EqualTo("300"));
+			Assert.That(RunScene.Get<tk2dTextMesh>(shop, "selectedNameTextMesh").text, Is.EqualTo("Shield"));
+			Assert.That(RunScene.Get<tk2dTextMesh>(shop, "selectedDescriptionTextMesh").text, Is.Not.Empty);
+			Assert.That(RunScene.Get<tk2dTextMesh>(shop, "selectedPriceTextMesh").text, Is.EqualTo("300"));
 			Assert.That(EngineLoop.RunUntil(() => server.Player.Analytics.Exists(report => report.Contains("\"evid\":\"ITEMINFO\"") && report.Contains("\"4000102\"")), 300), Is.True);
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
@@ -416,14 +398,11 @@ namespace GoGoGhostTests
 			server.Player.Coin = coins;
 			server.Player.Diamonds = diamonds;
 			Ixdalor.SocialService.TestSetBalance(bank);
-			TestScene.ConnectContent();
 			TestScene.ConnectSession();
 			profile = Singleton<UserProfileManager>.instance.UserProfile;
 			prefabs = new GameObject("Prefabs");
 			prefabs.SetActive(false);
-			GameObject popup = Child(prefabs, "ErrorDialogController");
-			popup.AddComponent<ErrorDialogController>().titleText = Child(popup, "Title").AddComponent<tk2dTextMesh>();
-			EngineLoop.ResourceAssets["Popups/ErrorDialogController"] = popup;
+			TestScene.AddDialogPrefab();
 		}
 
 		// The shop scene: the ShopManager with its spinner hidden and the gacha results card, and a ShopUI over
@@ -436,39 +415,38 @@ namespace GoGoGhostTests
 			GameObject managerObject = new GameObject("ShopManager");
 			managerObject.SetActive(false);
 			manager = EngineLoop.AddSceneComponent<ShopManager>(managerObject);
-			spinner = Field<GameObject>(manager, "loadingSpinner");
+			spinner = RunScene.Get<GameObject>(manager, "loadingSpinner");
 			spinner.SetActive(false);
 			gachaDialog = new GameObject("GachaResults");
 			GachaResultsUI card = EngineLoop.AddSceneComponent<GachaResultsUI>(gachaDialog);
 			foreach (string text in new string[] { "rarityTitleTextMesh", "levelTitleTextMesh", "levelTextMesh" })
 			{
-				Field<tk2dTextMesh>(card, text).gameObject.AddComponent<MeshRenderer>();
+				RunScene.Get<tk2dTextMesh>(card, text).gameObject.AddComponent<MeshRenderer>();
 			}
-			Set(manager, "gachaResultsDialog", gachaDialog);
+			RunScene.Set(manager, "gachaResultsDialog", gachaDialog);
 			managerObject.SetActive(true);
 
 			GameObject shopObject = new GameObject("ShopUI");
 			shopObject.SetActive(false);
 			shop = EngineLoop.AddSceneComponent<ShopUI>(shopObject);
-			Set(shop, "shopButtonPrefab", ShopButtonPrefab());
-			Set(shop, "metaDataCompiler", compiler);
-			Set(shop, "metaDataGroup", kind == "items" ? compiler.itemGroup : kind == "pets" ? compiler.petGroup : compiler.mountGroup);
-			Field<tk2dUIScrollableArea>(shop, "scrollableArea").contentContainer = new GameObject("Content");
-			Set(shop, "purchasePopupState", null);
+			RunScene.Set(shop, "shopButtonPrefab", ShopButtonPrefab());
+			RunScene.Set(shop, "metaDataCompiler", compiler);
+			RunScene.Set(shop, "metaDataGroup", kind == "items" ? compiler.itemGroup : kind == "pets" ? compiler.petGroup : compiler.mountGroup);
+			RunScene.Get<tk2dUIScrollableArea>(shop, "scrollableArea").contentContainer = new GameObject("Content");
+			RunScene.Set(shop, "purchasePopupState", null);
 			GobStateMachine popups = new GameObject("Popups").AddComponent<GobStateMachine>();
-			Set(shop, "popupStateMachine", popups);
+			RunScene.Set(shop, "popupStateMachine", popups);
 			foreach (string state in new string[] { "buyPopupState", "buyPremiumPopupState", "selectPopupState", "cannotPurchasePopupState" })
 			{
-				GameObject popup = Child(popups.gameObject, state);
-				popup.SetActive(false);
-				Set(shop, state, popup);
+				GameObject popup = RunScene.Child(popups.gameObject, state, false);
+				RunScene.Set(shop, state, popup);
 			}
-			buyPopup = Field<GameObject>(shop, "buyPopupState");
-			Child(Field<GameObject>(shop, "buyButtonPremium"), "Price").AddComponent<tk2dTextMesh>();
-			GameObject buy = Field<GameObject>(shop, "buyButtonStandard");
-			Child(buy, "Price").AddComponent<tk2dTextMesh>();
+			buyPopup = RunScene.Get<GameObject>(shop, "buyPopupState");
+			RunScene.Child(RunScene.Get<GameObject>(shop, "buyButtonPremium"), "Price", true).AddComponent<tk2dTextMesh>();
+			GameObject buy = RunScene.Get<GameObject>(shop, "buyButtonStandard");
+			RunScene.Child(buy, "Price", true).AddComponent<tk2dTextMesh>();
 			SendsOnClick(buy, shopObject, "OnBuyButtonPressed");
-			SendsOnClick(Field<GameObject>(shop, "selectButton"), shopObject, "OnSelectPet");
+			SendsOnClick(RunScene.Get<GameObject>(shop, "selectButton"), shopObject, "OnSelectPet");
 			shopObject.SetActive(true);
 			EngineLoop.Frames(15);
 		}
@@ -477,19 +455,18 @@ namespace GoGoGhostTests
 		// ChangeStateRequestDelegate of its own tk2dUIItem.
 		private GameObject ShopButtonPrefab()
 		{
-			GameObject root = Child(prefabs, "ShopButton");
+			GameObject root = RunScene.Child(prefabs, "ShopButton", true);
 			ShopButton button = root.AddComponent<ShopButton>();
 			foreach (string kind in new string[] { "activated", "selected", "purchased" })
 			{
-				GobStateMachine machine = Child(root, kind + "Machine").AddComponent<GobStateMachine>();
-				GameObject state = Child(machine.gameObject, kind + "State");
-				state.SetActive(false);
-				Set(button, kind + "StateMachine", machine);
-				Set(button, kind + "State", state);
+				GobStateMachine machine = RunScene.Child(root, kind + "Machine", true).AddComponent<GobStateMachine>();
+				GameObject state = RunScene.Child(machine.gameObject, kind + "State", false);
+				RunScene.Set(button, kind + "StateMachine", machine);
+				RunScene.Set(button, kind + "State", state);
 				ChangeStateRequestDelegate request = root.AddComponent<ChangeStateRequestDelegate>();
 				request.stateMachine = machine;
 				request.requestedState = state;
-				Set(request, "uiItem", Child(root, kind + "Button").AddComponent<tk2dUIItem>());
+				RunScene.Set(request, "uiItem", RunScene.Child(root, kind + "Button", true).AddComponent<tk2dUIItem>());
 			}
 			return root;
 		}
@@ -505,9 +482,9 @@ namespace GoGoGhostTests
 		// A funds counter as its prefab holds it: the icon and the text.
 		private static FundsCounter Counter(GameObject parent, string name)
 		{
-			FundsCounter counter = Child(parent, name).AddComponent<FundsCounter>();
-			counter.icon = Child(counter.gameObject, "Icon").AddComponent<tk2dSprite>();
-			counter.fundsText = Child(counter.gameObject, "Text").AddComponent<tk2dTextMesh>();
+			FundsCounter counter = RunScene.Child(parent, name, true).AddComponent<FundsCounter>();
+			counter.icon = RunScene.Child(counter.gameObject, "Icon", true).AddComponent<tk2dSprite>();
+			counter.fundsText = RunScene.Child(counter.gameObject, "Text", true).AddComponent<tk2dTextMesh>();
 			return counter;
 		}
 
@@ -527,7 +504,7 @@ namespace GoGoGhostTests
 
 		private ShopButton Button(string objectId)
 		{
-			return Field<List<ShopButton>>(shop, "shopButtons").Find(button => button.GetObjectId() == objectId);
+			return RunScene.Get<List<ShopButton>>(shop, "shopButtons").Find(button => button.GetObjectId() == objectId);
 		}
 
 		private static void Press(ShopButton button, string kind)
@@ -537,12 +514,12 @@ namespace GoGoGhostTests
 
 		private void ClickBuy()
 		{
-			Field<GameObject>(shop, "buyButtonStandard").GetComponent<tk2dUIItem>().SimulateClick();
+			RunScene.Get<GameObject>(shop, "buyButtonStandard").GetComponent<tk2dUIItem>().SimulateClick();
 		}
 
 		private void ClickSelect()
 		{
-			Field<GameObject>(shop, "selectButton").GetComponent<tk2dUIItem>().SimulateClick();
+			RunScene.Get<GameObject>(shop, "selectButton").GetComponent<tk2dUIItem>().SimulateClick();
 		}
 
 		private static List<string> PopupTitles()
@@ -558,25 +535,8 @@ namespace GoGoGhostTests
 		// The player presses the shown popup's button.
 		private static void CloseShownPopup()
 		{
-			Object.FindObjectOfType<ErrorDialogController>().SendMessage("Okay");
+			TestScene.Popup().SendMessage("Okay");
 			EngineLoop.Frame();
-		}
-
-		private static GameObject Child(GameObject parent, string name)
-		{
-			GameObject child = new GameObject(name);
-			child.transform.parent = parent.transform;
-			return child;
-		}
-
-		private static T Field<T>(object target, string name)
-		{
-			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		private static void Set(object target, string name, object value)
-		{
-			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
 }

@@ -9,41 +9,32 @@ using UnityEngine;
 namespace GoGoGhostTests
 {
 	[TestFixture]
-	public class SocialTests
+	public class SocialTests : ServerFixture
 	{
 		private const long Week = 168L * 3600 * 1000;
 
-		private GameServer.Server server;
 		private GameObject prefabs;
 
 		[SetUp]
 		public void SetUp()
 		{
-			TestScene.Reset();
-			server = TestScene.StartServer();
 			TestScene.ConnectSession();
 			prefabs = new GameObject("Prefabs");
 			prefabs.SetActive(false);
-		}
-
-		[TearDown]
-		public void TearDown()
-		{
-			server.Stop();
 		}
 
 		[Test]
 		public void TheInboxIsPolledEveryTenSecondsAndTheBadgeShowsTheCount()
 		{
 			InboxIndicatorUI badge = Part<InboxIndicatorUI>(new GameObject("InboxIndicator"));
-			tk2dTextMesh count = (tk2dTextMesh)Get(badge, "indicatorTextMesh");
-			GameObject background = ((tk2dSprite)Get(badge, "indicatorBackgroudSprite")).gameObject;
+			tk2dTextMesh count = RunScene.Get<tk2dTextMesh>(badge, "indicatorTextMesh");
+			GameObject background = RunScene.Get<tk2dSprite>(badge, "indicatorBackgroudSprite").gameObject;
 			Assert.That(background.activeSelf, Is.False);
 
 			Assert.That(EngineLoop.RunUntil(() => count.text == "2", 30), Is.True);
 			Assert.That(background.activeSelf, Is.True);
 
-			Inbox(new int[] { 1 }, Now() - 1000);
+			Inbox(new int[] { 1 });
 			EngineLoop.Frames(9 * 30);
 			Assert.That(count.text, Is.EqualTo("2"));
 			Assert.That(EngineLoop.RunUntil(() => count.text == "3", 2 * 30), Is.True);
@@ -80,33 +71,33 @@ namespace GoGoGhostTests
 		[Test]
 		public void OpeningTheInboxListsARowPerReward()
 		{
-			Inbox(new int[] { 1, 5, 6, 7 }, Now() - 1000);
+			Inbox(new int[] { 1, 5, 6, 7 });
 			MessageInboxUI inbox = InboxScreen();
 
 			Assert.That(EngineLoop.RunUntil(() => Rows(inbox).Length == 6, 60), Is.True);
 			MessageInboxUIItemHandler[] rows = Rows(inbox);
-			Assert.That(Array.ConvertAll(rows, r => Text(r, "primaryInboxMessage")), Is.EqualTo(new string[] { "For Welcome: 5 Energy", "5 diamonds for defeating the boss", "Mika joined: 100 Coins", "For logging in with Facebook: 200 Coins", "For Mika: 1 Drip", "For Mika: 1 Mount" }));
-			Assert.That(Text(rows[4], "secondaryInboxMessage"), Is.EqualTo("If you already own Drip, you get 300 coins instead."));
-			Assert.That(Text(rows[5], "secondaryInboxMessage"), Is.EqualTo("If you already own Mount, you get 500 coins instead."));
-			Assert.That(((ImageLoaderUIController)Get(rows[2], "imageController")).gameObject.activeSelf, Is.True);
-			Assert.That(((tk2dTextMesh)Get(inbox, "emptyInboxMessageTextMesh")).gameObject.activeSelf, Is.False);
+			Assert.That(Array.ConvertAll(rows, r => RunScene.Text(r, "primaryInboxMessage")), Is.EqualTo(new string[] { "For Welcome: 5 Energy", "5 diamonds for defeating the boss", "Mika joined: 100 Coins", "For logging in with Facebook: 200 Coins", "For Mika: 1 Drip", "For Mika: 1 Mount" }));
+			Assert.That(RunScene.Text(rows[4], "secondaryInboxMessage"), Is.EqualTo("If you already own Drip, you get 300 coins instead."));
+			Assert.That(RunScene.Text(rows[5], "secondaryInboxMessage"), Is.EqualTo("If you already own Mount, you get 500 coins instead."));
+			Assert.That(RunScene.Get<ImageLoaderUIController>(rows[2], "imageController").gameObject.activeSelf, Is.True);
+			Assert.That(RunScene.Get<tk2dTextMesh>(inbox, "emptyInboxMessageTextMesh").gameObject.activeSelf, Is.False);
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
 		[Test]
 		public void ClaimingTheRewardsAddsThemToTheProfile()
 		{
-			Inbox(new int[] { 5, 2, 6, 7 }, Now() - 1000);
+			Inbox(new int[] { 5, 2, 6, 7 });
 			MessageInboxUI inbox = InboxScreen();
 			Assert.That(EngineLoop.RunUntil(() => Rows(inbox).Length == 6, 60), Is.True);
 			UserProfile profile = Singleton<UserProfileManager>.instance.UserProfile;
 			int coins = profile.CurrencyCount;
 			int energy = profile.Energy;
 
-			((CheckBoxUIController)Get(inbox, "selectAllCheckboxController")).SendMessage("OnClick");
-			((ButtonBehaviour)Get(inbox, "receiveButtonController")).SendMessage("OnReleaseEvent");
+			RunScene.Get<CheckBoxUIController>(inbox, "selectAllCheckboxController").SendMessage("OnClick");
+			RunScene.Get<ButtonBehaviour>(inbox, "receiveButtonController").SendMessage("OnReleaseEvent");
 
-			tk2dTextMesh empty = (tk2dTextMesh)Get(inbox, "emptyInboxMessageTextMesh");
+			tk2dTextMesh empty = RunScene.Get<tk2dTextMesh>(inbox, "emptyInboxMessageTextMesh");
 			Assert.That(EngineLoop.RunUntil(() => empty.text == "No messages.", 120), Is.True);
 			Assert.That(profile.CurrencyCount, Is.EqualTo(coins + 200));
 			Assert.That(profile.Energy, Is.EqualTo(energy + 5));
@@ -128,13 +119,13 @@ namespace GoGoGhostTests
 				server.Player.NextMessageId = (1 << 24) + 1;
 				server.Log = new StringWriter();
 			}
-			Inbox(new int[] { 3, 4, 5 }, Now() - 1000);
+			Inbox(new int[] { 3, 4, 5 });
 			MessageInboxUI inbox = InboxScreen();
 			Assert.That(EngineLoop.RunUntil(() => Rows(inbox).Length == 3, 60), Is.True);
 
-			((CheckBoxUIController)Get(Rows(inbox)[0], "selectItemController")).SendMessage("OnClick");
-			((CheckBoxUIController)Get(Rows(inbox)[2], "selectItemController")).SendMessage("OnClick");
-			((ButtonBehaviour)Get(inbox, "receiveButtonController")).SendMessage("OnReleaseEvent");
+			RunScene.Get<CheckBoxUIController>(Rows(inbox)[0], "selectItemController").SendMessage("OnClick");
+			RunScene.Get<CheckBoxUIController>(Rows(inbox)[2], "selectItemController").SendMessage("OnClick");
+			RunScene.Get<ButtonBehaviour>(inbox, "receiveButtonController").SendMessage("OnReleaseEvent");
 
 			Assert.That(EngineLoop.RunUntil(() => Rows(inbox).Length == 1, 120), Is.True);
 			lock (server.Player)
@@ -150,27 +141,27 @@ namespace GoGoGhostTests
 		public void InvitingFacebookFriendsGivesTheInviteRewards()
 		{
 			FacebookInviteFriendsUIController invite = InviteScreen();
-			GameObject content = (GameObject)Get(invite, "scrollableAreaContent");
+			GameObject content = RunScene.Get<GameObject>(invite, "scrollableAreaContent");
 			GameObject panel = content.transform.Find("ConnectToFacebookButton").gameObject;
 			Assert.That(panel.GetComponentInChildren<tk2dTextMesh>().text, Is.EqualTo("Facebook"));
 
 			panel.GetComponentInChildren<tk2dUIItem>().SimulateClick();
 			Assert.That(EngineLoop.RunUntil(() => FriendRows(invite).Length == 2, 60), Is.True);
-			Assert.That(Text(FriendRows(invite)[0], "nametk2dTextMesh"), Is.EqualTo("Sol"));
-			Assert.That(Text(FriendRows(invite)[0], "coinsRewardsTextMesh"), Is.EqualTo("+100"));
-			Assert.That(Text(invite, "currentInviteCountTextMesh"), Is.EqualTo("0"));
+			Assert.That(RunScene.Text(FriendRows(invite)[0], "nametk2dTextMesh"), Is.EqualTo("Sol"));
+			Assert.That(RunScene.Text(FriendRows(invite)[0], "coinsRewardsTextMesh"), Is.EqualTo("+100"));
+			Assert.That(RunScene.Text(invite, "currentInviteCountTextMesh"), Is.EqualTo("0"));
 			Assert.That(panel == null, Is.True);
 
 			int coins = Singleton<UserProfileManager>.instance.UserProfile.CurrencyCount;
-			((CheckBoxUIController)Get(FriendRows(invite)[0], "selectItemController")).SendMessage("OnClick");
-			((ButtonBehaviour)Get(invite, "inviteButtonController")).SendMessage("OnReleaseEvent");
+			RunScene.Get<CheckBoxUIController>(FriendRows(invite)[0], "selectItemController").SendMessage("OnClick");
+			RunScene.Get<ButtonBehaviour>(invite, "inviteButtonController").SendMessage("OnReleaseEvent");
 
 			Assert.That(EngineLoop.RunUntil(() => FriendRows(invite).Length == 1, 60), Is.True);
 			Assert.That(Facebook.instance.requestedIds[Facebook.instance.requestedIds.Count - 1], Is.EqualTo("100000000000004"));
 			Assert.That(Singleton<UserProfileManager>.instance.UserProfile.CurrencyCount, Is.EqualTo(coins + 100));
-			Assert.That(UnityEngine.Object.FindObjectOfType<ErrorDialogController>().Message, Is.EqualTo("You received 100."));
-			Assert.That(Text(FriendRows(invite)[0], "nametk2dTextMesh"), Is.EqualTo("Tova"));
-			Assert.That(Text(invite, "currentInviteCountTextMesh"), Is.EqualTo("1"));
+			Assert.That(TestScene.Popup().Message, Is.EqualTo("You received 100."));
+			Assert.That(RunScene.Text(FriendRows(invite)[0], "nametk2dTextMesh"), Is.EqualTo("Tova"));
+			Assert.That(RunScene.Text(invite, "currentInviteCountTextMesh"), Is.EqualTo("1"));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -179,13 +170,13 @@ namespace GoGoGhostTests
 		{
 			FacebookInviteFriendsUIController invite = InviteScreen();
 
-			Assert.That(Text(invite, "coinsPerInvitationTextMesh"), Is.EqualTo("100"));
-			RewardContainer[] containers = (RewardContainer[])Get(invite, "rewardContainers");
+			Assert.That(RunScene.Text(invite, "coinsPerInvitationTextMesh"), Is.EqualTo("100"));
+			RewardContainer[] containers = RunScene.Get<RewardContainer[]>(invite, "rewardContainers");
 			FacebookInviteFriendsItemRewardUIController first = containers[0].GetComponentInChildren<FacebookInviteFriendsItemRewardUIController>();
 			FacebookInviteFriendsItemRewardUIController second = containers[1].GetComponentInChildren<FacebookInviteFriendsItemRewardUIController>();
-			Assert.That(Text(first, "rewardRequiredInvitations"), Is.EqualTo("   "));
-			Assert.That(Text(first, "rewardDescription"), Is.EqualTo("x100"));
-			Assert.That(Text(second, "rewardRequiredInvitations"), Is.EqualTo("5"));
+			Assert.That(RunScene.Text(first, "rewardRequiredInvitations"), Is.EqualTo("   "));
+			Assert.That(RunScene.Text(first, "rewardDescription"), Is.EqualTo("x100"));
+			Assert.That(RunScene.Text(second, "rewardRequiredInvitations"), Is.EqualTo("5"));
 			FacebookInviteFriendsRewardIcon[] icons = second.GetComponentsInChildren<FacebookInviteFriendsRewardIcon>();
 			Assert.That(Array.ConvertAll(icons, i => i.transform.localPosition.x), Is.EqualTo(new float[] { 0, 61 }));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
@@ -196,7 +187,7 @@ namespace GoGoGhostTests
 		{
 			FacebookLeaderBoardUI board = Closed<FacebookLeaderBoardUI>("Leaderboard");
 			board.friendItemPrefab = Prefab<FacebookLeaderboardEntryDisplay>("BoardRow").gameObject;
-			Set(board, "connectToFacebookPanelPrefab", ConnectPanel());
+			RunScene.Set(board, "connectToFacebookPanelPrefab", ConnectPanel());
 			GameObject rankingTab = new GameObject("RankingTab");
 			rankingTab.SetActive(false);
 			board.openRankingButton = EngineLoop.AddSceneComponent<ObjectObserver>(rankingTab);
@@ -207,8 +198,8 @@ namespace GoGoGhostTests
 			panel.GetComponentInChildren<tk2dUIItem>().SimulateClick();
 			Assert.That(EngineLoop.RunUntil(() => BoardRows(board).Length == 3, 60), Is.True);
 			FacebookLeaderboardEntryDisplay[] rows = BoardRows(board);
-			Assert.That(Text(rows[0], "nametk2dTextMesh") + " " + Text(rows[0], "scoreTextMesh") + " " + Text(rows[0], "rankTextMesh"), Is.EqualTo("Mika 5200 1"));
-			Assert.That(Text(rows[2], "nametk2dTextMesh") + " " + Text(rows[2], "rankTextMesh"), Is.EqualTo("player 3"));
+			Assert.That(RunScene.Text(rows[0], "nametk2dTextMesh") + " " + RunScene.Text(rows[0], "scoreTextMesh") + " " + RunScene.Text(rows[0], "rankTextMesh"), Is.EqualTo("Mika 5200 1"));
+			Assert.That(RunScene.Text(rows[2], "nametk2dTextMesh") + " " + RunScene.Text(rows[2], "rankTextMesh"), Is.EqualTo("player 3"));
 			Assert.That(panel == null, Is.True);
 
 			// Opening the ranking again builds the board anew.
@@ -229,18 +220,18 @@ namespace GoGoGhostTests
 			FacebookMapFriendUI[] friends = new FacebookMapFriendUI[3];
 			for (int i = 0; i < 3; i++)
 			{
-				visual._visualLevels[i] = Child(map, "Level" + (i + 1)).AddComponent<VisualLevelBehaviour>();
+				visual._visualLevels[i] = RunScene.Child(map, "Level" + (i + 1), true).AddComponent<VisualLevelBehaviour>();
 				visual._visualLevels[i].GameLevelID = "" + (i + 1);
-				friends[i] = Part<FacebookMapFriendUI>(Child(visual._visualLevels[i].gameObject, "FacebookMapFriendButton"));
-				GameObject frame = (GameObject)Get(friends[i], "baseFrame");
+				friends[i] = Part<FacebookMapFriendUI>(RunScene.Child(visual._visualLevels[i].gameObject, "FacebookMapFriendButton", true));
+				GameObject frame = RunScene.Get<GameObject>(friends[i], "baseFrame");
 				frame.AddComponent<tk2dSprite>();
-				Child(frame, "Avatar").AddComponent<ImageLoaderUIController>();
+				RunScene.Child(frame, "Avatar", true).AddComponent<ImageLoaderUIController>();
 			}
 			// The map controller once the map is built: it has found the visual map.
 			GameObject controllerObject = new GameObject("MapController");
 			controllerObject.SetActive(false);
 			MapController controller = controllerObject.AddComponent<MapController>();
-			Set(controller, "_visualMapInstance", visual);
+			RunScene.Set(controller, "_visualMapInstance", visual);
 
 			// Shown, then shown again after a later Facebook login.
 			for (int shown = 0; shown < 2; shown++)
@@ -284,7 +275,7 @@ namespace GoGoGhostTests
 			tk2dTextMesh[] slots = new tk2dTextMesh[3];
 			for (int i = 0; i < 3; i++)
 			{
-				slots[i] = Child(ranking, "Rank" + (i + 1) + "Text").AddComponent<tk2dTextMesh>();
+				slots[i] = RunScene.Child(ranking, "Rank" + (i + 1) + "Text", true).AddComponent<tk2dTextMesh>();
 			}
 			List<RankController.RankObject> users = new List<RankController.RankObject>();
 			foreach (int r in new int[] { 3, 1, 4, 2 })
@@ -340,9 +331,10 @@ namespace GoGoGhostTests
 			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 		}
 
-		// Adds a message per reward id to the server's inbox.
-		private void Inbox(int[] rewardIds, long availableAt)
+		// Adds a message per reward id to the server's inbox, available from a second ago.
+		private void Inbox(int[] rewardIds)
 		{
+			long availableAt = Now() - 1000;
 			lock (server.Player)
 			{
 				foreach (int id in rewardIds)
@@ -356,7 +348,7 @@ namespace GoGoGhostTests
 		private MessageInboxUI InboxScreen()
 		{
 			MessageInboxUI inbox = Closed<MessageInboxUI>("Inbox");
-			Set(inbox, "messagePrefab", Prefab<MessageInboxUIItemHandler>("InboxRow").transform);
+			RunScene.Set(inbox, "messagePrefab", Prefab<MessageInboxUIItemHandler>("InboxRow").transform);
 			inbox.gameObject.SetActive(true);
 			return inbox;
 		}
@@ -365,20 +357,20 @@ namespace GoGoGhostTests
 		// Facebook.
 		private FacebookInviteFriendsUIController InviteScreen()
 		{
-			EngineLoop.ResourceAssets["Popups/ErrorDialogController"] = Prefab<ErrorDialogController>("ErrorDialog").gameObject;
+			TestScene.AddDialogPrefab();
 			GameObject row = Prefab<tk2dSprite>("FriendRow").gameObject;
 			Part<FacebookInviteFriendListItemUIController>(row);
 			GameObject icon = Prefab<tk2dSprite>("RewardIcon").gameObject;
 			icon.AddComponent<FacebookInviteFriendsRewardIcon>();
 			FacebookInviteFriendsItemRewardUIController box = Prefab<FacebookInviteFriendsItemRewardUIController>("RewardBox");
-			Set(box, "itemSpritePrefab", icon);
+			RunScene.Set(box, "itemSpritePrefab", icon);
 
 			FacebookInviteFriendsUIController invite = Closed<FacebookInviteFriendsUIController>("InviteFriends");
-			Part<CheckBoxUIController>(Child(invite.selectAllComponent, "Check"));
+			Part<CheckBoxUIController>(RunScene.Child(invite.selectAllComponent, "Check", true));
 			invite.friendItemPrefab = row;
 			invite.rewardThresholdPrefab = box.gameObject;
-			Set(invite, "connectToFacebookPanelPrefab", ConnectPanel());
-			Set(invite, "rewardContainers", new RewardContainer[] { Part<RewardContainer>(Child(invite.gameObject, "Milestone1")), Part<RewardContainer>(Child(invite.gameObject, "Milestone2")) });
+			RunScene.Set(invite, "connectToFacebookPanelPrefab", ConnectPanel());
+			RunScene.Set(invite, "rewardContainers", new RewardContainer[] { Part<RewardContainer>(RunScene.Child(invite.gameObject, "Milestone1", true)), Part<RewardContainer>(RunScene.Child(invite.gameObject, "Milestone2", true)) });
 			invite.gameObject.SetActive(true);
 			EngineLoop.Frames(2);
 			return invite;
@@ -387,15 +379,15 @@ namespace GoGoGhostTests
 		// The "connect to Facebook" panel: a text holding its localization key and a button.
 		private GameObject ConnectPanel()
 		{
-			GameObject panel = Child(prefabs, "ConnectPanel");
-			Child(panel, "Text").AddComponent<tk2dTextMesh>().text = "ui_connect_to_facebook_failed_title";
-			Child(panel, "Button").AddComponent<tk2dUIItem>();
+			GameObject panel = RunScene.Child(prefabs, "ConnectPanel", true);
+			RunScene.Child(panel, "Text", true).AddComponent<tk2dTextMesh>().text = "ui_connect_to_facebook_failed_title";
+			RunScene.Child(panel, "Button", true).AddComponent<tk2dUIItem>();
 			return panel;
 		}
 
 		private static FacebookInviteFriendListItemUIController[] FriendRows(FacebookInviteFriendsUIController invite)
 		{
-			return ((GameObject)Get(invite, "scrollableAreaContent")).GetComponentsInChildren<FacebookInviteFriendListItemUIController>();
+			return RunScene.Get<GameObject>(invite, "scrollableAreaContent").GetComponentsInChildren<FacebookInviteFriendListItemUIController>();
 		}
 
 		private static FacebookLeaderboardEntryDisplay[] BoardRows(FacebookLeaderBoardUI board)
@@ -405,19 +397,7 @@ namespace GoGoGhostTests
 
 		private static MessageInboxUIItemHandler[] Rows(MessageInboxUI inbox)
 		{
-			return ((GameObject)Get(inbox, "scrollableAreaContent")).GetComponentsInChildren<MessageInboxUIItemHandler>();
-		}
-
-		private static string Text(Component owner, string field)
-		{
-			return ((tk2dTextMesh)Get(owner, field)).text;
-		}
-
-		private static GameObject Child(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go;
+			return RunScene.Get<GameObject>(inbox, "scrollableAreaContent").GetComponentsInChildren<MessageInboxUIItemHandler>();
 		}
 
 		// A screen as the scene holds it before it opens.
@@ -430,7 +410,7 @@ namespace GoGoGhostTests
 
 		private T Prefab<T>(string name) where T : Component
 		{
-			return Part<T>(Child(prefabs, name));
+			return Part<T>(RunScene.Child(prefabs, name, true));
 		}
 
 		// Adds T to go as the scene holds it: each object it serializes is an object under go, and those of the
@@ -468,29 +448,6 @@ namespace GoGoGhostTests
 					}
 				}
 			}
-		}
-
-		private static object Get(object owner, string field)
-		{
-			return Field(owner, field).GetValue(owner);
-		}
-
-		private static void Set(object owner, string field, object value)
-		{
-			Field(owner, field).SetValue(owner, value);
-		}
-
-		private static FieldInfo Field(object owner, string name)
-		{
-			for (Type type = owner.GetType(); type != null; type = type.BaseType)
-			{
-				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (field != null)
-				{
-					return field;
-				}
-			}
-			throw new ArgumentException(name);
 		}
 	}
 }

@@ -29,6 +29,11 @@ namespace GoGoGhostTests
 			AppConfig.SERVER_PROD = null;
 			typeof(AppConfig).GetField("serverListReset", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			LoadingManager.persistentStore.Clear();
+			AppConfig.skipTutorial = false;
+			// The shop's balance listeners and the bank's stand-in too.
+			ShopManager.PremiumBalanceUpdateAction = null;
+			Ixdalor.SocialService.TestSetBalance(0);
+			Ixdalor.SocialService.TestSetItems(null);
 			string dir = Path.Combine(Path.GetTempPath(), "gogoghost-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			Application.persistentDataPath = dir;
@@ -104,6 +109,56 @@ namespace GoGoGhostTests
 				command.CommandText = File.ReadAllText(Path.Combine(DataDir, "content.sql"));
 				command.ExecuteNonQuery();
 			}
+		}
+
+		/// <summary>
+		/// The dialog prefab PopupManager loads from Resources, its texts inside it. A prefab's root is kept
+		/// under an inactive holder so that only its copies run.
+		/// </summary>
+		public static void AddDialogPrefab()
+		{
+			GameObject prefab = RunScene.Child(RunScene.Root("Prefabs"), "ErrorDialogController", true);
+			ErrorDialogController dialog = EngineLoop.AddSceneComponent<ErrorDialogController>(prefab);
+			dialog.titleText.transform.parent = prefab.transform;
+			dialog.messageText.transform.parent = prefab.transform;
+			EngineLoop.ResourceAssets[PopupManager.PREFAB_FOLDER + "ErrorDialogController"] = prefab;
+		}
+
+		/// <summary>
+		/// The dialog PopupManager shows in front, or null.
+		/// </summary>
+		public static ErrorDialogController Popup()
+		{
+			ErrorDialogController front = null;
+			foreach (ErrorDialogController dialog in UnityEngine.Object.FindObjectsOfType<ErrorDialogController>())
+			{
+				if (front == null || dialog.transform.position.z < front.transform.position.z)
+				{
+					front = dialog;
+				}
+			}
+			return front;
+		}
+	}
+
+	/// <summary>
+	/// A fixture whose tests each start from an empty engine with the game server's stand-in running.
+	/// </summary>
+	public abstract class ServerFixture
+	{
+		protected GameServer.Server server;
+
+		[SetUp]
+		public void ResetAndStartServer()
+		{
+			TestScene.Reset();
+			server = TestScene.StartServer();
+		}
+
+		[TearDown]
+		public void StopServer()
+		{
+			server.Stop();
 		}
 	}
 }

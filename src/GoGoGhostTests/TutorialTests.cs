@@ -15,12 +15,6 @@ namespace GoGoGhostTests
 			store = KeyValueStorage.Instance(KeyValueStorage.Storage.TUTORIAL);
 		}
 
-		[TearDown]
-		public void TearDown()
-		{
-			AppConfig.skipTutorial = false;
-		}
-
 		[Test]
 		public void TheTutorialResumesAtTheStoredStepAndAdvanceEndsIt()
 		{
