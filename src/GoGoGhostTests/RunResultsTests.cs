@@ -233,10 +233,17 @@ namespace GoGoGhostTests
 		[Test]
 		public void TheShopButtonsOpenTheMapAtThatShop()
 		{
-			DeclineAndPress("GoToMountShop", "MapScene");
+			Decline();
+			// A coin multiplier still runs when the map is chosen.
+			player.StartCoinMultiplier(5f, 2f);
+			Press("GoToMountShop");
+			Run(() => Loaded("MapScene") == 2);
 			MapSceneModel map = (MapSceneModel)LoadingManager.persistentStore["MapSceneModel"];
 			Assert.That(map.UISceneId, Is.EqualTo("MountShop"));
 			Assert.That(map.LastMissionId, Is.EqualTo("1"));
+			// The old scene's player runs none of its coroutines once destroyed.
+			EngineLoop.Frames(300);
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
 		[Test]

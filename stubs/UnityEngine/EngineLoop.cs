@@ -377,7 +377,7 @@ namespace UnityEngine
 			{
 				c.destroyed = true;
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null)
+				if ((object)mb != null)
 				{
 					StopCoroutines(mb, null);
 					CancelInvoke(mb, null);
