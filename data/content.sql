@@ -161,6 +161,7 @@ INSERT INTO localization (key, en) VALUES
 ('ui_notification_connection_error_title', 'Connection error'),
 ('ui_notification_popup_error_title', 'Error'),
 ('ui_notification_popup_error_description', 'Something went wrong. Please try again.'),
+('ui_maintenance_title', 'Maintenance'),
 ('ui_maintenance_description', 'The game is under maintenance. Please come back later.'),
 ('ui_need_upgrade_title', 'Update needed'),
 ('ui_need_upgrade_description', 'A new version of the game is available.'),

@@ -24,6 +24,11 @@ public class LoadingManager
 
 	public static void LoadMap()
 	{
+		// The map reads a MapSceneModel; none is stored before the first map of an app start.
+		if (persistentStore["MapSceneModel"] == null)
+		{
+			persistentStore["MapSceneModel"] = new MapSceneModel();
+		}
 		Load(Scene.MapScene, "map");
 	}
 

@@ -140,6 +140,7 @@ namespace GoGoGhostTests
 
 			Singleton<SessionManager>.instance.GetUser((response, json) => answered = true);
 			Assert.That(EngineLoop.RunUntil(() => TestScene.Popup() != null, 100), Is.True);
+			Assert.That(TestScene.Popup().Title, Is.EqualTo("Maintenance"));
 			Assert.That(TestScene.Popup().Message, Is.EqualTo("The game is under maintenance. Please come back later."));
 			TestScene.Popup().SendMessage("Okay");
 			EngineLoop.Frames(20);

@@ -26,7 +26,21 @@ namespace GoGoGhostTests
 			server.Player.MissionStars["1"] = 1;
 			server.Player.MissionScores["1"] = 1234;
 			server.Player.ReachedMission = 1;
-			OpenMap(new MapSceneModel());
+			// Right after the start, a registered player without Facebook is asked to link it first.
+			Ixdalor.SocialService.executeLoginWithParams(new List<string> { "LOGIN_TYPE" }, new List<string> { "ixdalor" }, delegate { });
+			EngineLoop.BuildLevel = delegate(string level)
+			{
+				if (level == "MapScene")
+				{
+					BuildMap(null);
+				}
+			};
+			Singleton<InitializationManager>.instance.StartOrchestrator();
+			Assert.That(EngineLoop.RunUntil(delegate { return map != null; }, 900), Is.True);
+			RunUntilMapCreated();
+			Assert.That(RunScene.Get<GameObject>(upgradePopup.GetComponent<UpgradeAccountUIController>(), "ixdalorUserText").activeSelf, Is.True);
+			upgradePopup.SendMessage("LaterButton");
+			EngineLoop.Frames(5);
 
 			LevelManager[] levels = Levels();
 			Assert.That(levels[0].GetIsLevelUnlock() && levels[1].GetIsLevelUnlock() && !levels[2].GetIsLevelUnlock(), Is.True);
@@ -615,7 +629,10 @@ namespace GoGoGhostTests
 		// upgrade popup and the map controller.
 		private void BuildMap(MapSceneModel model)
 		{
-			LoadingManager.persistentStore["MapSceneModel"] = model;
+			if (model != null)
+			{
+				LoadingManager.persistentStore["MapSceneModel"] = model;
+			}
 			EngineLoop.ResourceAssets["10000201/Prefab"] = MapPrefab();
 
 			GameObject cameraGo = new GameObject("tk2dCameraUIMain");
