@@ -8,6 +8,8 @@
 -- ability_id: 1 invincible, 2 multiplier, 3 warp, 4 magnet, 5 fever (value = ability_value / 10).
 -- Mission star_condition "(a,b)" holds RunnerStatType numbers: 1 distance, 2 all coins,
 -- 3 jumps, 4 obstacles destroyed, 5 points, 6 bosses defeated; star_value "(n,m)" their goals.
+-- The main goal (star1) lists its objective first, then the distance. A boss id begins with 50001 to
+-- 50004, its stage 1 to 4.
 
 CREATE TABLE config (id INTEGER PRIMARY KEY, key TEXT, value TEXT);
 INSERT INTO config VALUES (1, 'VERSION', '1'), (2, 'ASSET_URL', 'assets/');
@@ -39,16 +41,16 @@ CREATE TABLE boss (id INTEGER PRIMARY KEY, asset_bundle_id INTEGER, attack_patte
 	health INTEGER, movement_pattern INTEGER, blue_fact_bronze INTEGER, blue_fact_silver INTEGER, blue_fact_gold INTEGER,
 	green_fact_bronze INTEGER, green_fact_silver INTEGER, green_fact_gold INTEGER, red_fact_bronze INTEGER,
 	red_fact_silver INTEGER, red_fact_gold INTEGER, key_name TEXT, key_description TEXT);
-INSERT INTO boss VALUES (1, 5000101, 1, 1, 10, 1, 3, 2, 1, 3, 2, 1, 3, 2, 1, 'boss_name_1', 'boss_desc_1');
+INSERT INTO boss VALUES (5000101, 5000101, 1, 1, 10, 1, 3, 2, 1, 3, 2, 1, 3, 2, 1, 'boss_name_1', 'boss_desc_1');
 
 CREATE TABLE mission (id INTEGER PRIMARY KEY, area_id INTEGER, boss_id INTEGER, level_design_id INTEGER, max_coin INTEGER,
 	mission_start_point INTEGER, mission_end_point INTEGER, mission_image_id INTEGER, reward_id INTEGER, speed_lvl INTEGER,
 	star1_condition TEXT, star1_value TEXT, star2_condition TEXT, star2_value TEXT, star3_condition TEXT, star3_value TEXT,
 	key_name TEXT, key_description TEXT);
 INSERT INTO mission VALUES
-(1, 1, 0, 1, 200, 0, 500, 0, 0, 1, '(1,2)', '(500,50)', '(2,3)', '(100,10)', '(5,2)', '(3000,150)', 'mission_name_1', 'mission_desc_1'),
-(2, 1, 0, 1, 300, 0, 800, 0, 0, 1, '(1,4)', '(800,5)', '(2,4)', '(150,10)', '(5,4)', '(5000,15)', 'mission_name_2', 'mission_desc_2'),
-(3, 1, 1, 1, 400, 0, 1000, 0, 3, 2, '(6,1)', '(1,1000)', '(2,6)', '(200,1)', '(5,6)', '(8000,1)', 'mission_name_3', 'mission_desc_3');
+(1, 1, 0, 1, 200, 0, 500, 0, 0, 1, '(2,1)', '(50,500)', '(2,3)', '(100,10)', '(5,2)', '(3000,150)', 'mission_name_1', 'mission_desc_1'),
+(2, 1, 0, 1, 300, 0, 800, 0, 0, 1, '(4,1)', '(5,800)', '(2,4)', '(150,10)', '(5,4)', '(5000,15)', 'mission_name_2', 'mission_desc_2'),
+(3, 1, 5000101, 1, 400, 0, 1000, 0, 3, 2, '(6,1)', '(1,1000)', '(2,6)', '(200,1)', '(5,6)', '(8000,1)', 'mission_name_3', 'mission_desc_3');
 
 CREATE TABLE mission_popup_text (id INTEGER PRIMARY KEY, mission_id INTEGER, start_distance INTEGER, end_distance INTEGER, key_description TEXT);
 INSERT INTO mission_popup_text VALUES (1, 1, 20, 80, 'popup_desc_1'), (2, 3, 900, 980, 'popup_desc_2');

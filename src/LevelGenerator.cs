@@ -22,7 +22,7 @@ public class LevelGenerator : MonoBehaviour
 	private const float BUILD_AHEAD = 2000f;
 	private const float KEEP_BEHIND = 1000f;
 	private const float FEVER_METERS = 150f;
-	private const float BOSS_AHEAD = 600f;
+	private const float BOSS_AHEAD = 200f;
 
 	public static LevelGenerator instance { get; private set; }
 

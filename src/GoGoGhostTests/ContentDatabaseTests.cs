@@ -42,7 +42,7 @@ namespace GoGoGhostTests
 			access.Connect(DataModelFile.path, out connect);
 
 			MissionDataModel mission = access.GetSingle<MissionDataModel>(3);
-			Assert.That(mission.bossId, Is.EqualTo(1));
+			Assert.That(mission.bossId, Is.EqualTo(5000101));
 			Assert.That(mission.star1Condition, Is.EqualTo("(6,1)"));
 			Assert.That(mission.keyName, Is.EqualTo("mission_name_3"));
 			Assert.That(access.GetSingle<CharacterDataModel>("1000101").keyName, Is.EqualTo("character_name_1000101"));

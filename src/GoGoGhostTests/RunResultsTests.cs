@@ -90,17 +90,20 @@ namespace GoGoGhostTests
 
 			Run(() => player.bossRef == null);
 			Assert.That(StatHandler.GetStatValue("RunnerStatNumberDefeatedBosses"), Is.EqualTo(1));
+			Assert.That(StatHandler.GetStatValue("RunnerStatDefeatStage1Boss"), Is.EqualTo(1));
 			Assert.That(player.transform.Find("blackout").gameObject.activeSelf, Is.False);
 
-			// The warp it drops falls to the player (caught here once it is in play), who is
-			// carried to the mission's end.
-			Collidable warp = null;
-			Run(() => (warp = player.listOfObstacles.Find(c => c.GetComponent<WarpEffect>() && c.transform.parent.parent != RunScene.generator.groundLayer)) != null);
-			EngineLoop.Frame();
-			Run(() => !player.IsWarping());
-			warp.OnCollision(player);
+			// The warp it drops falls to the player, who jumps into it and is carried to the
+			// mission's end. The level's own warps are kept out of reach meanwhile, so that none
+			// runs when it comes.
+			Run(delegate
+			{
+				player.listOfObstacles.RemoveAll(c => c.GetComponent<WarpEffect>() && c.transform.parent.parent == RunScene.generator.groundLayer);
+				return player.listOfObstacles.Exists(c => c.GetComponent<WarpEffect>());
+			});
+			GameObject bonus = GameObject.Find("WarpBonusText").transform.Find("Background").gameObject;
+			Assert.That(EngineLoop.RunUntil(() => bonus.activeSelf, 60), Is.True, "the boss's warp caught");
 			Assert.That(player.IsWarping(), Is.True);
-			Assert.That(GameObject.Find("WarpBonusText").transform.Find("Background").gameObject.activeSelf, Is.True);
 			Run(() => MissionManager.IsMissionEnded());
 			Assert.That(player.distanceTravelled, Is.GreaterThanOrEqualTo(1000));
 			Assert.That(MissionGoalManager.IsMissionComplete("RunnerMissionGoal"), Is.True);

@@ -176,7 +176,11 @@ namespace GoGoGhostTests
 			EngineLoop.AddSceneComponent<TimeManager>(new GameObject("TimeManager"));
 			GameObject hud = new GameObject("HUD");
 			RunnerHUDController controller = EngineLoop.AddSceneComponent<RunnerHUDController>(hud);
+			// The goal sign shows the mission's distance.
+			tk2dTextMesh sign = new GameObject("GoalSign").AddComponent<tk2dTextMesh>();
+			sign.gameObject.AddComponent<StatGoalDisplay>();
 			EngineLoop.Frame();
+			Assert.That(sign.text, Is.EqualTo("500\nm"));
 
 			Input.PressKey(KeyCode.Escape);
 			EngineLoop.Frame();
