@@ -60,11 +60,6 @@ namespace GoGoGhostTests
 		[Test]
 		public void RealMoneyGoesToTheBankWhichLeavesItUnpaid()
 		{
-			Ixdalor.ItemData pack = new Ixdalor.ItemData();
-			pack.itemId = "7000201";
-			pack.name = "10 diamonds";
-			pack.price = 0.99;
-			Ixdalor.SocialService.TestSetItems(new List<Ixdalor.ItemData> { pack });
 			Connect(1000, 10, 0);
 			OpenShop("items");
 			List<bool> bankScreen = new List<bool>();
@@ -80,6 +75,7 @@ namespace GoGoGhostTests
 			Assert.That(server.Player.Diamonds, Is.EqualTo(10));
 			Assert.That(profile.CurrencyCount, Is.EqualTo(1000));
 			Assert.That(spinner.activeSelf, Is.False);
+			Assert.That(RunScene.Get<bool>(manager, "transactionInProgress"), Is.False);
 			Assert.That(PopupTitles(), Is.Empty);
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}

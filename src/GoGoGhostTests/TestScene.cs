@@ -33,7 +33,6 @@ namespace GoGoGhostTests
 			// The shop's balance listeners and the bank's stand-in too.
 			ShopManager.PremiumBalanceUpdateAction = null;
 			Ixdalor.SocialService.TestSetBalance(0);
-			Ixdalor.SocialService.TestSetItems(null);
 			string dir = Path.Combine(Path.GetTempPath(), "gogoghost-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			Application.persistentDataPath = dir;

@@ -1,4 +1,4 @@
-// Stand-in for the Ixdalor SDK: BankInventory, a look-up in the bank's item list.
+// Stand-in for the Ixdalor SDK: BankInventory, a look-up in the bank's catalog.
 namespace Ixdalor
 {
 	public class BankInventory
@@ -7,7 +7,7 @@ namespace Ixdalor
 
 		public static void getItemForId(string itemId, getItemForId_onCompleteCallback onComplete)
 		{
-			foreach (ItemData item in SocialService.items)
+			foreach (ItemData item in SocialService.Catalog())
 			{
 				if (item.itemId == itemId)
 				{

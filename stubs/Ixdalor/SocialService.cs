@@ -1,5 +1,7 @@
 // Stand-in for the Ixdalor SDK: SocialService, sign-in, social account link and bank for one local stand-in user; callbacks run at once on the caller's thread.
 using System.Collections.Generic;
+using System.IO;
+using LitJson;
 
 namespace Ixdalor
 {
@@ -20,11 +22,10 @@ namespace Ixdalor
 		// The stand-in user: one per sign-in, null when signed out.
 		internal static User user;
 		internal static string facebookId;
-		internal static List<ItemData> items = new List<ItemData>();
 		static int balance;
 		static bool purchasesAllowed;
 
-		// Tests only: the bank's balance, whether purchases complete, the bank's item list.
+		// Tests only: the bank's balance, whether purchases complete.
 		public static void TestSetBalance(int value)
 		{
 			balance = value;
@@ -35,9 +36,27 @@ namespace Ixdalor
 			purchasesAllowed = allow;
 		}
 
-		public static void TestSetItems(List<ItemData> list)
+		// The platform's catalog of this app's real-money items: "bankItems" in the data folder's settings.json.
+		internal static List<ItemData> Catalog()
 		{
-			items = list != null ? new List<ItemData>(list) : new List<ItemData>();
+			List<ItemData> items = new List<ItemData>();
+			string path = Path.Combine(UnityEngine.Application.streamingAssetsPath, "settings.json");
+			JsonData settings = File.Exists(path) ? JsonMapper.ToObject(File.ReadAllText(path)) : null;
+			if (settings == null || !settings.ContainsKey("bankItems"))
+			{
+				return items;
+			}
+			foreach (JsonData entry in settings["bankItems"])
+			{
+				ItemData item = new ItemData();
+				item.itemId = (string)entry["itemId"];
+				item.name = (string)entry["name"];
+				item.price = (int)entry["price"];
+				item.originPrice = (int)entry["originPrice"];
+				item.originPriceLabel = (string)entry["originPriceLabel"];
+				items.Add(item);
+			}
+			return items;
 		}
 
 		internal static Dictionary<string, string> ToParams(List<string> keys, List<string> values)
@@ -224,7 +243,7 @@ namespace Ixdalor
 
 		public static void getASCItems(getASCItems_onCompleteCallback onComplete)
 		{
-			onComplete(SimpleAPIStatus.SimpleAPIStatusSuccess, null, new List<ItemData>(items));
+			onComplete(SimpleAPIStatus.SimpleAPIStatusSuccess, null, Catalog());
 		}
 
 		public static void pauseWebViewCoreThread()
