@@ -152,7 +152,6 @@ public class SessionManager : Singleton<SessionManager>
 					{
 						PopupManager.ShowPopup(PopupDataModel.NetworkError(delegate ()
 							{
-								cb(response, null);
 								ReenqueueCurrentRequest();
 							}));
 					}
@@ -166,6 +165,8 @@ public class SessionManager : Singleton<SessionManager>
 				}
 				else if (response.error.code == ServerUtilities.Error.Code.OutOfSync)
 				{
+					cb(response, json);
+					ProcessNextRequest();
 				}
 				else if (response.error.code == ServerUtilities.Error.Code.IxdalorPushLimitReached || 
 						 response.error.code == ServerUtilities.Error.Code.IxdalorPushNotificationNotActive)
@@ -381,7 +382,7 @@ public class SessionManager : Singleton<SessionManager>
 
 	public void UseItem(string itemId, Action<ServerUtilities.BaseResponse, JsonObject> cb)
 	{
-		string items = "";
+		string items = "{\"item_id\": \"" + itemId + "\"}";
 		NetworkQueue.Request request = BaseRequest<ServerUtilities.BaseResponse>("POST","/api/userItems", items, 0, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
 			if (resp.error != null) {
 			}else {
@@ -848,6 +849,10 @@ public class SessionManager : Singleton<SessionManager>
 		} else {
 			WWW download = new WWW(url);
 			yield return download;
+			if (download.error != null) {
+				cb(download.error);
+				yield break;
+			}
 			try {
 				string newPath = Path.Combine(Application.persistentDataPath, newLevelName);
 				File.WriteAllBytes(newPath, download.bytes);

@@ -61,7 +61,27 @@ namespace GoGoGhostTests
 			Assert.That(profile.Pets[0].Id, Is.EqualTo("2000101"));
 			Assert.That(File.Exists(DataModelFile.path), Is.True);
 			Assert.That(AppConfig.InitManager.dataModelHash, Is.Not.Null);
+
+			bool used = false;
+			Singleton<SessionManager>.instance.UseItem("9000201", (response, json) => used = response.error == null);
+			Assert.That(EngineLoop.RunUntil(() => used, 100), Is.True);
+			Assert.That(server.Player.Items["9000201"], Is.EqualTo(1));
+			Assert.That(profile.Items["9000201"], Is.EqualTo(1));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void AFailedLevelDownloadIsNotKeptAndTheNextConnectLoadsTheLevels()
+		{
+			EngineLoop.MapUrl = url => url.Contains("/levels/") ? server.Url + "/levels/missing.zip" : url;
+			TestScene.ConnectSession();
+			Assert.That(Directory.GetFiles(Application.persistentDataPath, "*.json.zip"), Is.Empty);
+
+			// the connect's last pause ends
+			EngineLoop.Frames(100);
+			EngineLoop.MapUrl = null;
+			TestScene.ConnectSession();
+			Assert.That(EngineLoop.RunUntil(() => RunScene.Get<bool>(Singleton<LevelDataHandler>.instance, "levelsJsonLoaded"), 100), Is.True);
 		}
 
 		[Test]
@@ -80,6 +100,12 @@ namespace GoGoGhostTests
 			Assert.That(EngineLoop.RunUntil(() => session.connectedState == SessionManager.ConnectedState.Connected, 600), Is.True);
 			EngineLoop.Frames(200);
 			Assert.That(TestScene.Popup(), Is.Null);
+
+			// a failed sign-in is no connection either
+			EngineLoop.MapUrl = url => url.EndsWith("/OAuth/req_token") ? "http://127.0.0.1:1/" : url;
+			session.Init();
+			Assert.That(EngineLoop.RunUntil(() => TestScene.Popup() != null, 1200), Is.True);
+			Assert.That(session.connectedState, Is.EqualTo(SessionManager.ConnectedState.Connecting));
 		}
 
 		[Test]
@@ -95,8 +121,8 @@ namespace GoGoGhostTests
 			Assert.That(answers, Is.Empty);
 
 			TestScene.Popup().SendMessage("Okay");
-			Assert.That(EngineLoop.RunUntil(() => answers.Count == 2, 100), Is.True);
-			Assert.That(answers, Is.EqualTo(new string[] { "Communication", "ok" }));
+			Assert.That(EngineLoop.RunUntil(() => answers.Contains("ok"), 100), Is.True);
+			Assert.That(answers, Is.EqualTo(new string[] { "ok" }));
 			Assert.That(Singleton<UserProfileManager>.instance.UserProfile.CurrencyCount, Is.EqualTo(1234));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
@@ -114,6 +140,17 @@ namespace GoGoGhostTests
 			bool answered = false;
 			Singleton<SessionManager>.instance.GetUser((response, json) => answered = response.error == null);
 			Assert.That(EngineLoop.RunUntil(() => answered, 100), Is.True);
+
+			// the server's own out-of-sync answer goes to its caller, and the queue goes on
+			string outOfSync = Path.Combine(Application.persistentDataPath, "outofsync.json");
+			File.WriteAllText(outOfSync, "{\"success\": false, \"reason\": {\"code\": \"OutOfSync\"}}");
+			EngineLoop.MapUrl = url => url.EndsWith("/api/notice") ? new System.Uri(outOfSync).AbsoluteUri : url;
+			string notice = null;
+			Singleton<SessionManager>.instance.GetUpdateNotice((response, json) => notice = response.error.code.ToString());
+			answered = false;
+			Singleton<SessionManager>.instance.GetUser((response, json) => answered = response.error == null);
+			Assert.That(EngineLoop.RunUntil(() => answered, 100), Is.True);
+			Assert.That(notice, Is.EqualTo("OutOfSync"));
 		}
 
 		[Test]
@@ -173,6 +210,13 @@ namespace GoGoGhostTests
 			EngineLoop.Frame();
 			Assert.That(IxdalorHelper.Instance.LoggedIn, Is.True);
 			Assert.That(IxdalorHelper.Instance.IsRegisteredUser(), Is.True);
+
+			// a session whose user cannot be fetched is not signed in
+			TestScene.SignOutOfThePlatform();
+			IxdalorHelper.Instance.ReestablishSessionHandler(Ixdalor.CancelableAPIStatus.CancelableAPIStatusSuccess, null);
+			EngineLoop.Frame();
+			Assert.That(IxdalorHelper.Instance.LoggedIn, Is.False);
+			Assert.That(TestScene.Popup(), Is.Not.Null);
 		}
 
 		[Test]

@@ -178,8 +178,12 @@ namespace IxdalorTools {
 		}
 
 		void CollectUserInfo (System.Action callback) {
-			// The user from the result is stored whatever the status.
+			// On an error the popup's button fetches the user again; callback runs once it is stored.
 			Ixdalor.People.getCurrentUser((Ixdalor.SimpleAPIStatus status, Ixdalor.Error error, Ixdalor.User currentUser) => {
+				if (status == Ixdalor.SimpleAPIStatus.SimpleAPIStatusError) {
+					uiFeedback.ShowConnectionErrorPopup(() => CollectUserInfo(callback));
+					return;
+				}
 				this.currentUser = currentUser;
 				callback();
 			});
@@ -246,12 +250,11 @@ namespace IxdalorTools {
 
 		public void CheckSocialAccount(System.Action<ResponseType> cb)
 		{
-			// Success when the account keys contain "facebookId". On error the same request is
-			// sent again with the same cb. Other statuses never call cb.
+			// Success when the account keys contain "facebookId"; Error when the request fails.
 			Ixdalor.SocialService.getSocialAccount((Ixdalor.SimpleAPIStatus status, Ixdalor.Error error, System.Collections.Generic.List<string>ixdalorAccountKeys, System.Collections.Generic.List<string>ixdalorAccountValues) => {
 				switch(status){
 					case Ixdalor.SimpleAPIStatus.SimpleAPIStatusError:
-						CheckSocialAccount(cb);
+						cb(ResponseType.Error);
 						break;
 					case Ixdalor.SimpleAPIStatus.SimpleAPIStatusSuccess:
 						for(int i=0; i<ixdalorAccountKeys.Count; i++){

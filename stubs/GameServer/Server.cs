@@ -321,7 +321,12 @@ namespace GameServer
 				case "GET /api/userItems":
 					return Json.Obj("userItems", Player.ItemsJson());
 				case "POST /api/userItems":
-					// the client's UseItem names no item: nothing to change
+					// {item_id}: one of the player's items is used
+					string used = Json.Str(Json.Parse(call.Body), "item_id");
+					if (used != null)
+					{
+						Player.AddItem(used, -1);
+					}
 					return Json.Obj();
 				case "GET /api/userCreatures":
 					return Json.Obj("userCreatures", Player.PetsJson());
