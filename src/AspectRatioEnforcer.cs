@@ -21,6 +21,7 @@ public class AspectRatioEnforcer : MonoBehaviour
             // black.
             cam.depth = -100;
             cam.cullingMask = 0;
+            cam.clearFlags = CameraClearFlags.SolidColor;
             cam.backgroundColor = Color.black;
         }
     }

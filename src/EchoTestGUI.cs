@@ -24,7 +24,8 @@ public class EchoTestGUI : MonoBehaviour {
 		GUI.color = new Color(1f, 1f, 1f, 1f);
 		var screenPos = tk2dCamera.Instance.camera.WorldToScreenPoint(transform.position);
 		var size = new Vector2(100, 100);
-		GUILayout.BeginArea (new Rect (screenPos.x - size.x, screenPos.y - size.y, screenPos.x + size.x, screenPos.y + size.y));
+		screenPos.y = Screen.height - screenPos.y;
+		GUILayout.BeginArea (Rect.MinMaxRect (screenPos.x - size.x, screenPos.y - size.y, screenPos.x + size.x, screenPos.y + size.y));
 		echoString = GUILayout.TextField (echoString);
 
 		// Button is called before the flag check so it is still drawn while a request is pending.
@@ -43,7 +44,7 @@ public class EchoTestGUI : MonoBehaviour {
         GUILayout.EndArea ();
         
         // Same layout as the first panel, shifted 200 units on both axes.
-        GUILayout.BeginArea (new Rect (screenPos.x - size.x-200, screenPos.y - size.y-200, screenPos.x + size.x-200, screenPos.y + size.y-200));
+        GUILayout.BeginArea (Rect.MinMaxRect (screenPos.x - size.x-200, screenPos.y - size.y-200, screenPos.x + size.x-200, screenPos.y + size.y-200));
 
         echoString2 = GUILayout.TextField (echoString2);
         

@@ -101,7 +101,7 @@ public class FPSCounter : MonoBehaviour
                 newPerformanceTickSprite.color = tmpColor;
 
                 performanceTickList.Add(newPerformanceTickSprite);
-                performanceTickList[i].gameObject.SetActive(true);
+                performanceTickList[i + 1].gameObject.SetActive(true);
             }
 
             fpsText.gameObject.SetActive(true);

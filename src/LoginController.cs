@@ -240,10 +240,10 @@ public class LoginController : MonoBehaviour
 
     private void SkipButton()
     {
-        // Unlike the other buttons this does not set busy before the call; the callback still
-        // clears it.
         if (!busy && !loginSuccess)
         {
+            busy = true;
+
             IxdalorHelper.Instance.LoginAsGuest(
                 delegate(bool success)
                 {

@@ -39,10 +39,9 @@ public class ServersSelectionPopUpController : MonoBehaviour
 			yield return null;
 		}
 		
-		var jsonString = JSON.Parse(request.text);
-		
 		try
 		{
+			var jsonString = JSON.Parse(request.text);
 			string tmp = null;
 			
 			if ( jsonString != null )

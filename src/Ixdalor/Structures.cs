@@ -114,11 +114,12 @@ namespace Ixdalor {
 		
 		
 		/// <summary>
-		/// Element i is a pointer read at byte offset i*4, so element 3 is read at offset 12.
+		/// Element i is a pointer read at byte offset i*IntPtr.Size, so element 3 is read at offset
+		/// 12 on a 32-bit device and 24 on a 64-bit one.
 		/// </summary>
 		List<String> toList()
 		{
-			uint offsetMultiplier = 4; // 4 bytes per pointer on i386/ARMv7
+			uint offsetMultiplier = (uint)IntPtr.Size; // 4 bytes per pointer on i386/ARMv7, 8 on 64-bit
 		
 			// A zero or negative length, or a null elements pointer, gives an empty list rather
 			// than an error.
@@ -130,7 +131,7 @@ namespace Ixdalor {
 			for (Int32 i=0; i<this.length; i++) 
 			{ 
 				uint eOffset         = (uint)(i)*offsetMultiplier;
-				System.IntPtr ePtr   = new System.IntPtr(Marshal.ReadInt32(this.elements, (int)eOffset));
+				System.IntPtr ePtr   = Marshal.ReadIntPtr(this.elements, (int)eOffset);
 				String eString       = StringFactory(ePtr);
 				
 				// Null strings are skipped, so the list can be shorter than length.

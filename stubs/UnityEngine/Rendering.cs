@@ -15,6 +15,7 @@ namespace UnityEngine
 		public float depth;
 		public int cullingMask = -1;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		float fixedAspect;
 
@@ -422,6 +423,11 @@ namespace UnityEngine
 		public bool richText = true;
 		public TextAnchor anchor;
 		public TextAlignment alignment;
+	}
+
+	public enum CameraClearFlags
+	{
+		Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4
 	}
 
 	public enum TextAnchor
