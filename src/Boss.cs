@@ -140,12 +140,14 @@ public class Boss : MonoBehaviour {
 		bossId = id;
 		
 		// The data lookup key is the id as a string. When nothing is found, health stays at its
-		// serialized value and the max stays 1.
+		// serialized value and the max stays 1. A reused boss comes back alive with full health.
 		BossDataModel data = Singleton<DMAccessManager>.instance.GetSingle<BossDataModel>( "" + id );
 		if(data != null){
 			bossHealth = data.health;
 			bossPreHitHealth = bossHealth;
 			bossMaxHealth = data.health;
+			isAlive = true;
+			lowHealthEventSent = false;
 		}else{
 			Log.Error("Couldn't set Boss properties for id: " + id);
 		}
@@ -176,7 +178,7 @@ public class Boss : MonoBehaviour {
 		if ( ( (float)bossHealth / (float)bossMaxHealth ) < 0.5f )
 		{
 			// The flag stays set after it is first sent, so the low-health event fires once per
-			// instance, not once per hit.
+			// spawn, not once per hit.
 			if(lowHealthEventSent == false)
 			{
 				lowHealthEventSent = true;

@@ -26,6 +26,8 @@ public class BossHealth : MonoBehaviour {
 		if(boss){ // Assignment is now done in boss 
 			// Get the health of the boss that is currently attached to this script/game object and set the starting health value based on that
 			bossStartingHealth = boss.GetHealth();
+			// OnEnable has already subscribed when the boss was assigned in the inspector.
+			boss.BossSendHealthEvent -= OnLoseHealth;
 			boss.BossSendHealthEvent += OnLoseHealth;
 		}
 	}
@@ -42,9 +44,13 @@ public class BossHealth : MonoBehaviour {
 	
 	private void OnEnable(){
 		if(boss){
-			// Start also subscribes, so the first enable after Start leads to a double
-			// subscription, which resizes harmlessly twice.
 			boss.BossSendHealthEvent += OnLoseHealth;
+		}
+	}
+	
+	private void OnDisable(){
+		if(boss){
+			boss.BossSendHealthEvent -= OnLoseHealth;
 		}
 	}
 	

@@ -102,9 +102,9 @@ public class CoinEffect : CollisionEffect
 		{
 			if(!string.IsNullOrEmpty(regularCoinMultTransitionAnimName))
 			{
-				// The handler is added every time this runs and is never removed, so after several
-				// calls each completed clip replays the loop animation once per added handler.
-				spriteAnim.AnimationCompleted += (_, clip) => 
+				// The handler replaces any earlier one, and going back to the normal or boost clip
+				// clears it, so each completed clip replays the loop animation once.
+				spriteAnim.AnimationCompleted = (_, clip) => 
 				{
 					if(!string.IsNullOrEmpty(regularCoinMultAnimName))
 					{
@@ -127,7 +127,7 @@ public class CoinEffect : CollisionEffect
 		{
 			if(!string.IsNullOrEmpty(boostAttackCoinMultTransitionAnimName))
 			{
-				spriteAnim.AnimationCompleted += (_, clip) => 
+				spriteAnim.AnimationCompleted = (_, clip) => 
 				{
 					if(!string.IsNullOrEmpty(boostAttackCoinMultAnimName))
 					{
@@ -163,6 +163,7 @@ public class CoinEffect : CollisionEffect
 		StopAllCoroutines();
 		if(spriteAnim)
 		{
+			spriteAnim.AnimationCompleted = null;
 			spriteAnim.Play(regularCoinAnimName);
 		}
 	}
@@ -172,6 +173,7 @@ public class CoinEffect : CollisionEffect
 		StopAllCoroutines();
 		if(spriteAnim)
 		{
+			spriteAnim.AnimationCompleted = null;
 			spriteAnim.Play(boostAttackCoinAnimName);
 		}
 	}

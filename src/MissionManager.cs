@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Drives one mission run: setup, play, death and continue, and end results.
@@ -95,6 +96,10 @@ public class MissionManager : MonoBehaviour
         {
             MissionGoalManager.UnsubscribeFromMissionGoalComplete(missionName, OnMissionGoalComplete);
         }
+        for (int i = 0; i < missionStatAnalyst.Count; ++i)
+        {
+            StatHandler.UnsubscribeFromChanged(missionStatAnalyst[i].GetName(), OnStatChanged);
+        }
     }
 
 
@@ -126,12 +131,11 @@ public class MissionManager : MonoBehaviour
 
     void OnMissionGoalAdded(string missionGoalName)
     {
-        missionName = missionGoalName;
-
         // The null stat name guards against subscribing twice when several goals are added; only
         // the first one is tracked.
         if (statName == null)
         {
+            missionName = missionGoalName;
             MissionGoalManager.SubscribeToMissionGoalComplete(missionGoalName, OnMissionGoalComplete);
             if (MissionGoalManager.GetMissionGoalInfo(missionName, out missionStatAnalyst))
             {
@@ -405,23 +409,24 @@ public class MissionManager : MonoBehaviour
         int missionId = MissionGoalManager.GetMissionId();
         int missionStars = MissionGoalManager.GetNumStarsAchieved();
         float missionStat = MissionGoalManager.GetMissionStat(RunnerMissionGoalType.RunnerMissionGoal.ToString());
-        // JSON is built by hand; numbers are written with the current culture's formatting.
+        // JSON is built by hand; fractional numbers are written with a decimal point whatever
+        // the device's culture.
         string moJSON = "{ \"id\":" + missionId
                                    + ", \"stars\":" + missionStars
-                                    + ", \"value\":" + missionStat
+                                    + ", \"value\":" + missionStat.ToString(CultureInfo.InvariantCulture)
                                     + "}";
 
         // analytics 
         string analyticsJSON =
-            "{\"coin_collected\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatAllCoins)) +
-            ",\"obs_destroyed\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatDestroyAnyObstacle)) + 
-            ",\"group_coin_bonus\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatBonusCoinValue)) +
-            ",\"ghost_coins\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatAllGhostCoins)) +
+            "{\"coin_collected\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatAllCoins)).ToString(CultureInfo.InvariantCulture) +
+            ",\"obs_destroyed\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatDestroyAnyObstacle)).ToString(CultureInfo.InvariantCulture) + 
+            ",\"group_coin_bonus\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatBonusCoinValue)).ToString(CultureInfo.InvariantCulture) +
+            ",\"ghost_coins\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatAllGhostCoins)).ToString(CultureInfo.InvariantCulture) +
             ",\"creatures\"  : " + pc.GetCreatureJSON() +
             "}";
 
         string gameResultsJSON = "{\"coin\"  : " + coins
-                                    + ",\"distance\"  : " + pc.distanceTravelled
+                                    + ",\"distance\"  : " + pc.distanceTravelled.ToString(CultureInfo.InvariantCulture)
                                     + ",\"score\"  : " + score
                                     + ",\"items\"  : " + itemsUsedJSON
                                     + ",\"mission\"  : " + moJSON

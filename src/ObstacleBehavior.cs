@@ -116,9 +116,13 @@ public class ObstacleBehavior : MonoBehaviour
                 if (creatureFaction.IsEqual(petList[i].GetFaction()))
                 {
                     petTarget = petList[i].gameObject;
-                    // With onlyPooled set to true this can return null when the item pool is
-                    // empty. Only the fallback branch checks for that.
+                    // With onlyPooled set to true this returns null when the item pool is empty;
+                    // that pet then gets no food.
                     coin = ObjectPool.instance.GetItem(ghostCoin.name, true);
+                    if (!coin)
+                    {
+                        continue;
+                    }
 
                     atLeastOneCoin = true;
                     coin.transform.position = transform.position;

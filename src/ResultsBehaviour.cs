@@ -72,7 +72,7 @@ public class ResultsBehaviour : MonoBehaviour
             // Shows the progress against the threshold, for example 3/5.
             failedProgressText.text = progress + "/" + threshold;
             
-            failedResultText.Commit();
+            failedProgressText.Commit();
             
 
             for (int i = 0; i < missionFailedObjects.Length; ++i)

@@ -437,10 +437,9 @@ public class ResultsTextDisplay : MonoBehaviour
                 
                 itemUnlockImage.GetComponentInChildren<tk2dSprite>().SetSprite(iconSprite);
                 itemUnlockImage.SetSprite(bgUnlockSprite);
-                // The title and description are passed through localization a second time here, so
-                // they are looked up as keys again after the first lookup.
-                unlockItemName.text = Singleton<LocalizationManager>.instance.Get(unlockItemNameDesc);
-                unlockItemDesc.text = Singleton<LocalizationManager>.instance.Get(unlockItemDescDesc);
+                // The title and description are already localized above.
+                unlockItemName.text = unlockItemNameDesc;
+                unlockItemDesc.text = unlockItemDescDesc;
             }
         }
     }//end of CheckRewards

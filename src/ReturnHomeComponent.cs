@@ -3,6 +3,7 @@ using System.Collections;
 using LitJson;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Handles the results screen buttons: sends the run results once, then loads the map, the next
@@ -170,8 +171,8 @@ public class ReturnHomeComponent : MonoBehaviour
         }
 
         GameObject player = GameObject.FindGameObjectWithTag("Player");
-        PlayerComponent playerComponent = player.GetComponent<PlayerComponent>();
-        var distanceTravelled = (playerComponent.distanceTravelled);
+        PlayerComponent playerComponent = player != null ? player.GetComponent<PlayerComponent>() : null;
+        var distanceTravelled = playerComponent != null ? playerComponent.distanceTravelled : 0f;
 
         int totalCoins = 0, score = 0;
         if (playerComponent != null)
@@ -184,7 +185,7 @@ public class ReturnHomeComponent : MonoBehaviour
         string[] itemsUsed = new string[0];
         // Item ids are joined without quotes, so they form a valid JSON array only if each one is
         // itself a JSON value.
-        if (playerComponent.ItemsUsed != null)
+        if (playerComponent != null && playerComponent.ItemsUsed != null)
         {
             itemsUsed = playerComponent.ItemsUsed.ToArray();
         }
@@ -196,20 +197,19 @@ public class ReturnHomeComponent : MonoBehaviour
         int missionId = MissionGoalManager.GetMissionId();
         int starsAchieved = MissionGoalManager.GetNumStarsAchieved();
         float missionStat = MissionGoalManager.GetMissionStat(RunnerMissionGoalType.RunnerMissionGoal.ToString());
-        // Values are inserted with the current culture's number format, so a comma decimal
-        // separator breaks the JSON.
-        string missionStatJson = "{ \"id\":" + missionId + ", \"stars\":" + starsAchieved + ", \"value\":" + missionStat + "}";
+        // Fractional values are written with a decimal point whatever the device's culture.
+        string missionStatJson = "{ \"id\":" + missionId + ", \"stars\":" + starsAchieved + ", \"value\":" + missionStat.ToString(CultureInfo.InvariantCulture) + "}";
 
         // analytics json
-        string analyticsStatJson = "{\"coin_collected\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatAllCoins))
-        + ",\"obs_destroyed\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatDestroyAnyObstacle))
-        + ",\"group_coin_bonus\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatBonusCoinValue))
-        + ",\"ghost_coins\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatAllGhostCoins))
-        + ",\"creatures\"  : " + playerComponent.GetCreatureJSON() + "}";
+        string analyticsStatJson = "{\"coin_collected\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatAllCoins)).ToString(CultureInfo.InvariantCulture)
+        + ",\"obs_destroyed\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatDestroyAnyObstacle)).ToString(CultureInfo.InvariantCulture)
+        + ",\"group_coin_bonus\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatBonusCoinValue)).ToString(CultureInfo.InvariantCulture)
+        + ",\"ghost_coins\"  : " + StatHandler.GetStatValue(RunnerStats.GetStatName(RunnerStats.RunnerStatType.RunnerStatAllGhostCoins)).ToString(CultureInfo.InvariantCulture)
+        + ",\"creatures\"  : " + (playerComponent != null ? playerComponent.GetCreatureJSON() : "[]") + "}";
 
         // run result json body
         string runResultJson = "{\"coin\"  : " + totalCoins +
-               ",\"distance\"  : " + distanceTravelled +
+               ",\"distance\"  : " + distanceTravelled.ToString(CultureInfo.InvariantCulture) +
                ",\"score\"  : " + score +
                ",\"items\"  : " + itemUseJson +
                ",\"mission\"  : " + missionStatJson +

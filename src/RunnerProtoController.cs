@@ -182,7 +182,7 @@ public class RunnerProtoController : MonoBehaviour
         Ixdalor.SocialService.resumeWebViewCoreThread();        
         
         //HACK: Since mission 7 and up must be launched by the map (it is the tut complete trigger), the shouldn't do this now
-        if (Singleton<UserProfileManager>.instance.UserProfile.ReachedMissionId < 7)
+        if (Singleton<UserProfileManager>.instance.UserProfile.ReachedMissionId < 7 && MissionManager.Instance)
             MissionManager.Instance.MissionSetup(); // after showing the mission layout
         
         yield return null;

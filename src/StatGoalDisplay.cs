@@ -70,11 +70,14 @@ public class StatGoalDisplay : MonoBehaviour {
 				Log.Error("Couldn't get goal info for goal: " + missionGoalName);
 			}
 			
-			// Index 1 needs at least two analysts, and this line also runs when the lookup above
-			// fails.
-			placementDistance = missionStatAnalyst[1].GetThresh();
-			placementDistanceString = placementDistance.ToString();
-			distanceText = textMesh.text == placementDistanceString;
+			// The distance is the second analyst's threshold; a failed lookup or a goal of fewer
+			// analysts leaves the text unset.
+			if(missionStatAnalyst.Count >= 2)
+			{
+				placementDistance = missionStatAnalyst[1].GetThresh();
+				placementDistanceString = placementDistance.ToString();
+				distanceText = textMesh.text == placementDistanceString;
+			}
 		}
 	}
 

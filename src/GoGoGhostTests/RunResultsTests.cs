@@ -45,6 +45,19 @@ namespace GoGoGhostTests
 			Run(() => StatHandler.GetStatValue("RunnerStatAllGhostCoins") == 2);
 			Assert.That(pets[0].AP, Is.EqualTo(2));
 			Assert.That(pets[1].AP, Is.EqualTo(4));
+
+			// With the food pool kept used up, the next obstacle feeds no one and the run goes on.
+			float destroyed = StatHandler.GetStatValue("RunnerStatDestroyAnyObstacle");
+			Run(delegate
+			{
+				while (ObjectPool.instance.GetItem("PetFood", true, false) != null)
+				{
+				}
+				return StatHandler.GetStatValue("RunnerStatDestroyAnyObstacle") > destroyed;
+			});
+			EngineLoop.Frames(5);
+			Assert.That(pets[0].AP, Is.EqualTo(2));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
 		[Test]
@@ -75,6 +88,15 @@ namespace GoGoGhostTests
 			Boss boss = player.bossRef;
 			Assert.That(boss.GetHealth(), Is.EqualTo(10));
 			Assert.That(boss.GetMaxHealth(), Is.EqualTo(10));
+			// Its health bar, the boss set on it as the scene does, listens once while shown.
+			GameObject bar = RunScene.Child(boss.gameObject, "HealthBar", false);
+			GameObject slice = RunScene.Child(bar, "Bar", true);
+			BossHealth health = slice.AddComponent<BossHealth>();
+			RunScene.Set(health, "health", slice.AddComponent<tk2dSlicedSprite>());
+			RunScene.Set(health, "boss", boss);
+			bar.SetActive(true);
+			EngineLoop.Frame();
+			Assert.That(boss.BossSendHealthEvent.GetInvocationList().Length, Is.EqualTo(1));
 
 			// The boss shoots from its gun's height; the player's boss coins shoot back.
 			Run(() => player.listOfObstacles.Exists(c => c.name == "BossBullet"));
@@ -87,6 +109,8 @@ namespace GoGoGhostTests
 
 			Run(() => !boss.IsAlive());
 			Assert.That(RunScene.Get<float>(player.GetComponent<PlayerPhysics>(), "velocityY"), Is.EqualTo(1500), "the kill jump");
+			Assert.That(bar.activeSelf, Is.False);
+			Assert.That(boss.BossSendHealthEvent, Is.Null, "the hidden bar no longer listens");
 
 			Run(() => player.bossRef == null);
 			Assert.That(StatHandler.GetStatValue("RunnerStatNumberDefeatedBosses"), Is.EqualTo(1));
@@ -107,6 +131,14 @@ namespace GoGoGhostTests
 			Run(() => MissionManager.IsMissionEnded());
 			Assert.That(player.distanceTravelled, Is.GreaterThanOrEqualTo(1000));
 			Assert.That(MissionGoalManager.IsMissionComplete("RunnerMissionGoal"), Is.True);
+
+			// Spawned again with an id, the boss lives and warns of its low health once more.
+			int lowHealth = 0;
+			boss.BossLowHealthEvent += delegate { lowHealth++; };
+			boss.SetId(5000101);
+			Assert.That(boss.IsAlive(), Is.True);
+			boss.DealDamage(6, 0);
+			Assert.That(lowHealth, Is.EqualTo(1));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -217,8 +249,13 @@ namespace GoGoGhostTests
 		{
 			FinishMission("1");
 			int coins = server.Player.Coin;
+			// A device whose numbers have a decimal comma sends the distance's fraction all the same.
+			float distance = player.distanceTravelled;
+			Assert.That(distance % 1, Is.Not.Zero);
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 			Press("NextMission");
 			Run(() => Loaded("RunnerProtoScene") == 2);
+			Assert.That(server.Player.TotalDistance, Is.EqualTo(distance).Within(0.001));
 			Assert.That(server.Player.MissionStars["1"], Is.EqualTo(1));
 			Assert.That(server.Player.ReachedMission, Is.EqualTo(1));
 			Assert.That(server.Player.Coin, Is.GreaterThan(coins));

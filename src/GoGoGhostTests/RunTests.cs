@@ -200,6 +200,13 @@ namespace GoGoGhostTests
 			Assert.That(controller.pauseMenu.activeSelf && !controller.pauseButton.activeSelf && controller.testDarkenAndBlur.enabled, Is.True);
 			hud.SendMessage("Unpause");
 			Assert.That(!controller.pauseMenu.activeSelf && controller.pauseButton.activeSelf && !controller.testDarkenAndBlur.enabled, Is.True);
+
+			// A main goal of a single stat gives a sign with no distance, and no failure.
+			MissionGoalManager.AddMissionGoal("RunnerMissionGoal", new string[] { "RunnerStatDistance" }, new int[] { 500 }, null, null);
+			sign = new GameObject("GoalSign").AddComponent<tk2dTextMesh>();
+			sign.gameObject.AddComponent<StatGoalDisplay>();
+			EngineLoop.Frame();
+			Assert.That(sign.text, Is.Empty);
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -335,6 +342,36 @@ namespace GoGoGhostTests
 				Assert.That(coin.GetComponent<CoinEffect>().scoreValue, Is.EqualTo(coin.GetComponent<CoinEffect>().GetOrigScoreValue()));
 			}
 			AssertTakenOnce(RunnerStats.RunnerStatType.RunnerStatCoinMultiplierPowerUp);
+
+			// A pooled coin multiplied on two pickups, then set back, keeps to its own clip; so
+			// does a boss coin under the attack boost.
+			tk2dSpriteAnimator animator = new GameObject("AnimatedCoin").AddComponent<tk2dSpriteAnimator>();
+			CoinEffect animated = animator.gameObject.AddComponent<CoinEffect>();
+			foreach (string kind in new string[] { "regularCoin", "boostAttackCoin" })
+			{
+				RunScene.Set(animated, kind + "AnimName", kind);
+				RunScene.Set(animated, kind + "MultTransitionAnimName", kind + "Rising");
+				RunScene.Set(animated, kind + "MultAnimName", kind + "Multiplied");
+				if (kind == "boostAttackCoin")
+				{
+					animator.gameObject.tag = "BossCoin";
+					player.attackMultiplier = 0.5f;
+				}
+				animated.StartMultiplyAnimation(player);
+				EngineLoop.Frames(40);
+				animated.StartMultiplyAnimation(player);
+				Assert.That(animator.AnimationCompleted.GetInvocationList().Length, Is.EqualTo(1));
+				if (kind == "boostAttackCoin")
+				{
+					animated.StartBoostAttackAnimation();
+				}
+				else
+				{
+					animated.StartNormalAnimation();
+				}
+				EngineLoop.Frames(40);
+				Assert.That(RunScene.Get<tk2dSpriteAnimationClip>(animator, "currentClip").name, Is.EqualTo(kind));
+			}
 		}
 
 		[Test]
