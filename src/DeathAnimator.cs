@@ -10,6 +10,7 @@ public class DeathAnimator : MonoBehaviour
 {
 	[SerializeField]
 	private List<AnimParams> explosionParameters;
+	private List<AnimParams> pendingExplosions;
 	[SerializeField]
 	private SkeletonAnimation deathAnim;
 	[SerializeField]
@@ -42,6 +43,7 @@ public class DeathAnimator : MonoBehaviour
 			animParams.ExplosionAnim.transform.parent = leftSide.transform;
 			animParams.ExplosionAnim.SetActive(false);
 		}
+		pendingExplosions = new List<AnimParams>(explosionParameters);
 	}
 	
 	void TriggerDeathAnimComplete()
@@ -58,9 +60,9 @@ public class DeathAnimator : MonoBehaviour
 		if ( deathStarted )
 		{
 			elapsedAnimTime += Time.deltaTime;
-			// Entries are removed as they fire, so an empty list means every explosion has gone
-			// off.
-			if ( explosionParameters.Count <= 0 )
+			// Entries are removed from this enable's copy as they fire, so an empty copy means every
+			// explosion has gone off.
+			if ( pendingExplosions.Count <= 0 )
 			{
 				// Cleared before the Invoke so the completion callback is scheduled only once.
 				deathStarted = false;
@@ -71,7 +73,7 @@ public class DeathAnimator : MonoBehaviour
 			else
 			{
 				bool removedParams = false;
-				foreach( AnimParams animParams in explosionParameters )
+				foreach( AnimParams animParams in pendingExplosions )
 				{
 					// Strict comparison: a delay of 0 fires on the first frame with any elapsed
 					// time.
@@ -96,7 +98,7 @@ public class DeathAnimator : MonoBehaviour
 				{
 					// Removal happens after the loop because the list cannot change while foreach
 					// runs over it.
-					explosionParameters.RemoveAll((AnimParams ep) => { return ep.delay < elapsedAnimTime; });
+					pendingExplosions.RemoveAll((AnimParams ep) => { return ep.delay < elapsedAnimTime; });
 				}
 			}
 		}

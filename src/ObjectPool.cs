@@ -81,8 +81,9 @@ public class ObjectPool : MonoBehaviour {
 		StartCoroutine(DeactivePooledObjects(PoolType.COINS));
 		StartCoroutine(DeactivePooledObjects(PoolType.ITEMS));
 		LoadTimeManager.instance.SceneTransitionUpdate("InitMissionParameters3");
-		// This is set before the deactivation coroutines run at end of frame, so pooled objects
-		// can be handed out while still active.
+		// Set once the deactivation coroutines have run at end of frame, so no pooled object is
+		// handed out while still active.
+		yield return new WaitForEndOfFrame();
 		initialized = true;
 		yield return null;
 	}
