@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Moves a coin from where it was first seen toward a target, then reports the target reached
-/// through a callback. State is reset on every enable so pooled coins can be reused.
+/// Moves a coin from where it is when its target is set toward that target, then reports the
+/// target reached through a callback. State is reset on every enable so pooled coins can be reused.
 /// </summary>
 public class CoinMagnetMover : MonoBehaviour
 {
@@ -72,6 +72,13 @@ public class CoinMagnetMover : MonoBehaviour
 
     public void SetTarget (Transform newTarget)
     {
+        // The journey starts from where the coin is when a new target is set; a magnet sets the
+        // same target again every frame.
+        if (newTarget != target)
+        {
+            startTime = Time.time;
+            startPos = transform.position;
+        }
         target = newTarget;
     }
 

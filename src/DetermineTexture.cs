@@ -7,6 +7,7 @@ using System.Collections;
 public class DetermineTexture : MonoBehaviour {
 
 	private GameObject sprite;
+	private string spriteTheme;
 	[SerializeField] private GameObject feverSprite;
 	private string themeToChangeTo;
 	
@@ -59,10 +60,15 @@ public class DetermineTexture : MonoBehaviour {
 		}
 		else
 		{
-			// Made only once, from the first non-fever theme; later themes reuse that same sprite.
-			if(sprite == null)
+			// Made from the first non-fever theme and kept through fever; another theme replaces it.
+			if(sprite == null || spriteTheme != newTheme)
 			{
+				if(sprite != null)
+				{
+					Destroy(sprite);
+				}
 				sprite = Instantiate(Resources.Load(newTheme+gameObject.name)) as GameObject;
+				spriteTheme = newTheme;
 				sprite.transform.parent = transform;
 				sprite.transform.localPosition = Vector3.zero;
 			}

@@ -29,6 +29,13 @@ public class MoveToPosition : MonoBehaviour
         startTime = Time.time;
     }
 
+    void OnEnable()
+    {
+        // Each enable starts the journey again from here; Start does the same on the first one.
+        startPos = transform.position;
+        startTime = Time.time;
+    }
+
     void Update()
     {
         float distanceCovered = (Time.time - startTime) * speed;

@@ -4,6 +4,7 @@ using System.Collections;
 public class ParallaxBackground : MonoBehaviour
 {
 	private GameObject themeBackground = null;
+	private string themeBackgroundTheme = null;
 	private Material themeMaterial = null;
 	private GameObject feverBackground = null;
 	private Material feverMaterial = null;
@@ -133,7 +134,7 @@ public class ParallaxBackground : MonoBehaviour
 	private void LoadTheme(string oldTheme, string newTheme)
 	{
 		// Fever only toggles visibility. The fever background is loaded once in Start, and the
-		// theme background is kept for when fever ends.
+		// theme background is kept for when fever ends; another theme's background replaces it.
 		if(newTheme == "Fever")
 		{
 			if(themeBackground != null)
@@ -148,10 +149,15 @@ public class ParallaxBackground : MonoBehaviour
 		}
 		else
 		{
-			if(themeBackground == null)
+			if(themeBackground == null || themeBackgroundTheme != newTheme)
 			{
+				if(themeBackground != null)
+				{
+					Destroy(themeBackground);
+				}
 				// Load the background group based on the name of the gameObject.
 				themeBackground = LoadPrefab(newTheme + this.gameObject.name);
+				themeBackgroundTheme = newTheme;
 				
 				MeshRenderer meshRenderer = themeBackground.renderer as MeshRenderer;
 				themeMaterial = meshRenderer.sharedMaterial;

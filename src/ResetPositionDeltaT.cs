@@ -34,13 +34,12 @@ public class ResetPositionDeltaT : MonoBehaviour
             return;
         }
             
-        // The target mixes world x with current world y and z, but it is assigned to
-        // localPosition, so it only matches when there is no parent offset.
+        // The target is in world space: the starting world x with the current world y and z.
         Vector3 newpos = new Vector3(vInitialPosition.x, _transform.position.y, _transform.position.z);
 
         if (_transform.position.x <= vInitialPosition.x)
-            _transform.localPosition = Vector3.Lerp(_transform.localPosition, newpos, fResetSpeed * Time.deltaTime);
+            _transform.position = Vector3.Lerp(_transform.position, newpos, fResetSpeed * Time.deltaTime);
         else if (_transform.position.x >= vInitialPosition.x)
-            _transform.localPosition = Vector3.Lerp(_transform.localPosition, newpos, fResetSpeed * Time.deltaTime);
+            _transform.position = Vector3.Lerp(_transform.position, newpos, fResetSpeed * Time.deltaTime);
     }
 }

@@ -155,6 +155,8 @@ public class ShootProjectile : MonoBehaviour
         if( fNextShotY != UNSPECIFIED_Y  )
         {
             pos.y = fNextShotY;
+            // The requested height is for this shot only.
+            fNextShotY = UNSPECIFIED_Y;
         }
 
         GameObject obj = null;

@@ -83,6 +83,11 @@ namespace GoGoGhostTests
 			float x = bullet.position.x;
 			EngineLoop.Frame();
 			Assert.That(bullet.position.x, Is.LessThan(x));
+			// A shot asked for goes at its height, the countdown's next one at the gun's again.
+			float high = boss.transform.position.y + 100f;
+			boss.Shoot(high);
+			Assert.That(NextBossBullet().position.y, Is.EqualTo(high));
+			Assert.That(NextBossBullet().position.y, Is.EqualTo(boss.transform.position.y));
 			Run(() => boss.GetHealth() < 10);
 
 			Run(() => !boss.IsAlive());
@@ -265,6 +270,22 @@ namespace GoGoGhostTests
 		private void Run(Func<bool> done)
 		{
 			Assert.That(EngineLoop.RunUntil(done, 3000), Is.True);
+		}
+
+		/// <summary>
+		/// Runs until the boss's gun adds a bullet to the player's obstacles.
+		/// </summary>
+		private Transform NextBossBullet()
+		{
+			List<Collidable> seen = player.listOfObstacles.FindAll(c => c.name == "BossBullet");
+			Collidable shot = null;
+			Run(delegate
+			{
+				shot = shot ?? player.listOfObstacles.Find(c => c.name == "BossBullet" && !seen.Contains(c));
+				seen = player.listOfObstacles.FindAll(c => c.name == "BossBullet");
+				return shot != null;
+			});
+			return shot.transform;
 		}
 
 		private PetLogicController[] LoadWithPets(string missionId, params string[] petIds)

@@ -112,6 +112,41 @@ namespace GoGoGhostTests
 		}
 
 		[Test]
+		public void TheBackgroundsFollowTheLevelsThemeThroughAFeverIntoAnotherTheme()
+		{
+			new GameObject("Camera").AddComponent<tk2dCamera>();
+			foreach (string name in new string[] { "FeverSky", "ForestSky", "CaveSky", "FeverHills", "ForestHills", "CaveHills" })
+			{
+				GameObject prefab = new GameObject(name);
+				prefab.SetActive(false);
+				prefab.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+				EngineLoop.ResourceAssets[name] = prefab;
+			}
+			GameObject sky = new GameObject("Sky");
+			sky.AddComponent<ParallaxBackground>();
+			GameObject hills = new GameObject("Hills");
+			hills.AddComponent<DetermineTexture>();
+			EngineLoop.Frame();
+			// The generator's theme changes, as its sections bring them.
+			System.Action<string, string> themeChanged = (System.Action<string, string>)typeof(LevelGenerator)
+				.GetField("OnThemeEventChanged", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+			themeChanged(null, "Forest");
+			themeChanged("Forest", "Fever");
+			themeChanged("Fever", "Cave");
+			EngineLoop.Frame();
+			foreach (GameObject background in new GameObject[] { sky, hills })
+			{
+				System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+				foreach (Transform child in background.transform)
+				{
+					shown.Add(child.name + (child.gameObject.activeSelf ? " shown" : " hidden"));
+				}
+				Assert.That(shown, Is.EquivalentTo(new string[] { "Fever" + background.name + "(Clone) hidden", "Cave" + background.name + "(Clone) shown" }));
+			}
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
 		public void ThePlayerRunsInFromOffscreenAndStartsTheMissionAtItsPlace()
 		{
 			RunScene.LoadMission("1", new RunnerGameModel());
@@ -166,6 +201,21 @@ namespace GoGoGhostTests
 			Assert.That(player.HasVehicle(), Is.True);
 			Assert.That(ThirdPressLifts(), Is.True);
 			Assert.That(Stat(RunnerStats.RunnerStatType.RunnerStatDoubleJump), Is.EqualTo(1));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void APushedBodyEasesBackToItsStartXUnderAnOffsetParent()
+		{
+			GameObject holder = new GameObject("Holder");
+			holder.transform.position = new Vector3(100f, 50f, 0f);
+			GameObject body = RunScene.Child(holder, "Body", true);
+			EngineLoop.AddSceneComponent<ResetPositionDeltaT>(body).fResetSpeed = 5f;
+			EngineLoop.Frame();
+			body.transform.position = new Vector3(40f, 20f, 0f);
+			EngineLoop.Frames(60);
+			Assert.That(body.transform.position.x, Is.EqualTo(100f).Within(0.1f));
+			Assert.That(body.transform.position.y, Is.EqualTo(20f).Within(0.01f));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -304,8 +354,21 @@ namespace GoGoGhostTests
 			{
 				coin.transform.position += new Vector3(0f, 200f, 0f);
 			}
+			// A coin the pool makes once it has run out, its mover on from its start.
+			GameObject fresh = (GameObject)Object.Instantiate(Resources.Load("CoinBronze"));
+			fresh.transform.parent = RunScene.generator.groundLayer;
+			fresh.transform.position = player.transform.position + new Vector3(400f, 150f, 0f);
+			fresh.SetActive(true);
+			player.listOfCoins.Add(fresh.GetComponent<Collidable>());
 			Magnet magnet = player.GetComponent<Magnet>();
 			Assert.That(EngineLoop.RunUntil(() => magnet.enabled, 10), Is.True);
+			// It flies in from where the magnet takes it, a sixth of the way a frame, not at once.
+			CoinMagnetMover mover = fresh.GetComponent<CoinMagnetMover>();
+			Assert.That(EngineLoop.RunUntil(() => RunScene.Get<Transform>(mover, "target") != null, 60), Is.True, "on its way");
+			float taken = (fresh.transform.position - player.transform.position).magnitude;
+			Assert.That(taken, Is.LessThanOrEqualTo(250f));
+			EngineLoop.Frame();
+			Assert.That((fresh.transform.position - player.transform.position).magnitude, Is.EqualTo(taken * 5f / 6f).Within(0.5f));
 			Assert.That(EngineLoop.RunUntil(() => !magnet.enabled, 90), Is.True);
 			float pulled = Stat(RunnerStats.RunnerStatType.RunnerStatAllCoins);
 			Assert.That(pulled, Is.GreaterThan(0));
