@@ -114,10 +114,10 @@ public class PostLevelProgression : MonoBehaviour
             {
                 handled = true;
                 
-                // UnlockedItem keeps UISceneId, so it repeats until OnMissionProgressionEnd clears
-                // the unlock ID, and even then this branch still runs again with a null ID.
+                // Cleared like the other screens, so the call after the travel ends moves on.
                 MessageHandler.MissionProgressionStartEvent(mapSceneModel.UnlockMissionId);
                 progressionStateMachine.ChangeState(progressionTravelState);                
+                mapSceneModel.UISceneId = string.Empty;
             }
             else if (mapSceneModel.UISceneId == "Inbox")
             {

@@ -167,6 +167,10 @@ namespace GoGoGhostTests
 				post.OnBeginTransition(Model(c[0], null, null));
 				Assert.That(states[c[1]].activeSelf, Is.True, c[0]);
 			}
+			// Once the unlocked item's travel ends, the home screen follows.
+			post.OnBeginTransition(Model("UnlockedItem", null, "3"));
+			MessageHandler.MissionProgressionEndEvent();
+			Assert.That(home.activeSelf, Is.True);
 			post.OnBeginTransition(new MapSceneModel());
 			Assert.That(home.activeSelf, Is.True);
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
