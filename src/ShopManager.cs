@@ -704,12 +704,12 @@ public class ShopManager : MonoBehaviour
     private void PurchaseRequestShopData(ShopDataModel shopData)
     {
         string objectId = "" + shopData.objectId;
-        lastTransactionObjectId = objectId;
 
         bool transactionAllowed = true;
 
         // A transaction already in flight, or an offer still locked, is refused without a popup.
-        // CancelPurchase then releases the input blocker.
+        // CancelPurchase then releases the input blocker, unless the transaction in flight still
+        // holds it.
         if(transactionInProgress || !IsUnlockedAfterMissionReached(objectId))
         {
             transactionAllowed = false;
@@ -735,6 +735,7 @@ public class ShopManager : MonoBehaviour
 
         if(transactionAllowed)
         {
+            lastTransactionObjectId = objectId;
             StartPurchase();
 
             if(IsPaymentHard(objectId))
@@ -794,7 +795,7 @@ public class ShopManager : MonoBehaviour
                 AttemptPurchase(shopData, string.Empty);
             }
         }
-        else
+        else if(!transactionInProgress)
         {
             CancelPurchase();
         }

@@ -89,8 +89,13 @@ namespace GoGoGhostTests
 			StringWriter log = WatchServer();
 
 			ShopManager.PurchaseRequestObjectId("8000101");
+			// A second request while the first is in flight is refused and leaves the first one running.
+			ShopManager.PurchaseRequestObjectId("7000101");
+			Assert.That(RunScene.Get<bool>(manager, "transactionInProgress"), Is.True);
+			Assert.That(RunScene.Get<GameObject>(manager, "inputBlocker").activeSelf, Is.True);
 			Assert.That(EngineLoop.RunUntil(() => PopupTitles().Count > 0, 300), Is.True);
 			Assert.That(PopupTitles(), Is.EqualTo(new string[] { "Purchase successful" }));
+			Assert.That(TestScene.Popup().Message, Is.EqualTo("You bought 5 energy"));
 			Assert.That(profile.Energy, Is.EqualTo(energy + 5));
 			Assert.That(server.Player.Diamonds, Is.EqualTo(15));
 			Assert.That(log.ToString(), Does.Contain("{\"currency\": \"diamonds\", \"shop\":\"energy\", \"mission_id\":\"\", \"sku\":8000101, \"transaction_id\":\"none\"}"));
