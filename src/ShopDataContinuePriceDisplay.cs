@@ -35,6 +35,8 @@ public class ShopDataContinuePriceDisplay : MonoBehaviour
 		{
 			if (x.objectId > y.objectId)
 				return 1;
+			if (x.objectId == y.objectId)
+				return 0;
 			return -1;
 		});
 		
