@@ -222,14 +222,16 @@ public class GachaResultsUI : MonoBehaviour
 		                                          currentAbilityPointsBar.dimensions.y);
 		}
 		
-		// This step runs even when the bar field is unset.
-		if(UserProfileManager.instance.UserProfile.GetPetAbilityPointsByID(dataPetModel.id) <= 0)
+		if(currentAbilityPointsBar != null)
 		{
-			currentAbilityPointsBar.gameObject.SetActive(false);
-		}
-		else
-		{
-			currentAbilityPointsBar.gameObject.SetActive(true);
+			if(UserProfileManager.instance.UserProfile.GetPetAbilityPointsByID(dataPetModel.id) <= 0)
+			{
+				currentAbilityPointsBar.gameObject.SetActive(false);
+			}
+			else
+			{
+				currentAbilityPointsBar.gameObject.SetActive(true);
+			}
 		}
 
 		if(abilityPointsTextMesh != null)

@@ -177,6 +177,8 @@ namespace GoGoGhostTests
 			Assert.That(gachaDialog.activeSelf, Is.False);
 			Assert.That(profile.SelectedPets, Is.EqualTo(new string[] { "2000101", "2000201" }));
 
+			// A card without the ability points bar still shows the pet.
+			RunScene.Set(card, "currentAbilityPointsBar", null);
 			shop.OnBuyPremiumGachaCreature();
 			Assert.That(EngineLoop.RunUntil(() => gachaDialog.activeSelf, 300), Is.True);
 			Assert.That(card.currentPetId, Is.EqualTo("2000301"));
