@@ -104,7 +104,14 @@ public class AlignChildren : MonoBehaviour
 				sizeX += childBounds.size.x;
 				sizeY += childBounds.size.y;
 			}
+			else
+			{
+				// A child without a MeshRenderer takes no place, and no gap, in the layout.
+				sizeX -= spacing;
+				sizeY -= spacing;
+			}
 		}
+		children = System.Array.FindAll(children, delegate(Child c) { return c != null; });
 		
 		if (orientation == Orientation.Horizontal)
 		{

@@ -181,6 +181,32 @@ namespace GoGoGhostTests
 		}
 
 		[Test]
+		public void TheContinueDialogsPriceRowLaysOutTheChildrenWithARendererAroundItsMiddle()
+		{
+			// An icon 20 wide and a price 30 wide, with an empty group between them.
+			GameObject row = new GameObject("BuyContinue");
+			row.AddComponent<AlignChildren>();
+			GameObject icon = RunScene.Child(row, "Icon", true);
+			RunScene.Child(row, "Group", true);
+			GameObject price = RunScene.Child(row, "Price", true);
+			icon.transform.localPosition = new Vector3(-100f, 0f, 0f);
+			price.transform.localPosition = new Vector3(100f, 0f, 0f);
+			foreach (GameObject part in new GameObject[] { icon, price })
+			{
+				float half = part == icon ? 10f : 15f;
+				part.AddComponent<MeshRenderer>();
+				part.AddComponent<MeshFilter>().mesh.vertices = new Vector3[] { new Vector3(-half, -5f, 0f), new Vector3(half, 5f, 0f) };
+			}
+
+			EngineLoop.Frame();
+
+			// 20 + 16 + 30 wide, centred: the icon's middle at -33 + 10, the price's at 3 + 15.
+			Assert.That(icon.transform.localPosition.x, Is.EqualTo(-23f));
+			Assert.That(price.transform.localPosition.x, Is.EqualTo(18f));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
 		public void FinishingAMissionShowsStarsBonusUnlockEnergyGiftAndRecord()
 		{
 			UserProfile profile = FinishMission("1");
