@@ -363,8 +363,7 @@ public class LevelBossBehaviour : MonoBehaviour
 
     private void SetRewardImage(string id)
     {
-        // Always resolves "Reward_1"; the id argument is not used.
-        string image = "Reward_" + 1;
+        string image = "Reward_" + id;
         int spriteID = _rewardImage.GetSpriteIdByName(image);
         _rewardImage.spriteId = spriteID;
         Reward.SetActive(true);

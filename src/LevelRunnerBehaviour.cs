@@ -76,6 +76,9 @@ public class LevelRunnerBehaviour : MonoBehaviour
 		}
 		else
 		{
+			// Set while hidden too, so PlayUnlockAnim shows the right number.
+			missionNumTextMesh.text = string.Empty + seqNumber;
+			missionNumTextMesh.Commit();
 			missionNumTextMesh.gameObject.SetActive(false);
 		}
 		

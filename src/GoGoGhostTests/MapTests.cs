@@ -50,6 +50,23 @@ namespace GoGoGhostTests
 			Assert.That(Singleton<UserProfileManager>.instance.UserProfile.LastSelectedMission, Is.EqualTo("2"));
 			Assert.That(RunScene.Text(map, "missionNumberText"), Is.EqualTo("2"));
 			Assert.That(home.activeSelf, Is.True);
+			// The locked third level shows its number once it is unlocked.
+			LevelRunnerBehaviour third = levels[2].GetComponent<LevelRunnerBehaviour>();
+			third.PlayUnlockAnim();
+			Assert.That(third.missionNumTextMesh.text, Is.EqualTo("3"));
+
+			// A boss node shows the reward it is given.
+			GameObject bossNode = new GameObject("BossLevel");
+			bossNode.SetActive(false);
+			LevelBossBehaviour boss = EngineLoop.AddSceneComponent<LevelBossBehaviour>(bossNode);
+			foreach (GameObject part in new GameObject[] { boss.BaseCage, boss.TopCage, boss.Boss, boss.Reward })
+			{
+				part.AddComponent<tk2dSprite>();
+			}
+			boss.LevelNumber.AddComponent<tk2dTextMesh>();
+			bossNode.SetActive(true);
+			boss.Init("5", 0, LevelManager.State.unlock, 5, "2");
+			Assert.That(boss.Reward.GetComponent<tk2dSprite>().CurrentSprite.name, Is.EqualTo("Reward_2"));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
