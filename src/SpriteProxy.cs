@@ -40,7 +40,7 @@ public class SpriteProxy : BaseProxy<Texture>
 
             if (localTexture != null)
             {
-                StartCoroutine(ProcessAsset(localTexture));
+                updateOperation = StartCoroutine(ProcessAsset(localTexture));
                 return;
             }
         }

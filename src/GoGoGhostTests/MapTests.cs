@@ -495,6 +495,27 @@ namespace GoGoGhostTests
 		}
 
 		[Test]
+		public void ASpriteProxyKeepsTheLastAssetAskedForOverAnEarlierFade()
+		{
+			GameObject card = new GameObject("Card");
+			card.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Card"));
+			SpriteProxy proxy = card.AddComponent<SpriteProxy>();
+			EngineLoop.ResourceAssets["Cards/Pet"] = new Texture2D(1, 1);
+			EngineLoop.Frames(5);
+
+			proxy.ChangeAsset("Cards/Pet.png", 1);
+			EngineLoop.Frame();
+			Assert.That(card.renderer.sharedMaterials, Has.Length.EqualTo(2));
+			// Cleared while the texture still fades in: the plain card stays.
+			proxy.ChangeAsset(string.Empty, -1);
+			EngineLoop.Frames(30);
+
+			Assert.That(card.renderer.sharedMaterials, Has.Length.EqualTo(1));
+			Assert.That(card.renderer.sharedMaterial.GetTexture(proxy.ShaderTextureName), Is.Null);
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
 		public void CloudsScrollFromRightToLeftEndlessly()
 		{
 			GameObject left = new GameObject("LeftSide"), right = new GameObject("RightSide");
