@@ -66,7 +66,7 @@ public class BalloonButtonsBehaviour : MonoBehaviour
     
     public void Show()
     {
-        // Only a hidden menu can be shown. Each successful Show starts its own auto-hide timer.
+        // Only a hidden menu can be shown. Each successful Show restarts the auto-hide timer.
         if (ButtonState == State.Hide)
         {
             ButtonState = State.Show;
@@ -84,7 +84,9 @@ public class BalloonButtonsBehaviour : MonoBehaviour
             Debug.Log("Autohide is " + _autoHide);
             if (_autoHide)
             {
-                StartCoroutine(AutoHideCoroutine());
+                // An earlier Show's timer must not hide this one early.
+                StopCoroutine("AutoHideCoroutine");
+                StartCoroutine("AutoHideCoroutine");
             }
         }
     }

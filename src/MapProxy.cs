@@ -113,6 +113,7 @@ public class MapProxy : PrefabProxy
 
     void OnDestroy()
     {
-        base.DestroyPrefabCoroutine();
+        // Stepped at once: no coroutine starts on an object that is being destroyed.
+        base.DestroyPrefabCoroutine().MoveNext();
     }
 }
