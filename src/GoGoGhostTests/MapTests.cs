@@ -50,6 +50,23 @@ namespace GoGoGhostTests
 			Assert.That(Singleton<UserProfileManager>.instance.UserProfile.LastSelectedMission, Is.EqualTo("2"));
 			Assert.That(RunScene.Text(map, "missionNumberText"), Is.EqualTo("2"));
 			Assert.That(home.activeSelf, Is.True);
+			// The locked third level shows its number once it is unlocked.
+			LevelRunnerBehaviour third = levels[2].GetComponent<LevelRunnerBehaviour>();
+			third.PlayUnlockAnim();
+			Assert.That(third.missionNumTextMesh.text, Is.EqualTo("3"));
+
+			// A boss node shows the reward it is given.
+			GameObject bossNode = new GameObject("BossLevel");
+			bossNode.SetActive(false);
+			LevelBossBehaviour boss = EngineLoop.AddSceneComponent<LevelBossBehaviour>(bossNode);
+			foreach (GameObject part in new GameObject[] { boss.BaseCage, boss.TopCage, boss.Boss, boss.Reward })
+			{
+				part.AddComponent<tk2dSprite>();
+			}
+			boss.LevelNumber.AddComponent<tk2dTextMesh>();
+			bossNode.SetActive(true);
+			boss.Init("5", 0, LevelManager.State.unlock, 5, "2");
+			Assert.That(boss.Reward.GetComponent<tk2dSprite>().CurrentSprite.name, Is.EqualTo("Reward_2"));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -167,6 +184,10 @@ namespace GoGoGhostTests
 				post.OnBeginTransition(Model(c[0], null, null));
 				Assert.That(states[c[1]].activeSelf, Is.True, c[0]);
 			}
+			// Once the unlocked item's travel ends, the home screen follows.
+			post.OnBeginTransition(Model("UnlockedItem", null, "3"));
+			MessageHandler.MissionProgressionEndEvent();
+			Assert.That(home.activeSelf, Is.True);
 			post.OnBeginTransition(new MapSceneModel());
 			Assert.That(home.activeSelf, Is.True);
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
@@ -470,6 +491,27 @@ namespace GoGoGhostTests
 			EngineLoop.Frames(2);
 			Assert.That(EngineLoop.LoadedLevels, Does.Contain("MapScene"));
 			Assert.That(manager.GetActiveIndex(), Is.EqualTo(-1));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void ASpriteProxyKeepsTheLastAssetAskedForOverAnEarlierFade()
+		{
+			GameObject card = new GameObject("Card");
+			card.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Card"));
+			SpriteProxy proxy = card.AddComponent<SpriteProxy>();
+			EngineLoop.ResourceAssets["Cards/Pet"] = new Texture2D(1, 1);
+			EngineLoop.Frames(5);
+
+			proxy.ChangeAsset("Cards/Pet.png", 1);
+			EngineLoop.Frame();
+			Assert.That(card.renderer.sharedMaterials, Has.Length.EqualTo(2));
+			// Cleared while the texture still fades in: the plain card stays.
+			proxy.ChangeAsset(string.Empty, -1);
+			EngineLoop.Frames(30);
+
+			Assert.That(card.renderer.sharedMaterials, Has.Length.EqualTo(1));
+			Assert.That(card.renderer.sharedMaterial.GetTexture(proxy.ShaderTextureName), Is.Null);
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
