@@ -114,6 +114,10 @@ public class FacebookInviteFriendsUIController : MonoBehaviour {
 		Initialize();
 	}
 
+	private void OnDestroy () {
+		Singleton<SocialManager>.instance.loginSucess -= ConnectToFacebookCallback;
+	}
+
 	private void Initialize () {
 		// Reward boxes are built once; rebuilding on later enables would stack duplicate boxes in
 		// the same containers.
@@ -375,8 +379,10 @@ public class FacebookInviteFriendsUIController : MonoBehaviour {
 		for (int i = 0; i < max; i++) {
 			Destroy (itemsInList[i].gameObject);
 		}
-		// Clearing select-all here keeps it from staying checked over a fresh list.
+		// Clearing select-all and the count here keeps them from staying set over a fresh list.
 		selectAllCheckboxController.CancelSelection ();
+		selectedFriendsCount = 0;
+		UpdateInviteButton ();
 		Vector3 position = scrollableAreaContent.transform.position;
 		position.y = listContainerOriginalPositionY;
 		scrollableAreaContent.transform.position = position;
@@ -464,11 +470,12 @@ public class FacebookInviteFriendsUIController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The login handler is added on every call made while disconnected; SocialManager drops it
-	/// after the login result.
+	/// The login handler is added once by the calls made while disconnected; SocialManager drops it
+	/// after the login result, and OnDestroy if this screen goes first.
 	/// </summary>
 	public void ConnectToFacebook () {
 		if (!Singleton<SocialManager>.instance.IsFacebookConnected()) {
+			Singleton<SocialManager>.instance.loginSucess -= ConnectToFacebookCallback;
 			Singleton<SocialManager>.instance.loginSucess += ConnectToFacebookCallback;
 			Singleton<SocialManager>.instance.FacebookLogin ();
 		}

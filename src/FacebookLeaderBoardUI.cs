@@ -29,6 +29,9 @@ public class FacebookLeaderBoardUI : MonoBehaviour
 
 	private string notificationErrorTitle = string.Empty;
 
+	// Counts the ranking requests, so that only the latest one's answer builds the board.
+	private int rankingRequest;
+
 	private void Awake()
     {
 		// The board is rebuilt every time the ranking button's observer reports an enable, not
@@ -39,6 +42,7 @@ public class FacebookLeaderBoardUI : MonoBehaviour
 	private void OnDestroy()
 	{
 		openRankingButton.OnEnableNotifier   -= Initialize;
+		Singleton<SocialManager>.instance.loginSucess -= this.ConnectToFacebookCallback;
 	}
 
     private void Initialize()
@@ -58,6 +62,8 @@ public class FacebookLeaderBoardUI : MonoBehaviour
 
 	private void ShowLeaderBoard()
 	{
+		// Stops a board still being built, so that its rows are all cleared below.
+		StopAllCoroutines();
 		if(connectToFacebookPanel != null)
 		{
 			Destroy(connectToFacebookPanel);
@@ -78,10 +84,15 @@ public class FacebookLeaderBoardUI : MonoBehaviour
 			}
 		}
 		
-		// The panel and old rows are cleared before the request, so a repeat call rebuilds the
-		// list instead of stacking rows on top of the old ones.
+		// The panel and old rows are cleared before the request and an earlier request's answer is
+		// dropped, so a repeat call rebuilds the list instead of stacking rows on top of the old ones.
+		int request = ++rankingRequest;
 		Singleton<SocialManager>.instance.GetFacebookRankingList(0, (friends, errorMessage) =>
        	{
+            if (request != rankingRequest)
+            {
+                return;
+            }
             if (errorMessage != null)
             {
                 PopupManager.ShowPopup(PopupDataModel.Ok(notificationErrorTitle, errorMessage));
@@ -175,7 +186,9 @@ public class FacebookLeaderBoardUI : MonoBehaviour
             switch (response)
             {
                 case IxdalorTools.IxdalorHelper.ResponseType.Success:
-					// The handler hears only this login's result: SocialManager drops it after.
+					// The handler hears only this login's result: SocialManager drops it after. It is
+					// added once however often the button is tapped before that result.
+					Singleton<SocialManager>.instance.loginSucess -= this.ConnectToFacebookCallback;
 					Singleton<SocialManager>.instance.loginSucess += this.ConnectToFacebookCallback;
 					Singleton<SocialManager>.instance.FacebookLogin();
                     break;

@@ -156,6 +156,12 @@ public class FacebookMapFriendUI : MonoBehaviour
 		if(frameInfoList.Count > 1 && collapsedFrameSprite != null)
 		{
 			HOTween.To(collapsedFrameSprite, 0.25f, "Alpha", 1.0f);
+			
+			// Expanding faded the single sprite in; the collapsed stack shows without it.
+			if(singleFrameSprite != null)
+			{
+				HOTween.To(singleFrameSprite, 0.25f, "Alpha", 0.0f);
+			}
 		}
 		else if(singleFrameSprite != null)
 		{

@@ -131,8 +131,8 @@ public class InboxManager : Singleton<InboxManager>
 		    if (TimeUtility.ServerTs < availableTS && TimeUtility.ServerTs > startTime)
 		    {
 			    newReward.Add( rewardList[i] );
-                // Add throws if two messages share the same id.
-                rewardIdByMessageId.Add("" + rewardList[i].GetInt("id"), "" + rewardList[i].GetInt("reward_id"));
+                // Two messages with the same id keep the later one's reward id.
+                rewardIdByMessageId["" + rewardList[i].GetInt("id")] = "" + rewardList[i].GetInt("reward_id");
             }
         }
 

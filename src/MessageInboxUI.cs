@@ -90,6 +90,9 @@ public class MessageInboxUI : MonoBehaviour {
 		selectAllCheckboxController.OnChangeStatusEvent -= OnChangeSelectAllStatus;
 		receiveButtonController.OnReleaseEventNotifier -= OnReceiveItems;
 		Singleton<InboxManager>.instance.onRewardsUpdated -= OnInboxUpdated;
+		// The screen closes by deactivating its object, which stops the rebuild coroutine; the next
+		// OnEnable starts a new one.
+		updating = false;
 	}
 
 	private IEnumerator UpdateUserInboxMessages() {

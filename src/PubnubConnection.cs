@@ -76,7 +76,8 @@ public class PubnubConnection {
         bool isSuscribeToChanel = false;
         pubnub.Subscribe<string>(channels, ProcessMessage, delegate(string message) { isSuscribeToChanel = true; }, delegate(string message) { });
 
-        if (!isSuscribeToChanel) yield return 0;
+        // Waits for the connect callback, which may come several frames later.
+        while (!isSuscribeToChanel) yield return 0;
 
         yield return 1;
     }
@@ -84,9 +85,10 @@ public class PubnubConnection {
     public IEnumerator PublishInformation(string data)
     {
         bool isPublishInformation = false;
-        matchPubnubConnection.Publish<string>(matchChannelId, data, delegate(string message) { isPublishInformation = true; }, delegate(string message) { Log.Error("PubnubConnection. Publish Information error. message: {0}", message); });
+        matchPubnubConnection.Publish<string>(matchChannelId, data, delegate(string message) { isPublishInformation = true; }, delegate(string message) { isPublishInformation = true; Log.Error("PubnubConnection. Publish Information error. message: {0}", message); });
 
-        if (!isPublishInformation) yield return 0;
+        // Waits for the publish result, sent or failed, which may come several frames later.
+        while (!isPublishInformation) yield return 0;
 
         yield return 1;
     }

@@ -26,6 +26,11 @@ namespace GoGoGhostTests
 		[Test]
 		public void TheInboxIsPolledEveryTenSecondsAndTheBadgeShowsTheCount()
 		{
+			// The server gives its two messages the same id.
+			lock (server.Player)
+			{
+				server.Player.Inbox[1].Id = server.Player.Inbox[0].Id;
+			}
 			InboxIndicatorUI badge = Part<InboxIndicatorUI>(new GameObject("InboxIndicator"));
 			tk2dTextMesh count = RunScene.Get<tk2dTextMesh>(badge, "indicatorTextMesh");
 			GameObject background = RunScene.Get<tk2dSprite>(badge, "indicatorBackgroudSprite").gameObject;
@@ -73,6 +78,9 @@ namespace GoGoGhostTests
 		{
 			Inbox(new int[] { 1, 5, 6, 7 });
 			MessageInboxUI inbox = InboxScreen();
+			// Closed and opened again while the inbox is still being fetched.
+			inbox.gameObject.SetActive(false);
+			inbox.gameObject.SetActive(true);
 
 			Assert.That(EngineLoop.RunUntil(() => Rows(inbox).Length == 6, 60), Is.True);
 			MessageInboxUIItemHandler[] rows = Rows(inbox);
@@ -162,6 +170,23 @@ namespace GoGoGhostTests
 			Assert.That(TestScene.Popup().Message, Is.EqualTo("You received 100."));
 			Assert.That(RunScene.Text(FriendRows(invite)[0], "nametk2dTextMesh"), Is.EqualTo("Tova"));
 			Assert.That(RunScene.Text(invite, "currentInviteCountTextMesh"), Is.EqualTo("1"));
+			Assert.That(RunScene.Get<tk2dSlicedSprite>(invite, "inviteButtonUp").CurrentSprite.name, Is.EqualTo("BtnGrayBar"));
+
+			// Signed out and reopened, the screen is gone before the login's result: nothing is loaded for it.
+			Facebook.instance.logout();
+			invite.gameObject.SetActive(false);
+			invite.gameObject.SetActive(true);
+			lock (server.Player)
+			{
+				server.Log = new StringWriter();
+			}
+			content.transform.Find("ConnectToFacebookButton").GetComponentInChildren<tk2dUIItem>().SimulateClick();
+			UnityEngine.Object.Destroy(invite.gameObject);
+			EngineLoop.Frames(30);
+			lock (server.Player)
+			{
+				Assert.That(server.Log.ToString(), Does.Contain("/setFBCredentials").And.Not.Contain("/getNonPlayingFriends"));
+			}
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -207,6 +232,32 @@ namespace GoGoGhostTests
 			rankingTab.SetActive(true);
 			EngineLoop.Frames(30);
 			Assert.That(BoardRows(board).Length, Is.EqualTo(3));
+
+			// Opened twice before the ranking arrives, it is built once.
+			for (int i = 0; i < 2; i++)
+			{
+				rankingTab.SetActive(false);
+				rankingTab.SetActive(true);
+			}
+			EngineLoop.Frames(30);
+			Assert.That(BoardRows(board).Length, Is.EqualTo(3));
+
+			// Signed out of Facebook with the account linked, two taps on connect load the ranking once.
+			Facebook.instance.logout();
+			lock (server.Player)
+			{
+				server.Log = new StringWriter();
+			}
+			rankingTab.SetActive(false);
+			rankingTab.SetActive(true);
+			panel = board.boardItemContainer.transform.Find("ConnectToFacebookButton");
+			panel.GetComponentInChildren<tk2dUIItem>().SimulateClick();
+			panel.GetComponentInChildren<tk2dUIItem>().SimulateClick();
+			EngineLoop.Frames(30);
+			lock (server.Player)
+			{
+				Assert.That(server.Log.ToString().Split("/api/groupranking").Length, Is.EqualTo(2));
+			}
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
@@ -241,6 +292,22 @@ namespace GoGoGhostTests
 				int[] frames = Array.ConvertAll(friends, f => f.GetComponentsInChildren<ImageLoaderUIController>().Length);
 				Assert.That(frames, Is.EqualTo(new int[] { 0, 1, 1 }));
 			}
+
+			// Two friends on one level: expanded and collapsed again, the stack shows its collapsed sprite alone.
+			lock (server.Player)
+			{
+				server.Player.Friends[1].MissionId = 2;
+			}
+			controller.UpdateMapFriends();
+			EngineLoop.Frames(10);
+			Assert.That(friends[2].GetComponentsInChildren<ImageLoaderUIController>().Length, Is.EqualTo(2));
+			for (int press = 0; press < 2; press++)
+			{
+				friends[2].SendMessage("OnPress");
+				EngineLoop.Frames(30);
+			}
+			Assert.That(RunScene.Get<tk2dSprite>(friends[2], "collapsedFrameSprite").Alpha, Is.EqualTo(1));
+			Assert.That(RunScene.Get<tk2dSprite>(friends[2], "singleFrameSprite").Alpha, Is.EqualTo(0));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
 		}
 
