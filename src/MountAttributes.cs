@@ -53,8 +53,12 @@ public class MountAttributes : MonoBehaviour
         skillTypeAndValues[4, 0] = dataModel.skill5Type;
         skillTypeAndValues[4, 1] = dataModel.skill5Value;
 
-        // Flags are only ever set to true, so a skill from an earlier call stays on after
-        // re-calling with other data.
+        // Flags and the slow-time value are cleared first, so a skill from an earlier call does not
+        // stay on after re-calling with other data.
+        canTripleJump = false;
+        canBounceOnEnemies = false;
+        canSlowLevel = false;
+        slowTimePercentValue = 0f;
         for(int i = 0; i < skillTypeAndValues.GetLength(0); i++)
 		{
 			// Ids not in the enum reach the switch and are silently ignored.

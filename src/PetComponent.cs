@@ -82,6 +82,8 @@ public class PetComponent : MonoBehaviour
 		playerPetController = ppc;
 		PetId = petId;
 		
+		PetLogic.AbilityReady -= HandleAbilityReady;
+		PetLogic.APAcquired -= HandleAPAcquired;
 		PetLogic.AbilityReady += HandleAbilityReady;
 		PetLogic.APAcquired += HandleAPAcquired;
 		PetLogic.InitPet(PetId);

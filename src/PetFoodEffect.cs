@@ -65,10 +65,6 @@ public class PetFoodEffect : CollisionEffect
 		IncrementStats(petCoinBonus);
 		yield return null;
 
-		spriteContainer.renderer.enabled = true;
-		ObjectPool.instance.PoolItem(gameObject);
-		yield return null;
-
 		string sfxName = null;
 		if (coinValue == bronzeValue) 
 		{
@@ -84,6 +80,11 @@ public class PetFoodEffect : CollisionEffect
 		}
 
 		Jukebox.PlaySFX(sfxName);
+
+		// Pooling deactivates the object, which stops this coroutine, so it comes last.
+		spriteContainer.renderer.enabled = true;
+		ObjectPool.instance.PoolItem(gameObject);
+		yield return null;
 	}
 
 	void Awake()

@@ -100,7 +100,8 @@ public class PetFoodMagnet : MonoBehaviour
 		Vector3 newPos = leftSide.transform.position;
 		// 300 units left of XKillzone, so the coin leaves the screen.
 		newPos.x = leftSide.transform.position.x - 300f;
-		offscreenConfig.position(newPos);
+		// A new config each throw, so a reused coin's tween holds only this throw's position.
+		offscreenConfig = new GoTweenConfig().setEaseType(GoEaseType.Linear).position(newPos);
 		throwGemAway = Go.to(_transform, 0.5f, offscreenConfig);
 	}
 

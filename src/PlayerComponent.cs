@@ -103,6 +103,8 @@ public class PlayerComponent : MonoBehaviour
 	[SerializeField] private List<RunnerPlatform> platforms = new List<RunnerPlatform>();
 	[SerializeField] private RunnerPlatform[] currentPlatforms = null;
 	private bool platformsCached = false;
+	private RunnerPlatform[] currentBossPlatforms = null;
+	private bool bossPlatformsCached = false;
 
 	private bool amIInitialized = false;
 	private bool amIInRecovery = false;
@@ -779,9 +781,8 @@ public class PlayerComponent : MonoBehaviour
 	
 	public RunnerPlatform[] GetPlatforms()
 	{
-		// The platform cache is rebuilt only after a section is added or removed; GetPlatforms and
-		// GetPlatformsForBoss share it, so whichever runs first after a change decides if "Air"
-		// children are included.
+		// The platform cache is rebuilt only after a section is added or removed; GetPlatformsForBoss
+		// keeps its own cache, which also takes the "Air" children.
 		if (!platformsCached)
 		{
 			platforms.Clear();
@@ -821,7 +822,7 @@ public class PlayerComponent : MonoBehaviour
 	
 	public RunnerPlatform[] GetPlatformsForBoss()
 	{
-		if (!platformsCached)
+		if (!bossPlatformsCached)
 		{
 			platforms.Clear();
 			
@@ -850,12 +851,12 @@ public class PlayerComponent : MonoBehaviour
 				}
 			}
 			
-			currentPlatforms = platforms.ToArray();
+			currentBossPlatforms = platforms.ToArray();
 			
-			platformsCached = true;
+			bossPlatformsCached = true;
 		}
 		
-		return currentPlatforms;
+		return currentBossPlatforms;
 	}
 	
 	public int GetActiveLevelCount()
@@ -864,6 +865,7 @@ public class PlayerComponent : MonoBehaviour
 	public void MarkPlatformsDirty()
 	{
 		platformsCached = false;
+		bossPlatformsCached = false;
 	}
 	
 	public void AddLevelSection(GameObject nextSection)
@@ -1825,8 +1827,8 @@ public class PlayerComponent : MonoBehaviour
 
 		// Each frame the player is pinned to the cached position with y forced to 0 and zero
 		// vertical velocity; only runDistance advances, so the loop relies on another component
-		// calling AddTravelledDistance.
-		while (targetDist >= runDistance)
+		// calling AddTravelledDistance. A warp cut short by EndWarp stops pinning at once.
+		while (isWarping && targetDist >= runDistance)
 		{
 			// Reasserted every frame because other code may clear god mode while the warp is still
 			// in progress.
@@ -1846,7 +1848,8 @@ public class PlayerComponent : MonoBehaviour
 			yield return null;
 		}
 		
-		EndWarp();
+		if (isWarping)
+			EndWarp();
 		
 		if (warpTrigger == WarpEffect.WarpTrigger.BOSS)
 			isDoingNonPetAbility = false;

@@ -107,9 +107,8 @@ public class PlayerPetController : MonoBehaviour
 				pet.name =  "" + model.petIDs[i];
 
                 CreatureDataModel cdm = DMAccessManager.instance.GetSingle<CreatureDataModel>(model.petIDs[i]);
-                // The asset load is started but not awaited, so the remaining setup runs on the
-                // slot before the asset arrives.
-                StartCoroutine(pet.GetComponent<GRProxy>().ChangeAssetCoroutine("Prefab.prefab", Convert.ToInt32(cdm.assetBundleId)));
+                // The asset must finish loading before the rest of the slot is set up.
+                yield return StartCoroutine(pet.GetComponent<GRProxy>().ChangeAssetCoroutine("Prefab.prefab", Convert.ToInt32(cdm.assetBundleId)));
 
                 petColliders.Add(pet.GetComponent<Collidable>());
 
@@ -126,12 +125,17 @@ public class PlayerPetController : MonoBehaviour
 
                 //because we're at mercy of instantiate vs. init we have to make this whole thing late
                 // fire projectile and draw have not been called in this creature yet....
-                pet.gameObject.AddComponent("PetLogicController");
+                // A repeated Init keeps the PetLogicController the slot already has.
+                if (pet.GetComponent<PetLogicController>() == null)
+                {
+                    pet.gameObject.AddComponent("PetLogicController");
+                }
 
                 PetComponent petComponent = pet.GetComponent<PetComponent>();
 
-                // Subscribed before InitPet so an ability that becomes ready during init is still
-                // queued.
+                // Subscribed once, and before InitPet so an ability that becomes ready during init
+                // is still queued.
+                petComponent.AbilityReady -= new Action<PetComponent>(HandleAbilityReady);
                 petComponent.AbilityReady += new Action<PetComponent>(HandleAbilityReady);
             
                 petComponent.InitPet(this, model.petIDs[i]);
@@ -140,8 +144,7 @@ public class PlayerPetController : MonoBehaviour
 			}
         }
 
-        // Set after the loop, so it is already true while the started asset loads may still be
-        // running.
+        // Set after the loop, once every pet's asset has loaded.
         PetsInitialized = true;
 
         yield return null;

@@ -102,9 +102,12 @@ public class TimeManager : MonoBehaviour
 	{
 		if (player.GetMountSlowTimeAmount() > 0f)
 		{
-			// The slow amount is a percentage, so 25 gives 0.75. A zero amount leaves the previous
-			// multiplier in place.
+			// The slow amount is a percentage, so 25 gives 0.75. A zero amount runs at full speed.
 			timeScaleMult = (100f - player.GetMountSlowTimeAmount()) / 100f;
+		}
+		else
+		{
+			timeScaleMult = 1f;
 		}
 		SetActiveTimeScale();
 	}

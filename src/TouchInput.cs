@@ -125,7 +125,7 @@ public class TouchInput : MonoBehaviour
 	
 	private void OnTouchMoved(Touch touch, int index)
 	{
-		if (_currentTouchPos.Length <= index + 1)
+		if (_currentTouchPos.Length >= index + 1)
 		{
 			_currentTouchPos[index] = touch.position;
 		}
@@ -195,7 +195,7 @@ public class TouchInput : MonoBehaviour
 	
 	public bool IsTouchingAnObject()
 	{
-		if (_objectTouched != null && _objectTouched.Length > 0)
+		if (_objectTouched != null && System.Array.Exists(_objectTouched, o => o != null))
 		{
 			return true;
 		}
@@ -235,7 +235,7 @@ public class TouchInput : MonoBehaviour
 	
 	public float GetSwipeDistance(int index)
 	{
-		if (Input.touchCount <= index + 1)
+		if (Input.touchCount >= index + 1)
 		{
 			float maxDistance = CalculateVector2Distance(_firstTouchPos[index], _currentTouchPos[index]);
 			return maxDistance;
@@ -248,7 +248,7 @@ public class TouchInput : MonoBehaviour
 	
 	public float GetSwipeAngle(int index)
 	{
-		if (Input.touchCount <= index + 1)
+		if (Input.touchCount >= index + 1)
 		{
 			float angle = CalculateVector2Angle(_firstTouchPos[index], _currentTouchPos[index]);
 			return angle;
@@ -261,7 +261,7 @@ public class TouchInput : MonoBehaviour
 	
 	public GameObject GetTouchedObject(int index)
 	{
-		if (_objectTouched.Length <= index + 1)
+		if (_objectTouched.Length >= index + 1)
 		{
 			return _objectTouched[index];
 		}
@@ -273,7 +273,7 @@ public class TouchInput : MonoBehaviour
 	
 	public Vector2 GetTouchPosition(int index)
 	{
-		if (_currentTouchPos.Length <= index + 1)
+		if (_currentTouchPos.Length >= index + 1)
 		{
 			return Camera.main.ScreenToWorldPoint(_currentTouchPos[index]);
 		}

@@ -76,6 +76,37 @@ namespace GoGoGhostTests
 		}
 
 		[Test]
+		public void TouchInputKeepsEachFingersObjectSwipeAndPosition()
+		{
+			GameObject eye = new GameObject("Camera");
+			eye.tag = "MainCamera";
+			eye.transform.position = new Vector3(0, 0, -10);
+			Camera camera = eye.AddComponent<Camera>();
+			camera.orthographic = true;
+			GameObject target = new GameObject("Target");
+			target.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+			TouchInput input = new GameObject("TouchInput").AddComponent<TouchInput>();
+			input.SetTouchMaxNumber(2);
+			input.SetTouchCamera(camera);
+			EngineLoop.Frame();
+			Assert.That(input.IsTouchingAnObject(), Is.False);
+
+			// The first finger lands on the target at the screen's centre and moves 50 pixels; the
+			// second rests beside it. Both are still down when asked.
+			Input.SetTouches(Finger(0, new Vector2(480, 320), TouchPhase.Began), Finger(1, new Vector2(100, 100), TouchPhase.Began));
+			EngineLoop.Frame();
+			Input.SetTouches(Finger(0, new Vector2(510, 360), TouchPhase.Moved), Finger(1, new Vector2(100, 100), TouchPhase.Stationary));
+			EngineLoop.Frame();
+			Input.SetTouches(Finger(0, new Vector2(510, 360), TouchPhase.Stationary), Finger(1, new Vector2(100, 100), TouchPhase.Stationary));
+			Assert.That(input.IsTouchingAnObject(), Is.True);
+			Assert.That(input.GetTouchedObject(0), Is.EqualTo(target));
+			Assert.That(input.GetSwipeDistance(0), Is.EqualTo(50f).Within(0.001f));
+			Assert.That(input.GetSwipeAngle(0), Is.EqualTo(53.13f).Within(0.01f));
+			Assert.That(input.GetTouchPosition(0), Is.EqualTo(new Vector2(0.46875f, 0.625f)));
+			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
 		public void TappingAnUnlockedLevelOpensItsDialogAndLaunchingItStartsTheRun()
 		{
 			server.Player.MissionStars["1"] = 2;

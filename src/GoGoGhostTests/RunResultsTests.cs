@@ -25,7 +25,26 @@ namespace GoGoGhostTests
 			PetLogicController pet = LoadWithPets("1", "2000101")[0];
 			Assert.That(pet.AP, Is.EqualTo(9));
 
-			Run(() => pet.AbilityTriggeredCount == 1);
+			// Set up again while its bundle still downloads, the pet waits for its asset and keeps
+			// one logic and one handler.
+			PlayerPetController pets = player.GetComponent<PlayerPetController>();
+			int ready = 0;
+			pets.OnAbilityReady += delegate { ready++; };
+			Singleton<AssetBundleManager>.instance.bundlesRemainingToDownload.Add(2000101);
+			player.StartCoroutine(pets.Init((RunnerGameModel)LoadingManager.persistentStore["RunnerGameModel"]));
+			EngineLoop.Frame();
+			Assert.That(pets.PetsInitialized, Is.False);
+			Singleton<AssetBundleManager>.instance.bundlesRemainingToDownload.Remove(2000101);
+			Run(() => pets.PetsInitialized);
+			Assert.That(pet.GetComponents<PetLogicController>().Length, Is.EqualTo(1));
+
+			// The food's flying sound plays as it is eaten.
+			AudioClip eaten = new AudioClip();
+			EngineLoop.ResourceAssets["Audio/sfx_flying_bronze_coin"] = eaten;
+			bool heard = false;
+			Run(() => (heard = heard || Array.Exists(Singleton<AudioManager>.instance.GetComponentsInChildren<AudioSource>(), a => a.clip == eaten)) && pet.AbilityTriggeredCount > 0);
+			Assert.That(ready, Is.EqualTo(1));
+			Assert.That(pet.AbilityTriggeredCount, Is.EqualTo(1));
 			Assert.That(StatHandler.GetStatValue("RunnerStatBronzeGhostCoins"), Is.EqualTo(1));
 			Assert.That(StatHandler.GetStatValue("RunnerStatGhostCoinValue"), Is.EqualTo(1));
 			Assert.That(player.GetComponent<CoinMultiplier>().enabled, Is.True);
@@ -63,6 +82,18 @@ namespace GoGoGhostTests
 			Assert.That(StatHandler.GetStatValue("RunnerStatBaseRunPoints"), Is.EqualTo(3 * coins));
 			Assert.That(Time.timeScale, Is.EqualTo(1));
 			Assert.That(EngineLoop.Exceptions, Is.Empty);
+		}
+
+		[Test]
+		public void SwitchingToAMountThatDoesNotSlowTimeBringsBackFullSpeed()
+		{
+			RunnerGameModel model = new RunnerGameModel();
+			model.vehicleID = 3000201;
+			Load("1", model);
+			model.vehicleID = 3000101;
+			player.StartCoroutine(player.GetComponent<PlayerMountController>().Init(model));
+			EngineLoop.Frames(3);
+			Assert.That(Time.timeScale, Is.EqualTo(1));
 		}
 
 		[Test]

@@ -296,6 +296,20 @@ namespace GoGoGhostTests
 		}
 
 		[Test]
+		public void AfterASectionIsAddedTheBossStillGetsItsAirPlatforms()
+		{
+			PlayerComponent player = Play("1", new RunnerGameModel());
+			GameObject section = new GameObject("Turret");
+			section.tag = "Platform";
+			GameObject air = RunScene.Child(section, "Air", true);
+			air.tag = "Air";
+			RunnerPlatform platform = air.AddComponent<RunnerPlatform>();
+			player.AddLevelSection(section);
+			Assert.That(player.GetPlatforms(), Does.Not.Contain(platform));
+			Assert.That(player.GetPlatformsForBoss(), Does.Contain(platform));
+		}
+
+		[Test]
 		public void AMagnetPullsInCoinsOutOfReachWhileItLasts()
 		{
 			PlayerComponent player = Play("1", new RunnerGameModel());
@@ -401,6 +415,17 @@ namespace GoGoGhostTests
 			Assert.That(player.InWarpState(), Is.False);
 			Assert.That(player.GetComponent<PlayerPhysics>().allowInput, Is.True);
 			AssertTakenOnce(RunnerStats.RunnerStatType.RunnerStatWarpPowerUp);
+
+			// A warp cut short lets the player go at once and ends once.
+			int ended = 0;
+			player.WarpEndedEvent += delegate { ended++; };
+			Place(ObjectPool.instance.GetItem("WarpPowerUp", false), 40f);
+			Assert.That(EngineLoop.RunUntil(() => player.IsWarping(), 10), Is.True);
+			player.EndWarp();
+			EngineLoop.Frames(5);
+			Assert.That(Y(), Is.EqualTo(50f));
+			EngineLoop.Frames(55);
+			Assert.That(ended, Is.EqualTo(1));
 		}
 
 		[Test]
