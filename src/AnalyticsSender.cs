@@ -226,8 +226,8 @@ public class AnalyticsSender
         values.Add(KEY_TOTAL_FRAMES, fpsstats.framesTotal.ToString());
         // The deadzone bounds are sent as the fixed values "65" and "55", not taken from fpsstats,
         // so they stay the same whatever fpsstats was counted with.
-        values.Add(KEY_FPS_DEADZONE_MAX, 65d.ToString());
-        values.Add(KEY_FPS_DEADZONE_MIN, 55d.ToString());
+        values.Add(KEY_FPS_DEADZONE_MAX, FPSCounter.FPSDeadzoneMax.ToString());
+        values.Add(KEY_FPS_DEADZONE_MIN, FPSCounter.FPSDeadzoneMin.ToString());
         values.Add(KEY_FRAMES_ABOVE_DEADZONE_MAX, fpsstats.framesAboveDeadzoneMax.ToString());
         values.Add(KEY_FRAMES_BELOW_DEADZONE_MIN, fpsstats.framesBelowDeadzoneMin.ToString());
         values.Add(KEY_FPS_MEAN, fpsstats.meanFPS.ToString());
