@@ -35,23 +35,23 @@ public class TextMeshLocalization : MonoBehaviour
 	{
 		List<LocalizationItemDataModel> dataModels = new List<LocalizationItemDataModel>();
 		Singleton<DMAccessManager>.instance.GetAll(out dataModels);
-		tk2dTextMesh[] componentsInChildren = rootScene.GetComponentsInChildren<tk2dTextMesh>(true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		tk2dTextMesh[] textMeshes = rootScene.GetComponentsInChildren<tk2dTextMesh>(true);
+		for (int i = 0; i < textMeshes.Length; i++)
 		{
-			if (string.IsNullOrEmpty(componentsInChildren[i].text))
+			if (string.IsNullOrEmpty(textMeshes[i].text))
 			{
 				continue;
 			}
-			string text = componentsInChildren[i].text.Trim();
+			string meshText = textMeshes[i].text.Trim();
 			for (int j = 0; j < dataModels.Count; j++)
 			{
 				if (!string.IsNullOrEmpty(dataModels[j].id))
 				{
-					string text2 = dataModels[j].id.Trim();
-					if (text2 == text)
+					string id = dataModels[j].id.Trim();
+					if (id == meshText)
 					{
-						componentsInChildren[i].text = Singleton<LocalizationManager>.instance.Get(text2);
-						componentsInChildren[i].Commit();
+						textMeshes[i].text = Singleton<LocalizationManager>.instance.Get(id);
+						textMeshes[i].Commit();
 						// The first matching id wins.
 						break;
 					}
