@@ -649,8 +649,7 @@ public class ServerUtilities
 		// The request id is the user part with the counter appended, e.g. uid "abc" and counter 7
 		// give "abc7". Interlocked keeps the counter unique even when requests are built from
 		// several threads.
-		string num = userPart + Interlocked.Increment(ref requestId);
-		request.headers[HEADER_REQUEST_ID] = num;
+		request.headers[HEADER_REQUEST_ID] = userPart + Interlocked.Increment(ref requestId);
 	}
 
 	//-----

@@ -99,8 +99,7 @@ namespace Ixdalor {
 			// The marshalled copy does not carry its own address, so it is set here before
 			// conversion.
 			obj.thisObj = cobj;
-			String ret = StringFactory(obj);
-			return ret;
+			return StringFactory(obj);
 		}
 		
 

@@ -232,8 +232,7 @@ namespace IxdalorTools {
 		}		
 
 		public bool ThisIsAIxdalorUserNotAFacebook () {
-			bool flag = Instance.CurrentUser.grade >= 2 && !Singleton<SocialManager>.instance.IsFacebookConnected();
-			return flag;
+			return Instance.CurrentUser.grade >= 2 && !Singleton<SocialManager>.instance.IsFacebookConnected();
 		}
 
 		/// <summary>
