@@ -24,15 +24,14 @@ public static class HashUtility
     {
         UTF8Encoding objUtf8 = new UTF8Encoding();
         // UTF-8 makes the same text always hash to the same bytes.
-        byte[] updatedPin = objUtf8.GetBytes(inputStr);
+        byte[] inputBytes = objUtf8.GetBytes(inputStr);
 
         // Step 2:  Calculate SHA1 hash
         SHA1 objSha1 = new SHA1CryptoServiceProvider();
-        byte[] hashData = objSha1.ComputeHash(updatedPin);
+        byte[] hashData = objSha1.ComputeHash(inputBytes);
 
         //Convert the byte array to hexadecimal
-        string retVal = ToHex(hashData);
-        return retVal;
+        return ToHex(hashData);
     }
 
     public static string ToHex(this byte[] bytes)
