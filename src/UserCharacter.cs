@@ -5,16 +5,16 @@ public class UserCharacter
 	//User
 	public string id;
 
-	private CharacterDataModel _chararacterDM;
+	private CharacterDataModel _characterDM;
 	public CharacterDataModel characterDM
 	{
 				get
 				{
-						return _chararacterDM;
+						return _characterDM;
 				}
 				set
 				{		
-						_chararacterDM = value;
+						_characterDM = value;
 				}
 	}
 
@@ -27,7 +27,7 @@ public class UserCharacter
 			//Set up a character datamodel.
 			if(CacheManager.characterDM.ContainsKey(id))
 			{
-					_chararacterDM = CacheManager.characterDM[id];
+					_characterDM = CacheManager.characterDM[id];
 			}
 			else
 			{
@@ -39,7 +39,7 @@ public class UserCharacter
 							{
 									CacheManager.characterDM.Add(response.id, response);
 							}
-							_chararacterDM = response;
+							_characterDM = response;
 							return;
 					});
 			}
