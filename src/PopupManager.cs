@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Shows popups one at a time; a popup asked for while another is up waits for it to close, unless highDepThPopup
+/// Shows popups one at a time; a popup asked for while another is up waits for it to close, unless highDepthPopup
 /// was set: that one shows at once, in front. A model is shown on the view of its kind, from the prefab at
 /// Resources "Popups/" + the view's class name: the PopupController declaring the model's class
 /// (ConnectionErrorPopUpController.Model), else ErrorDialogController, whose Okay and Cancel run onOk and onCancel.
@@ -17,7 +17,7 @@ public class PopupManager : MonoBehaviour
 	private const float HIGH_DEPTH_Z = -20f;
 
 	// set it before ShowPopup to show that popup at once and in front of the others; ShowPopup clears it
-	public static bool highDepThPopup;
+	public static bool highDepthPopup;
 
 	private static PopupManager host;
 
@@ -69,8 +69,8 @@ public class PopupManager : MonoBehaviour
 	public static void ShowPopup(PopupDataModel model)
 	{
 		PopupManager manager = Host;
-		model.highDepth = highDepThPopup;
-		highDepThPopup = false;
+		model.highDepth = highDepthPopup;
+		highDepthPopup = false;
 		if (model.highDepth)
 		{
 			manager.Open(model);
@@ -84,8 +84,8 @@ public class PopupManager : MonoBehaviour
 
 	public static void ShowPopup(PopupDataModel model, LoadingManager.Scene scene)
 	{
-		model.highDepth = highDepThPopup;
-		highDepThPopup = false;
+		model.highDepth = highDepthPopup;
+		highDepthPopup = false;
 		Host.sceneModel = model;
 		Application.LoadLevelAdditive(scene.ToString());
 	}

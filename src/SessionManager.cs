@@ -128,12 +128,12 @@ public class SessionManager : Singleton<SessionManager>
 					ProcessNextRequest();
 				}
 				else if (response.error.code == ServerUtilities.Error.Code.BinaryUpdateRequired) {
-					PopupManager.highDepThPopup = true;
+					PopupManager.highDepthPopup = true;
 					PopupManager.ShowPopup(PopupDataModel.BinaryUpdateRequired(response.error.payload as PopupDataModel.BinaryUpdateRequiredConfig));
 				}
 				else if (response.error.code == ServerUtilities.Error.Code.Maintenance)
 				{
-					PopupManager.highDepThPopup = true;
+					PopupManager.highDepthPopup = true;
 					PopupManager.ShowPopup(PopupDataModel.Maintenance(Singleton<LocalizationManager>.instance.Get("ui_maintenance_description")));
 				}
 				else if (response.error.code == ServerUtilities.Error.Code.SessionExpired)
@@ -147,7 +147,7 @@ public class SessionManager : Singleton<SessionManager>
 				}
 				else if (response.error.code == ServerUtilities.Error.Code.Communication)
 				{
-					PopupManager.highDepThPopup = true;
+					PopupManager.highDepthPopup = true;
 					if (fatalOnError)
 					{
 						PopupManager.ShowPopup(PopupDataModel.NetworkError(delegate ()
@@ -183,7 +183,7 @@ public class SessionManager : Singleton<SessionManager>
 						GoToHome();	
 					};
 
-					PopupManager.highDepThPopup = true;
+					PopupManager.highDepthPopup = true;
 					if (!AppConfig.verboseErrors) {
 						PopupManager.ShowPopup(PopupDataModel.OutOfSync(retryAction));
 					} else {
@@ -589,7 +589,7 @@ public class SessionManager : Singleton<SessionManager>
 		
 		ExecuteAfterCoroutine(ConnectWithRetry(), delegate() {
 			if (connectionError) {
-				PopupManager.highDepThPopup = true;
+				PopupManager.highDepthPopup = true;
 				PopupManager.ShowPopup(PopupDataModel.NetworkError(delegate() {
 					Connect(cb);
 				}));
@@ -768,7 +768,7 @@ public class SessionManager : Singleton<SessionManager>
 				return;
 			}
 			if ( status == Ixdalor.CancelableAPIStatus.CancelableAPIStatusError ) {
-				PopupManager.highDepThPopup = true;
+				PopupManager.highDepthPopup = true;
 				PopupManager.ShowPopup(PopupDataModel.NetworkErrorLoginScene(delegate() {
 					loginDone = true;
 					loginRetry = true;

@@ -24,7 +24,7 @@ namespace IxdalorTools {
 		}
 
 		public void ShowConnectionErrorPopup (System.Action cb) {
-			PopupManager.highDepThPopup = true;
+			PopupManager.highDepthPopup = true;
 			// cb may be null; when present, it is run from the popup's Ok callback.
 			PopupManager.ShowPopup(PopupDataModel.Ok(textStrings["ui_login_error_title"], textStrings["ui_login_error_description"], () => {
 				if(cb != null) {
@@ -34,7 +34,7 @@ namespace IxdalorTools {
 		}
 
 		public void ShowAppDeniedPopup (System.Action cb) {
-			PopupManager.highDepThPopup = true;
+			PopupManager.highDepthPopup = true;
 			PopupManager.ShowPopup(PopupDataModel.Ok(textStrings["ui_login_error_title"], textStrings["ui_login_app_fb_denied_description"], () => {
 				if(cb != null) {
 					cb();
@@ -47,7 +47,7 @@ namespace IxdalorTools {
 		}
 
 		public void ShowUpgradeUserConfirmationPopup () {
-			PopupManager.highDepThPopup = true;
+			PopupManager.highDepthPopup = true;
 			// Only the yes choice opens the upgrade popup; no does nothing.
 			PopupManager.ShowPopup(PopupDataModel.NoYes(textStrings["ui_need_upgrade_title"], textStrings["ui_need_upgrade_description"], 
 			() => {
@@ -58,12 +58,12 @@ namespace IxdalorTools {
 		}
 
 		public void ShowUpgradeConflictPopup () {
-			PopupManager.highDepThPopup = true;
+			PopupManager.highDepthPopup = true;
 			PopupManager.ShowPopup(PopupDataModel.Ok(textStrings["ui_upgrade_fail_title"], textStrings["ui_upgrade_fail_description"]));
 		}
 
 		public void ShowUpgradeUserSuccessPopup () {
-			PopupManager.highDepThPopup = true;
+			PopupManager.highDepthPopup = true;
 			PopupManager.ShowPopup(PopupDataModel.Ok(textStrings["ui_upgrade_success_title"], textStrings["ui_upgrade_success_description"], () => {
 			}));
 		}
