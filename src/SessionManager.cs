@@ -52,10 +52,8 @@ public class SessionManager : Singleton<SessionManager>
 				bool success = json.GetBoolean("success");
 			}
 			
-			ServerUtilities.BaseResponse analyticsResponse = response;
-			
 			if(cb != null) {
-				cb(analyticsResponse, json);
+				cb(response, json);
 			}
 		});
 		
@@ -206,9 +204,8 @@ public class SessionManager : Singleton<SessionManager>
 		string requestJson = "message=" + inputText;
 		NetworkQueue.Request request = BaseRequest<ServerUtilities.BaseResponse>("GET", "/echo", requestJson,
 			delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-				ServerUtilities.BaseResponse TestResponse = resp;
 				print ("got json " + json);
-				cb(TestResponse, json);
+				cb(resp, json);
 			});
 			// non signed call
 		QueueRequest (request);
@@ -220,18 +217,16 @@ public class SessionManager : Singleton<SessionManager>
 		requestJson.SetString("message", inputText);
 		NetworkQueue.Request request = SignedRequest<ServerUtilities.BaseResponse>("POST", "/echo", requestJson, 
 			delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-				ServerUtilities.BaseResponse TestResponse = resp;
 				print ("got json " + json);
-				cb(TestResponse,json);
+				cb(resp,json);
 			});
 		QueueRequest (request);
 	}
 	
 	public void GetNonPlayingFriends(Action<ServerUtilities.BaseResponse, JsonObject> cb){
 		NetworkQueue.Request request = BaseRequest<ServerUtilities.BaseResponse>("GET","/getNonPlayingFriends",null, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-				ServerUtilities.BaseResponse tester = resp;
 				if (cb != null){
-					cb(tester,json);
+					cb(resp,json);
 				}
 		});
 		QueueRequest (request);
@@ -239,18 +234,16 @@ public class SessionManager : Singleton<SessionManager>
 	}
 	public void GetMapFriends(Action<ServerUtilities.BaseResponse, JsonObject> cb){
 		NetworkQueue.Request request = BaseRequest<ServerUtilities.BaseResponse>("GET","/friend/get_mission_status",null, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-				ServerUtilities.BaseResponse map_friends = resp;
 				if (cb != null){
-					cb(map_friends,json);
+					cb(resp,json);
 				}
 		});
 		QueueRequest (request);
 	}
 	public void SendFBInvitedFriendList(JsonObject data, Action<ServerUtilities.BaseResponse, JsonObject> cb){
 		NetworkQueue.Request request = SignedRequest<ServerUtilities.BaseResponse>("POST","/friend/give_invite_rewards",data, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-				ServerUtilities.BaseResponse map_friends = resp;
 				if (cb != null){
-					cb(map_friends,json);
+					cb(resp,json);
 				}
 		});
 		QueueRequest (request);
@@ -259,9 +252,8 @@ public class SessionManager : Singleton<SessionManager>
 	public void SetFacebookCredentials(JsonObject data, Action<ServerUtilities.BaseResponse, JsonObject> cb)
 	{
 		NetworkQueue.Request request = SignedRequest<ServerUtilities.BaseResponse>("POST","/setFBCredentials",data, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-			ServerUtilities.BaseResponse facebook = resp;
 			if (cb != null){
-				cb(facebook,json);
+				cb(resp,json);
 			}
 		});
 		QueueRequest (request);		
@@ -276,8 +268,7 @@ public class SessionManager : Singleton<SessionManager>
 	{
 		string inboxItems = "";
 		NetworkQueue.Request request = BaseRequest<ServerUtilities.BaseResponse>("GET","/api/userRewards", inboxItems,0, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-			ServerUtilities.BaseResponse inboxResponse = resp;
-			cb(inboxResponse,json);
+			cb(resp,json);
 		});
 		
 		QueueRequest (request);		
@@ -286,10 +277,8 @@ public class SessionManager : Singleton<SessionManager>
 	public void GiveRewards(JsonObject data, Action<ServerUtilities.BaseResponse, JsonObject> cb)
 	{
 		NetworkQueue.Request request = SignedRequest<ServerUtilities.BaseResponse>("POST","/api/userRewards/give", data, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-				ServerUtilities.BaseResponse timedReward = resp;
-				
 				if(cb != null) {
-					cb(timedReward, json);
+					cb(resp, json);
 				}
 		});
 		QueueRequest (request);		
@@ -299,10 +288,8 @@ public class SessionManager : Singleton<SessionManager>
 	public void SendReceivedItems(JsonObject data, Action<ServerUtilities.BaseResponse, JsonObject> cb)
 	{
 		NetworkQueue.Request request = SignedRequest<ServerUtilities.BaseResponse>("POST","/api/userRewards/redeem",data, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-				ServerUtilities.BaseResponse timedReward = resp;
-				
 				if(cb != null) {
-					cb(timedReward, json);
+					cb(resp, json);
 				}
 		});
 		QueueRequest (request);		
@@ -311,10 +298,8 @@ public class SessionManager : Singleton<SessionManager>
 	public void SendASCReceivedItems(JsonObject data, Action<ServerUtilities.BaseResponse, JsonObject> cb)
 	{
 		NetworkQueue.Request request = SignedRequest<ServerUtilities.BaseResponse>("POST","/api/userRewards/asc_redeem",data, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-				ServerUtilities.BaseResponse timedReward = resp;
-				
 				if(cb != null) {
-					cb(timedReward, json);
+					cb(resp, json);
 				}
 		});
 		QueueRequest (request);		
@@ -332,9 +317,8 @@ public class SessionManager : Singleton<SessionManager>
 				UserProfile profile = Singleton<UserProfileManager>.instance.UserProfile;
 				profile.SetMountJSON(json.GetObjectList("userMounts"));
 			}					
-			ServerUtilities.BaseResponse MountResponse = resp;
 			
-			cb(MountResponse,json);
+			cb(resp,json);
 		});
 		
 		QueueRequest (request);		
@@ -351,10 +335,9 @@ public class SessionManager : Singleton<SessionManager>
 			else
 				profile.SelectedMount = selectedMountId;
 				
-			ServerUtilities.BaseResponse mountResponse = resp;
 			if(cb != null)
 			{
-				cb(mountResponse, responseJson);	
+				cb(resp, responseJson);	
 			}
 		});
 		QueueRequest(request);
@@ -372,9 +355,8 @@ public class SessionManager : Singleton<SessionManager>
 				UserProfile profile = Singleton<UserProfileManager>.instance.UserProfile;
 				profile.SetItemJSON(json.GetObjectList("userItems"));
 			}					
-			ServerUtilities.BaseResponse ItemResponse = resp;
 			
-			cb(ItemResponse,json);
+			cb(resp,json);
 		});
 		
 		QueueRequest (request);		
@@ -390,9 +372,8 @@ public class SessionManager : Singleton<SessionManager>
 				UserProfile profile = Singleton<UserProfileManager>.instance.UserProfile;
 				profile.RemoveItem (itemId);
 			}					
-			ServerUtilities.BaseResponse ItemResponse = resp;
 			
-			cb(ItemResponse,json);
+			cb(resp,json);
 		});
 		
 		QueueRequest (request);		
@@ -408,10 +389,9 @@ public class SessionManager : Singleton<SessionManager>
 				UserProfile profile = Singleton<UserProfileManager>.instance.UserProfile;
 				profile.SetPetJSON(json.GetObjectList("userCreatures"));
 			}					
-			ServerUtilities.BaseResponse PetResponse = resp;
 			
 			if(cb != null)
-				cb(PetResponse,json);
+				cb(resp,json);
 		});
 		
 		QueueRequest (request);		
@@ -434,10 +414,9 @@ public class SessionManager : Singleton<SessionManager>
 				Log.Error("SETTING THE SELECTED PETS ON THE SERVER FAIL " + selectedPetIds);
 			else
 				profile.SelectedPets = selectedPetIds;
-			ServerUtilities.BaseResponse petResponse = resp;
 			if(cb != null)
 			{
-				cb(petResponse, responseJson);	
+				cb(resp, responseJson);	
 			}
 		});
 		QueueRequest(request);
@@ -454,9 +433,8 @@ public class SessionManager : Singleton<SessionManager>
 				UserProfile profile = Singleton<UserProfileManager>.instance.UserProfile;
 				profile.SetMissionJSON(json.GetObjectList("userMissions"));
 			}					
-			ServerUtilities.BaseResponse historyResponse = resp;
 			
-			cb(historyResponse,json);
+			cb(resp,json);
 		});
 		
 		QueueRequest (request);		
@@ -469,9 +447,8 @@ public class SessionManager : Singleton<SessionManager>
 		UserProfile profile = Singleton<UserProfileManager>.instance.UserProfile;
 		profile.HasSeenMap = hasPlayerSeenMap;
 		NetworkQueue.Request request = SignedRequest<ServerUtilities.BaseResponse>("POST","/api/user/seeMap", body, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-				ServerUtilities.BaseResponse seeMapResponse = resp;
 				if (cb != null){
-					cb(seeMapResponse,json);
+					cb(resp,json);
 				}
 		});
 		QueueRequest (request);
@@ -480,10 +457,8 @@ public class SessionManager : Singleton<SessionManager>
 	public void SendRunResult(JsonObject data,  Action<ServerUtilities.BaseResponse, JsonObject> cb)
 	{
 		NetworkQueue.Request request = SignedRequest<ServerUtilities.BaseResponse>("POST","/api/runresult", data, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-			ServerUtilities.BaseResponse RunResult = resp;
-			
 			if (cb != null){
-				cb(RunResult, json);
+				cb(resp, json);
 			}
 		});	
 
@@ -509,15 +484,13 @@ public class SessionManager : Singleton<SessionManager>
 
 		NetworkQueue.Request request = SignedRequest<ServerUtilities.BaseResponse>("POST","/api/runstart", data, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
 				
-				ServerUtilities.BaseResponse RunResult = resp;
-			
 				if(json != null)
 				{
 					ParseEnergy(json);
 				}
 			
 				if (cb != null){
-					cb(RunResult, json);
+					cb(resp, json);
 				}
 		});		
 		QueueRequest (request);
@@ -530,15 +503,13 @@ public class SessionManager : Singleton<SessionManager>
 		
 		NetworkQueue.Request request = SignedRequest<ServerUtilities.BaseResponse>("POST","/api/runcontinue", body, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
 			
-			ServerUtilities.BaseResponse RunResult = resp;
-
 			JsonObject userJson = json != null ? json.GetObject("user") : null;
 			if (userJson != null)
 			{
 				Singleton<UserProfileManager>.instance.UpdateUserProfileData(userJson);
 			}
 			if (cb != null){
-				cb(RunResult, json);
+				cb(resp, json);
 			}
 		});	 
 		QueueRequest (request);
@@ -548,9 +519,8 @@ public class SessionManager : Singleton<SessionManager>
 	public void GetGroupRanking(Action<ServerUtilities.BaseResponse, JsonObject> cb)
 	{
 		NetworkQueue.Request request = BaseRequest<ServerUtilities.BaseResponse>("GET","/api/groupranking", string.Empty, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-			ServerUtilities.BaseResponse groupRankingResponse = resp;
 			if (cb != null) {
-				cb(groupRankingResponse,json);
+				cb(resp,json);
 			}
 		});
 		
@@ -1040,8 +1010,7 @@ public class SessionManager : Singleton<SessionManager>
 	{
 		string updateNotice = string.Empty;
 		NetworkQueue.Request request = BaseRequest<ServerUtilities.BaseResponse>("GET","/api/notice", updateNotice, 0, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-			ServerUtilities.BaseResponse updateNoticeResponse = resp;
-			cb(updateNoticeResponse,json);
+			cb(resp,json);
 		});
 		
 		QueueRequest (request);		
@@ -1051,9 +1020,8 @@ public class SessionManager : Singleton<SessionManager>
 	{
 		string getUser = string.Empty;
 		NetworkQueue.Request request = BaseRequest<ServerUtilities.BaseResponse>("GET","/api/getuser", getUser, 0, delegate(ServerUtilities.BaseResponse resp, JsonObject json) {
-			ServerUtilities.BaseResponse getUserResponse = resp;
 			if(cb != null)
-				cb(getUserResponse, json);
+				cb(resp, json);
 		});
 		
 		QueueRequest (request);		
