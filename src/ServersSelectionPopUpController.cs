@@ -41,29 +41,29 @@ public class ServersSelectionPopUpController : MonoBehaviour
 		
 		try
 		{
-			var jsonString = JSON.Parse(request.text);
-			string tmp = null;
+			var json = JSON.Parse(request.text);
+			string server = null;
 			
-			if ( jsonString != null )
+			if ( json != null )
 			{	
 				// An entry keyed by the exact client version takes priority; otherwise the
 				// "default" entry gives the server.
-				if ( jsonString[AppConfig.clientVersion] != null ) //check app version to get the right server
+				if ( json[AppConfig.clientVersion] != null ) //check app version to get the right server
 				{
-					tmp = (string)jsonString[AppConfig.clientVersion]["server"];
+					server = (string)json[AppConfig.clientVersion]["server"];
 				}
 				else
 				{
-					tmp = (string)jsonString["default"]["server"];
+					server = (string)json["default"]["server"];
 				}
 			}
 			
 			// The server list is reset and SERVER_PROD replaced only when a non-empty server
 			// string was found; any failure is just logged.
-			if (!string.IsNullOrEmpty(tmp))
+			if (!string.IsNullOrEmpty(server))
 			{
 				AppConfig.ResetServerList();
-				AppConfig.SERVER_PROD = tmp;
+				AppConfig.SERVER_PROD = server;
 			}
 			else
 			{
