@@ -193,15 +193,15 @@ public class FPSCounter : MonoBehaviour
 	private void ShowFPS()
 	{
         //fps text
-        var tmp = (float)smoothedFPS;
+        var fps = (float)smoothedFPS;
         if(fpsText)
-            fpsText.text = tmp.ToString("f2");   
+            fpsText.text = fps.ToString("f2");   
 
         //graph update
         newScale = performanceTickList[0].transform.localScale;
         // Bar height is FPS / 10, capped at 10, so 60 FPS gives 6 and anything at or above 100 FPS
         // fills the bar.
-        newScaleY = Mathf.Min(MAX_GRAPH_SCALE, tmp * 0.1f);
+        newScaleY = Mathf.Min(MAX_GRAPH_SCALE, fps * 0.1f);
         
         // Bar 0 only ever shrinks, so it holds the lowest FPS seen since the last reset. Its color
         // reflects that minimum: green at 50 or more, yellow at 30 or more, otherwise red.
@@ -209,11 +209,11 @@ public class FPSCounter : MonoBehaviour
         {
             newScale.y = newScaleY;
             performanceTickList[0].transform.localScale = newScale;
-            if(tmp >= 50)
+            if(fps >= 50)
             {
                 performanceTickList[0].color = Color.green;
             }
-            else if(tmp >= 30)
+            else if(fps >= 30)
             {
                 performanceTickList[0].color = Color.yellow;
             }
