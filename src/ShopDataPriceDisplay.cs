@@ -7,14 +7,14 @@ public class ShopDataPriceDisplay : MonoBehaviour
 	
 	private void Awake()
 	{
-		List<ShopDataModel> constinues = new List<ShopDataModel>();
-		DMAccessManager.instance.GetAll<ShopDataModel>(out constinues);
+		List<ShopDataModel> shops = new List<ShopDataModel>();
+		DMAccessManager.instance.GetAll<ShopDataModel>(out shops);
 		// Each entry overwrites the text, so only the last entry's num stays visible.
-		for(int i = 0; i < constinues.Count; ++i)
+		for(int i = 0; i < shops.Count; ++i)
 		{
 			if(textMesh != null)
 			{
-				textMesh.text = string.Empty+constinues[i].num;
+				textMesh.text = string.Empty+shops[i].num;
 				textMesh.Commit ();
 			}
 		}
