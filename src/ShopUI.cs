@@ -1049,8 +1049,8 @@ public class ShopUI : MonoBehaviour {
 	/// </summary>
 	public void OnSelectMount()
 	{
-		string selectedPetBefore = Singleton<UserProfileManager>.instance.UserProfile.SelectedMount;
-		string selectedPetAfter = selectedPetBefore;
+		string selectedMountBefore = Singleton<UserProfileManager>.instance.UserProfile.SelectedMount;
+		string selectedMountAfter = selectedMountBefore;
 		
 		for(int shopButtonIndex = 0; shopButtonIndex < shopButtons.Count; shopButtonIndex++)
 		{
@@ -1059,7 +1059,7 @@ public class ShopUI : MonoBehaviour {
 				if(shopButtons[shopButtonIndex].IsSelected())
 				{
 					shopButtons[shopButtonIndex].SetIsSelected(false);
-					selectedPetAfter = string.Empty;
+					selectedMountAfter = string.Empty;
 				}
 				else
 				{
@@ -1074,13 +1074,13 @@ public class ShopUI : MonoBehaviour {
 			if(shopButtons[shopButtonIndex].IsSelected() &&
 				ShopManager.HasInventory(shopButtons[shopButtonIndex].GetObjectId()))
 			{
-				selectedPetAfter = shopButtons[shopButtonIndex].GetObjectId();
+				selectedMountAfter = shopButtons[shopButtonIndex].GetObjectId();
 			}
 		}
 		
-		if(selectedPetAfter != selectedPetBefore)
+		if(selectedMountAfter != selectedMountBefore)
 		{
-			Singleton<SessionManager>.instance.SetSelectedMount(selectedPetAfter, null);
+			Singleton<SessionManager>.instance.SetSelectedMount(selectedMountAfter, null);
 		}
 	}
 	
