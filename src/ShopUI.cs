@@ -287,12 +287,12 @@ public class ShopUI : MonoBehaviour {
 			}
 			else if(ShopManager.IsMount(lhsObjectId) && ShopManager.IsMount(rhsObjectId))
 			{
-				lhsNum = Convert.ToInt32(ShopManager.GetPrice(lhsObjectId));
-				rhsNum = Convert.ToInt32(ShopManager.GetPrice(rhsObjectId));
+				lhsNum = ShopManager.GetPrice(lhsObjectId);
+				rhsNum = ShopManager.GetPrice(rhsObjectId);
 			}
 			else if(ShopManager.IsItem(lhsObjectId) && ShopManager.IsItem(rhsObjectId))
 			{
-				lhsNum = Convert.ToInt32(ShopManager.GetPrice(lhsObjectId));
+				lhsNum = ShopManager.GetPrice(lhsObjectId);
 				if(ShopManager.IsPaymentPremium(lhsObjectId))
 				{
 					lhsNum *= 1000;
@@ -302,7 +302,7 @@ public class ShopUI : MonoBehaviour {
 					lhsNum *= -1;
 				}
 				
-				rhsNum = Convert.ToInt32(ShopManager.GetPrice(rhsObjectId));
+				rhsNum = ShopManager.GetPrice(rhsObjectId);
 				if(ShopManager.IsPaymentPremium(rhsObjectId))
 				{
 					rhsNum *= 1000;
