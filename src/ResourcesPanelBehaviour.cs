@@ -41,7 +41,7 @@ public class ResourcesPanelBehaviour : MonoBehaviour
     void UpdateFood()
     {
         string food = Singleton<UserProfileManager>.instance.UserProfile.foodCount.ToString();
-        if (food.ToString() != _textFood.text)
+        if (food != _textFood.text)
         {
             _textFood.text = food;
             _textFood.Commit();
@@ -51,7 +51,7 @@ public class ResourcesPanelBehaviour : MonoBehaviour
     void UpdateStamina()
     {
         string stamina = Singleton<UserProfileManager>.instance.UserProfile.staminaCount.ToString();
-        if (stamina.ToString() != _textStamina.text)
+        if (stamina != _textStamina.text)
         {
             _textStamina.text = stamina;
             _textStamina.Commit();
