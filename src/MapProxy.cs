@@ -45,9 +45,9 @@ public class MapProxy : PrefabProxy
         }
     }
 
-    protected override IEnumerator ProcessAsset(GameObject p)
+    protected override IEnumerator ProcessAsset(GameObject asset)
     {
-        objectToSet = p;
+        objectToSet = asset;
 
         // When hasToSetPrefab is false the object is only stored, and SetPrefab must be called
         // later to show it.
