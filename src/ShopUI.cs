@@ -287,12 +287,12 @@ public class ShopUI : MonoBehaviour {
 			}
 			else if(ShopManager.IsMount(lhsObjectId) && ShopManager.IsMount(rhsObjectId))
 			{
-				lhsNum = Convert.ToInt32(ShopManager.GetPrice(lhsObjectId));
-				rhsNum = Convert.ToInt32(ShopManager.GetPrice(rhsObjectId));
+				lhsNum = ShopManager.GetPrice(lhsObjectId);
+				rhsNum = ShopManager.GetPrice(rhsObjectId);
 			}
 			else if(ShopManager.IsItem(lhsObjectId) && ShopManager.IsItem(rhsObjectId))
 			{
-				lhsNum = Convert.ToInt32(ShopManager.GetPrice(lhsObjectId));
+				lhsNum = ShopManager.GetPrice(lhsObjectId);
 				if(ShopManager.IsPaymentPremium(lhsObjectId))
 				{
 					lhsNum *= 1000;
@@ -302,7 +302,7 @@ public class ShopUI : MonoBehaviour {
 					lhsNum *= -1;
 				}
 				
-				rhsNum = Convert.ToInt32(ShopManager.GetPrice(rhsObjectId));
+				rhsNum = ShopManager.GetPrice(rhsObjectId);
 				if(ShopManager.IsPaymentPremium(rhsObjectId))
 				{
 					rhsNum *= 1000;
@@ -1049,8 +1049,8 @@ public class ShopUI : MonoBehaviour {
 	/// </summary>
 	public void OnSelectMount()
 	{
-		string selectedPetBefore = Singleton<UserProfileManager>.instance.UserProfile.SelectedMount;
-		string selectedPetAfter = selectedPetBefore;
+		string selectedMountBefore = Singleton<UserProfileManager>.instance.UserProfile.SelectedMount;
+		string selectedMountAfter = selectedMountBefore;
 		
 		for(int shopButtonIndex = 0; shopButtonIndex < shopButtons.Count; shopButtonIndex++)
 		{
@@ -1059,7 +1059,7 @@ public class ShopUI : MonoBehaviour {
 				if(shopButtons[shopButtonIndex].IsSelected())
 				{
 					shopButtons[shopButtonIndex].SetIsSelected(false);
-					selectedPetAfter = string.Empty;
+					selectedMountAfter = string.Empty;
 				}
 				else
 				{
@@ -1074,13 +1074,13 @@ public class ShopUI : MonoBehaviour {
 			if(shopButtons[shopButtonIndex].IsSelected() &&
 				ShopManager.HasInventory(shopButtons[shopButtonIndex].GetObjectId()))
 			{
-				selectedPetAfter = shopButtons[shopButtonIndex].GetObjectId();
+				selectedMountAfter = shopButtons[shopButtonIndex].GetObjectId();
 			}
 		}
 		
-		if(selectedPetAfter != selectedPetBefore)
+		if(selectedMountAfter != selectedMountBefore)
 		{
-			Singleton<SessionManager>.instance.SetSelectedMount(selectedPetAfter, null);
+			Singleton<SessionManager>.instance.SetSelectedMount(selectedMountAfter, null);
 		}
 	}
 	
