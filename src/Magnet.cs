@@ -81,7 +81,7 @@ public class Magnet : MonoBehaviour
     void CoinCollectedCallback(GameObject coin)
     {
         coin.GetComponent<CoinEffect>().PickUpAnim(player);
-        Collidable theCollidable = (Collidable) coin.GetComponent<Collidable>();
+        Collidable theCollidable = coin.GetComponent<Collidable>();
         if (theCollidable != null)
         {
             player.listOfCoins.Remove(theCollidable);

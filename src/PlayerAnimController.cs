@@ -53,7 +53,7 @@ public class PlayerAnimController : MonoBehaviour
 	// Unity Messages
 	void Awake()
 	{
-		player = GetComponent<PlayerComponent>() as PlayerComponent;
+		player = GetComponent<PlayerComponent>();
 
 		// create pickup particle prefab
 		for (int i = 0; i < pickupParticles.Count; ++i)
@@ -67,7 +67,7 @@ public class PlayerAnimController : MonoBehaviour
 				GameObject obj = Instantiate(pickupParticles[i].prefab) as GameObject;
 				if (obj != null)
 				{
-					ParticleSystem ps = obj.GetComponent<ParticleSystem>() as ParticleSystem;
+					ParticleSystem ps = obj.GetComponent<ParticleSystem>();
 
 					// begin to play
 					ps.Play();
@@ -269,7 +269,7 @@ public class PlayerAnimController : MonoBehaviour
 	// Recovery Mode
 	private void SetAlpha(SkeletonAnimation anim, float alpha, bool blink, float duration = 0.0f)
 	{
-		SkeletonComponent skeletonComp = anim.gameObject.GetComponent<SkeletonComponent>() as SkeletonComponent;
+		SkeletonComponent skeletonComp = anim.gameObject.GetComponent<SkeletonComponent>();
 		if (skeletonComp != null && skeletonComp.skeleton != null)
 		{
 			StartCoroutine(BlinkingMode(skeletonComp, alpha, blink, duration));

@@ -30,7 +30,7 @@ public class TimeManager : MonoBehaviour
 		// Read in Start after Awake forced 1, so this is 1 unless something changed the scale in
 		// between.
 		defaultTimeScale = Time.timeScale;
-		if ((bool)pauseDialog)
+		if (pauseDialog)
 		{
 			pauseDialog.SetActive(false);
 		}
@@ -48,7 +48,7 @@ public class TimeManager : MonoBehaviour
 	{
 		Jukebox.PlaySFX("sfx_button");
 		Time.timeScale = 0f;
-		if ((bool)pauseDialog)
+		if (pauseDialog)
 		{
 			pauseDialog.SetActive(true);
 		}
@@ -63,7 +63,7 @@ public class TimeManager : MonoBehaviour
 	{
 		Jukebox.PlaySFX("sfx_button");
 		SetActiveTimeScale();
-		if ((bool)pauseDialog)
+		if (pauseDialog)
 		{
 			pauseDialog.SetActive(false);
 		}

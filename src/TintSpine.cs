@@ -10,7 +10,7 @@ public class TintSpine : MonoBehaviour
 	{
 		skel = GetComponent<SkeletonComponent>();
 		// Only RGB is set and alpha is kept. Without a SkeletonComponent nothing happens.
-		if ((bool)skel)
+		if (skel)
 		{
 			skel.skeleton.R = tintColor.r;
 			skel.skeleton.G = tintColor.g;
