@@ -1798,8 +1798,8 @@ public class PlayerComponent : MonoBehaviour
 		float targetDist = runDistance + distanceInMeters;
 		float numTunnels = distanceInPixels/WARP_TUNNEL_WIDTH;
 
-		Vector3 _cachedTransform = transform.position;
-		_cachedTransform.y = 0f;
+		Vector3 cachedPosition = transform.position;
+		cachedPosition.y = 0f;
 		
 		SetGodMode(true);
 		isWarping = true;
@@ -1834,7 +1834,7 @@ public class PlayerComponent : MonoBehaviour
 			// in progress.
 			SetGodMode(true); // just to make sure colliders don't get disabled
 			
-			transform.position = _cachedTransform;
+			transform.position = cachedPosition;
 			SetPlayersYVelocity(0.0f);
 			// Pieces behind warpDestroyPoint go back to the pool but stay in usedTunnels;
 			// CleanUpTunnels pools the whole list again and then clears it.
