@@ -59,9 +59,8 @@ public class ObjectPool : MonoBehaviour {
 		LoadTimeManager.instance.SceneTransitionUpdate("InitMissionParameters0");
 		missionStartPoint = start;
 		missionEndPoint = end;
-		var currentLevel = level;
 
-		prefabNames = LevelDataHandler.instance.GetAllPrefabNamesInRange(currentLevel, missionStartPoint, missionEndPoint);
+		prefabNames = LevelDataHandler.instance.GetAllPrefabNamesInRange(level, missionStartPoint, missionEndPoint);
 
 		// Coins of these types are always pooled, even if no level object in the range names them.
 		foreach (string requiredPrefabName in REQUIRED_PREFABS)
@@ -92,18 +91,18 @@ public class ObjectPool : MonoBehaviour {
 	{
 		// PLATFORMS, and any other value, falls through to Entries and platformPool.
 		List<ObjectPoolEntry> entriesToPool = Entries;
-		Dictionary<int, List<GameObject>> currentPoolType = platformPool;
+		Dictionary<int, List<GameObject>> currentPool = platformPool;
 
 		switch (poolType)
 		{
 			case PoolType.COINS:
 				entriesToPool = CoinEntries;
-				currentPoolType = coinPool;
+				currentPool = coinPool;
 				break;
 
 			case PoolType.ITEMS:
 				entriesToPool = ItemEntries;
-				currentPoolType = itemPool;
+				currentPool = itemPool;
 				break;
 		}
 
@@ -148,9 +147,9 @@ public class ObjectPool : MonoBehaviour {
 			objectPrefab.HashCode = objectPrefab.Prefab.name.GetHashCode();
 
 			// Create a dictionary entry for this prefab type if it does not exist.
-			if (!currentPoolType.ContainsKey(objectPrefab.HashCode))
+			if (!currentPool.ContainsKey(objectPrefab.HashCode))
 			{
-				currentPoolType.Add(objectPrefab.HashCode, new List<GameObject>());
+				currentPool.Add(objectPrefab.HashCode, new List<GameObject>());
 			}
 
 			// Now populate this pooler's entries ...
@@ -171,7 +170,7 @@ public class ObjectPool : MonoBehaviour {
 				entryObject.name = objectPrefab.Prefab.name;
 
 				// Add object to pool.
-				currentPoolType[objectPrefab.HashCode].Add(entryObject);
+				currentPool[objectPrefab.HashCode].Add(entryObject);
 			}
 		}
 	}
@@ -179,18 +178,18 @@ public class ObjectPool : MonoBehaviour {
 	private IEnumerator DeactivePooledObjects(PoolType poolType)
 	{
 		List<ObjectPoolEntry> entriesToPool = Entries;
-		Dictionary<int, List<GameObject>> currentPoolType = platformPool;
+		Dictionary<int, List<GameObject>> currentPool = platformPool;
 
 		switch (poolType)
 		{
 			case PoolType.COINS:
 				entriesToPool = CoinEntries;
-				currentPoolType = coinPool;
+				currentPool = coinPool;
 				break;
 			
 			case PoolType.ITEMS:
 				entriesToPool = ItemEntries;
-				currentPoolType = itemPool;
+				currentPool = itemPool;
 				break;
 			
 		}
@@ -212,9 +211,9 @@ public class ObjectPool : MonoBehaviour {
 			}
 
 			// Deactive pool instances
-			if (currentPoolType.ContainsKey(entriesToPool[i].HashCode))
+			if (currentPool.ContainsKey(entriesToPool[i].HashCode))
 			{
-				var poolInstances = currentPoolType[entriesToPool[i].HashCode];
+				var poolInstances = currentPool[entriesToPool[i].HashCode];
 				for (var j = 0; j < poolInstances.Count; j++)
 				{
 					poolInstances[j].transform.parent = transform;
