@@ -567,10 +567,10 @@ public class LevelDataHandler : Singleton<LevelDataHandler>
 	{
 		HashSet<string> themes = new HashSet<string>();
 		
-		List<string> themeTypes = levels[level].GetSectionIdsForDistance((int)startMeters, (int)endMeters);
-		for (int i = 0; i < themeTypes.Count; ++i)
+		List<string> sectionIds = levels[level].GetSectionIdsForDistance((int)startMeters, (int)endMeters);
+		for (int i = 0; i < sectionIds.Count; ++i)
 		{	
-			themes.Add(sections[themeTypes[i]].theme);
+			themes.Add(sections[sectionIds[i]].theme);
 		}
 		
 		return themes;

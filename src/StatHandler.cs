@@ -64,9 +64,7 @@ public class StatHandler : MonoBehaviour
 		}
 
 		// A miss creates the stat at 0, so this method never returns null.
-		StatInfo stat = CreateStatToTrack(name, 0);
-
-		return stat;
+		return CreateStatToTrack(name, 0);
 	}
 
 	static StatInfo CreateStatToTrack(string name, int initialValue)
