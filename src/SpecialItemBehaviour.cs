@@ -83,33 +83,33 @@ public class SpecialItemBehaviour : MonoBehaviour
 	private void BuildProps()
 	{
 		// For id "311" with config prefix "31" mapped to "X", the sprite name is "X_red_low".
-		string text = GetSpriteNamePrefix() + GetSpriteColorSuffix();
-		text += "_low";
-		spriteController.SetSprite(spriteController.Collection.GetSpriteIdByName(text));
+		string spriteName = GetSpriteNamePrefix() + GetSpriteColorSuffix();
+		spriteName += "_low";
+		spriteController.SetSprite(spriteController.Collection.GetSpriteIdByName(spriteName));
 	}
 
 	private string GetSpriteNamePrefix()
 	{
 		// Ids shorter than three characters throw here or in GetSpriteColorSuffix.
-		string value = id.Substring(0, 2);
+		string idPrefix = id.Substring(0, 2);
 		for (int i = 0; i < itemConfig.Count; i++)
 		{
-			if (itemConfig[i].idPrefix == value)
+			if (itemConfig[i].idPrefix == idPrefix)
 			{
 				return itemConfig[i].spriteNamePrefix;
 			}
 		}
 		// An unknown prefix or colour digit is only logged, and that part is left out of the
 		// sprite name.
-		Debug.LogError("SpecialItemBehaviour.GetSpriteNamePrefix >>> idPrefix Not Found: " + value);
+		Debug.LogError("SpecialItemBehaviour.GetSpriteNamePrefix >>> idPrefix Not Found: " + idPrefix);
 		return string.Empty;
 	}
 
 	private string GetSpriteColorSuffix()
 	{
-		string text = id.Substring(2, 1);
+		string colorDigit = id.Substring(2, 1);
 		string result = string.Empty;
-		switch (text)
+		switch (colorDigit)
 		{
 		case "0":
 			result = "_blue";
@@ -124,7 +124,7 @@ public class SpecialItemBehaviour : MonoBehaviour
 			result = "_purple";
 			break;
 		default:
-			Debug.LogError("SpecialItemBehaviour.GetSpriteColorSuffix >>> idColor Not Found: " + text);
+			Debug.LogError("SpecialItemBehaviour.GetSpriteColorSuffix >>> idColor Not Found: " + colorDigit);
 			break;
 		}
 		return result;

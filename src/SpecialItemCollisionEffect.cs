@@ -5,11 +5,11 @@ using UnityEngine;
 /// </summary>
 public class SpecialItemCollisionEffect : CollisionEffect
 {
-	private SpecialItemBehaviour itemBehavoiur;
+	private SpecialItemBehaviour itemBehaviour;
 
 	private void Awake()
 	{
-		itemBehavoiur = base.gameObject.GetComponent<SpecialItemBehaviour>();
+		itemBehaviour = base.gameObject.GetComponent<SpecialItemBehaviour>();
 	}
 
 	public override void DoEffect(PlayerComponent player)
@@ -30,7 +30,7 @@ public class SpecialItemCollisionEffect : CollisionEffect
 		// Ids are matched as literal strings and must stay in step with SPECIAL_ITEM_TYPE. Any id
 		// not listed, including the purple ones, logs a warning and gives a null stat name, which
 		// is still passed to IncrementStat.
-		switch (itemBehavoiur.GetId())
+		switch (itemBehaviour.GetId())
 		{
 		case "300":
 			statType = RunnerStats.RunnerStatType.RunnerStatSpecialItemEggBlue;
@@ -72,7 +72,7 @@ public class SpecialItemCollisionEffect : CollisionEffect
 			statType = RunnerStats.RunnerStatType.RunnerStatSpecialItemTrapIcon;
 			break;
 		default:
-			Debug.LogWarning("UNKNOWN STAT TYPE: " + itemBehavoiur.GetId());
+			Debug.LogWarning("UNKNOWN STAT TYPE: " + itemBehaviour.GetId());
 			return null;
 		}
 		return RunnerStats.GetStatName(statType);
