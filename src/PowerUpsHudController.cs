@@ -112,10 +112,10 @@ public class PowerUpsHudController : MonoBehaviour
 			{
 				if(playerPetController.AbilityQueue.Count > 0)
 				{
-					PetComponent temp_petComponent = playerPetController.AbilityQueue.Peek();
-					string temp_spriteName = GetSpriteName(temp_petComponent.GetAbility());
-					powerUpStack.GetComponent<tk2dSprite>().SetSprite(temp_spriteName);
-					currentPetComponent = temp_petComponent;
+					PetComponent petComponent = playerPetController.AbilityQueue.Peek();
+					string spriteName = GetSpriteName(petComponent.GetAbility());
+					powerUpStack.GetComponent<tk2dSprite>().SetSprite(spriteName);
+					currentPetComponent = petComponent;
 				}
 				else
 				{

@@ -215,16 +215,16 @@ public class RunnerProtoController : MonoBehaviour
         // Expects two integers, the first starting at index 1: "(12,4)" matches 12, Remove(1,2)
         // leaves "(,4)", and the second match gives 4. Fewer than two numbers makes int.Parse
         // throw.
-        int RESULTi1 = 0;
-        int RESULTi2 = 0;
+        int firstNumber = 0;
+        int secondNumber = 0;
         string data = Regex.Match(dataToParse, @"\d+").Value;
-        RESULTi1 = int.Parse(data);
+        firstNumber = int.Parse(data);
         dataToParse = dataToParse.Remove(1, data.Length);
         dataToParse = dataToParse.Trim().Trim(char.Parse(","));
         data = Regex.Match(dataToParse, @"\d+").Value;
-        RESULTi2 = int.Parse(data);
+        secondNumber = int.Parse(data);
         // Each number is cast to RunnerStatType, and the stat names come back in the same order.
-        string[] retData = { RunnerStats.GetStatName((RunnerStats.RunnerStatType)RESULTi1), RunnerStats.GetStatName((RunnerStats.RunnerStatType)RESULTi2) };
+        string[] retData = { RunnerStats.GetStatName((RunnerStats.RunnerStatType)firstNumber), RunnerStats.GetStatName((RunnerStats.RunnerStatType)secondNumber) };
         return retData;
     }
 
@@ -232,15 +232,15 @@ public class RunnerProtoController : MonoBehaviour
     {
         // Same format rules as ParseMissionStarData, but returns the raw numbers: "(12,4)" gives
         // {12, 4}.
-        int RESULTi1 = 0;
-        int RESULTi2 = 0;
+        int firstNumber = 0;
+        int secondNumber = 0;
         string data = Regex.Match(dataToParse, @"\d+").Value;
-        RESULTi1 = int.Parse(data);
+        firstNumber = int.Parse(data);
         dataToParse = dataToParse.Remove(1, data.Length);
         dataToParse = dataToParse.Trim().Trim(char.Parse(","));
         data = Regex.Match(dataToParse, @"\d+").Value;
-        RESULTi2 = int.Parse(data);
-        int[] retData = { RESULTi1, RESULTi2 };
+        secondNumber = int.Parse(data);
+        int[] retData = { firstNumber, secondNumber };
         return retData;
     }
 
