@@ -86,7 +86,7 @@ public class Fever : MonoBehaviour
         }
     }
 
-    private IEnumerator Upwards(bool choice)
+    private IEnumerator Upwards(bool shouldFever)
     {
         while (this.transform.position.y < maxHeight.transform.position.y)
         {
@@ -97,7 +97,7 @@ public class Fever : MonoBehaviour
         }
 
         TurnOnScreenFlash();
-        player.ShouldFever = choice; // we hit the ceiling, now we're ready to do fever stuff
+        player.ShouldFever = shouldFever; // we hit the ceiling, now we're ready to do fever stuff
         
         // The hold loop ends only when something else clears ShouldFever.
         while (player.ShouldFever)

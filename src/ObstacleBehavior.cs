@@ -170,16 +170,16 @@ public class ObstacleBehavior : MonoBehaviour
     #endregion
 
     #region Toggle Anim
-    private void StartDestroyAnim(bool choice)
+    private void StartDestroyAnim(bool loop)
     {
         // The death sound plays only when an animation was actually started.
-        if ( PlayAnimationWithFaction(spineAnim, destroyAnimName, choice, appendFactionToAnimDeath) )
+        if ( PlayAnimationWithFaction(spineAnim, destroyAnimName, loop, appendFactionToAnimDeath) )
 			Jukebox.PlayObstacleDeath();
     }
 
-    private void StartLoopAnim(bool choice)
+    private void StartLoopAnim(bool loop)
     {
-        PlayAnimationWithFaction (spineAnim, normalAnimName, choice);
+        PlayAnimationWithFaction (spineAnim, normalAnimName, loop);
     }
     protected bool PlayAnimationWithFaction(SkeletonAnimation anim, string name, bool loop)
     {
