@@ -411,7 +411,7 @@ public class MissionManager : MonoBehaviour
         float missionStat = MissionGoalManager.GetMissionStat(RunnerMissionGoalType.RunnerMissionGoal.ToString());
         // JSON is built by hand; fractional numbers are written with a decimal point whatever
         // the device's culture.
-        string moJSON = "{ \"id\":" + missionId
+        string missionJSON = "{ \"id\":" + missionId
                                    + ", \"stars\":" + missionStars
                                     + ", \"value\":" + missionStat.ToString(CultureInfo.InvariantCulture)
                                     + "}";
@@ -429,7 +429,7 @@ public class MissionManager : MonoBehaviour
                                     + ",\"distance\"  : " + pc.distanceTravelled.ToString(CultureInfo.InvariantCulture)
                                     + ",\"score\"  : " + score
                                     + ",\"items\"  : " + itemsUsedJSON
-                                    + ",\"mission\"  : " + moJSON
+                                    + ",\"mission\"  : " + missionJSON
                                     + ",\"analytics\"  : " + analyticsJSON
                                     + "}";
 

@@ -413,8 +413,8 @@ public class ResultsTextDisplay : MonoBehaviour
 
                 string bgUnlockSprite = "PopupContainer";
                 string iconSprite = string.Empty;
-                string unlockItemNameDesc = Singleton<LocalizationManager>.instance.Get("boos_defeated_reward_title");
-                string unlockItemDescDesc = Singleton<LocalizationManager>.instance.Get("boos_defeated_reward_title");
+                string unlockItemNameText = Singleton<LocalizationManager>.instance.Get("boos_defeated_reward_title");
+                string unlockItemDescText = Singleton<LocalizationManager>.instance.Get("boos_defeated_reward_title");
 
                 switch (reward.rewardType)
                 {
@@ -423,7 +423,7 @@ public class ResultsTextDisplay : MonoBehaviour
                         if(reward.objectType == 8)
                         {
                             iconSprite = "DiamondIcon";
-                            unlockItemDescDesc = Singleton<LocalizationManager>.instance.Get(reward.keyDescription);
+                            unlockItemDescText = Singleton<LocalizationManager>.instance.Get(reward.keyDescription);
                         } 
                         else
                         {
@@ -438,8 +438,8 @@ public class ResultsTextDisplay : MonoBehaviour
                 itemUnlockImage.GetComponentInChildren<tk2dSprite>().SetSprite(iconSprite);
                 itemUnlockImage.SetSprite(bgUnlockSprite);
                 // The title and description are already localized above.
-                unlockItemName.text = unlockItemNameDesc;
-                unlockItemDesc.text = unlockItemDescDesc;
+                unlockItemName.text = unlockItemNameText;
+                unlockItemDesc.text = unlockItemDescText;
             }
         }
     }//end of CheckRewards
@@ -462,7 +462,7 @@ public class ResultsTextDisplay : MonoBehaviour
             unlockImage.gameObject.SetActive(false);
             itemUnlockImage.gameObject.SetActive(true);
 
-            itemUnlockImage.GetComponentInChildren<tk2dSprite>().SetSprite(SetSpriteFromMetadata(unlockedItem));
+            itemUnlockImage.GetComponentInChildren<tk2dSprite>().SetSprite(GetSpriteFromMetadata(unlockedItem));
             itemUnlockImage.SetSprite("PopupContainer");
         }
         else if(unlockedItem.objectType == 2)
@@ -488,7 +488,7 @@ public class ResultsTextDisplay : MonoBehaviour
     /// <summary>
     /// Maps a shop object id to its icon sprite name; unknown ids give an empty name.
     /// </summary>
-    private string SetSpriteFromMetadata(ShopDataModel item)
+    private string GetSpriteFromMetadata(ShopDataModel item)
     {
         if (item.objectId == 4000101)
         {
