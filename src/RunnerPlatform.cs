@@ -16,7 +16,7 @@ public class RunnerPlatform : MonoBehaviour
 	}
 
 	public PlatformType platformType = PlatformType.Single;
-	public float width = 204f;
+	public float width = LevelGenerator.PLATFORM_WIDTH;
 	public bool floating;
 
 	public float GetLeft()

@@ -87,7 +87,7 @@ namespace GR.Level
         public GRObject[] GetPlatforms(int size)
         {
             List<GRObject> platforms = new List<GRObject>();
-            int lastIndex = 1;
+            int columnCount = 1;
             float lastPlatformXPosition = 0;
 
             int index;
@@ -95,9 +95,9 @@ namespace GR.Level
             {
                 if (index > pointerToPlatform && _platforms[index].x != lastPlatformXPosition)
                 {
-                    lastIndex++;
+                    columnCount++;
                 }
-                if (lastIndex > size)
+                if (columnCount > size)
                 {
                     break;
                 }
