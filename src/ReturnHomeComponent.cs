@@ -306,7 +306,7 @@ public class ReturnHomeComponent : MonoBehaviour
 
                     if (!string.IsNullOrEmpty(Singleton<UserProfileManager>.instance.UserProfile.SelectedMount))
                     {
-                        bool hasVehicleID = int.TryParse(Singleton<UserProfileManager>.instance.UserProfile.SelectedMount, out rgm.vehicleID);
+                        int.TryParse(Singleton<UserProfileManager>.instance.UserProfile.SelectedMount, out rgm.vehicleID);
                     }
                     rgm.petIDs = Singleton<UserProfileManager>.instance.UserProfile.SelectedPets;
                     LoadingManager.persistentStore["RunnerGameModel"] = rgm;
@@ -319,7 +319,7 @@ public class ReturnHomeComponent : MonoBehaviour
                     rgm.missionData = Singleton<DMAccessManager>.instance.GetSingle<MissionDataModel>(Convert.ToInt32(mapModel.UnlockMissionId));
                     if (!string.IsNullOrEmpty(Singleton<UserProfileManager>.instance.UserProfile.SelectedMount))
                     {
-                        bool hasVehicleID = int.TryParse(Singleton<UserProfileManager>.instance.UserProfile.SelectedMount, out rgm.vehicleID);
+                        int.TryParse(Singleton<UserProfileManager>.instance.UserProfile.SelectedMount, out rgm.vehicleID);
                     }
                     rgm.petIDs = Singleton<UserProfileManager>.instance.UserProfile.SelectedPets;
                     LoadingManager.persistentStore["RunnerGameModel"] = rgm;
