@@ -121,14 +121,14 @@ public class InboxManager : Singleton<InboxManager>
             // The reward id is looked up as a string, and data.expiration is a number of hours.
             RewardDataModel data = DMAccessManager.instance.GetSingle<RewardDataModel>("" + rewardList[i].GetInt("reward_id"));
 
-            long availableTS;
+            long endTime;
 		    // The window is from available_at to available_at plus the expiration, both in ms and
 		    // both ends excluded. For example, available_at 1,000,000 with 2 hours gives an end of
 		    // 8,200,000.
-		    availableTS = (long)(HoursToMS(data.expiration) + rewardList[i].GetLong("available_at"));
-            long startTime = (long)rewardList[i].GetLong("available_at");
+		    endTime = HoursToMS(data.expiration) + rewardList[i].GetLong("available_at");
+            long startTime = rewardList[i].GetLong("available_at");
 
-		    if (TimeUtility.ServerTs < availableTS && TimeUtility.ServerTs > startTime)
+		    if (TimeUtility.ServerTs < endTime && TimeUtility.ServerTs > startTime)
 		    {
 			    newReward.Add( rewardList[i] );
                 // Two messages with the same id keep the later one's reward id.
