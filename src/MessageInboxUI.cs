@@ -136,11 +136,11 @@ public class MessageInboxUI : MonoBehaviour {
 	/// Builds one row per reward, one row per frame, then sets the scroll length from the row
 	/// count.
 	/// </summary>
-	private IEnumerator PopulateInbox(List<JsonObject> rewardIds) {
-		for(int i = 0; i < rewardIds.Count; ++i) {
+	private IEnumerator PopulateInbox(List<JsonObject> messages) {
+		for(int i = 0; i < messages.Count; ++i) {
 			// Each message JSON holds reward_id, id, and for some types origin and url; reward is
 			// not null-checked, so an unknown reward_id throws here.
-			RewardDataModel reward = Singleton<DMAccessManager>.instance.GetSingle<RewardDataModel>("" + rewardIds[i].GetInt("reward_id"));
+			RewardDataModel reward = Singleton<DMAccessManager>.instance.GetSingle<RewardDataModel>("" + messages[i].GetInt("reward_id"));
 			
 			ItemDataModel item = Singleton<DMAccessManager>.instance.GetSingle<ItemDataModel>(reward.objectId);
 			
@@ -199,7 +199,7 @@ public class MessageInboxUI : MonoBehaviour {
 			GameObject inboxItem = Instantiate(messagePrefab.gameObject) as GameObject;
 			inboxItem.name = "InboxEntry";
 			MessageInboxUIItemHandler itemHandler = inboxItem.GetComponent<MessageInboxUIItemHandler>();
-			itemHandler.messageId = "" + rewardIds[i].GetInt("id");
+			itemHandler.messageId = "" + messages[i].GetInt("id");
 			// Rows alternate between a 0.9 alpha background and a clear one, starting with the
 			// first row opaque.
 			itemHandler.SetBackgroundAlpha((i+1) % 2 == 0 ? 0.0f : 0.9f);
@@ -211,7 +211,7 @@ public class MessageInboxUI : MonoBehaviour {
 			switch(reward.rewardType) {
 				case 2:
 					
-					string rewardMilestone = rewardIds[i].GetString("origin");
+					string rewardMilestone = messages[i].GetString("origin");
 					
 					itemHandler.SetItemSprite(defaultSpriteName);
 					
@@ -237,8 +237,8 @@ public class MessageInboxUI : MonoBehaviour {
 					break;
 				case 1:
 					
-					string fbUsername = rewardIds[i].GetString("origin");
-					string avatarUrl = rewardIds[i].GetString("url");
+					string fbUsername = messages[i].GetString("origin");
+					string avatarUrl = messages[i].GetString("url");
 					
 					itemHandler.SetFBAvatar(avatarUrl);
 					
@@ -246,7 +246,7 @@ public class MessageInboxUI : MonoBehaviour {
 					break;
 				case 3:
 					
-					string issueDescription = rewardIds[i].GetString("origin");
+					string issueDescription = messages[i].GetString("origin");
 					
 					itemHandler.SetItemSprite(defaultSpriteName);
 
@@ -274,7 +274,7 @@ public class MessageInboxUI : MonoBehaviour {
 		}
 		
 		// With 3 rows and a first offset of 150 the length is 104*3 + 150 = 462.
-		scrollableArea.ContentLength = itemIncrementalOffset * rewardIds.Count + Mathf.Abs(itemPositionOffset.y);
+		scrollableArea.ContentLength = itemIncrementalOffset * messages.Count + Mathf.Abs(itemPositionOffset.y);
 	}
 	
 	private void SendReceiveItemAnalytics(string rewardId)
@@ -403,10 +403,10 @@ public class MessageInboxUI : MonoBehaviour {
 	
 
 	private void SendRewardsToServer(List<object> rewardIds) {
-		JsonObject response = new JsonObject();
-		response.SetList("rewardIds", rewardIds.ToArray());
+		JsonObject request = new JsonObject();
+		request.SetList("rewardIds", rewardIds.ToArray());
 		
-		Singleton<SessionManager>.instance.SendReceivedItems(response, (resp, json) => {
+		Singleton<SessionManager>.instance.SendReceivedItems(request, (resp, json) => {
 			if(json != null) {
 				UserProfile user = Singleton<UserProfileManager>.instance.UserProfile;
 				
@@ -450,10 +450,10 @@ public class MessageInboxUI : MonoBehaviour {
 	}
 	
 	private void SendASCRewardsToServer(List<object> rewardIds) {
-		JsonObject response = new JsonObject();
-		response.SetList("rewardIds", rewardIds.ToArray());
+		JsonObject request = new JsonObject();
+		request.SetList("rewardIds", rewardIds.ToArray());
 		
-		Singleton<SessionManager>.instance.SendASCReceivedItems(response, (resp, json) => {
+		Singleton<SessionManager>.instance.SendASCReceivedItems(request, (resp, json) => {
 			if(json != null) {
 				
 				// amount
