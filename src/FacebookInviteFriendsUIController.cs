@@ -411,9 +411,9 @@ public class FacebookInviteFriendsUIController : MonoBehaviour {
 			friendItem.name = "FriendEntry";
 			tk2dSprite sprite = friendItem.GetComponent<tk2dSprite>();
 			sprite.Alpha = (i + 1) % 2 == 0 ? 0 : 0.9f;
-			FacebookInviteFriendListItemUIController itemList = friendItem.GetComponent<FacebookInviteFriendListItemUIController>();
-			itemList.OnSelectedStatusChangeEvent += OnFriendItemSelected;
-			itemList.SetProperties (friendList[i].id, friendList[i].nickname, "+" + coinsPerInvitation, friendList[i].avatarUrl);
+			FacebookInviteFriendListItemUIController listItem = friendItem.GetComponent<FacebookInviteFriendListItemUIController>();
+			listItem.OnSelectedStatusChangeEvent += OnFriendItemSelected;
+			listItem.SetProperties (friendList[i].id, friendList[i].nickname, "+" + coinsPerInvitation, friendList[i].avatarUrl);
 			friendItem.transform.parent = scrollableAreaContent.transform;
 			// Rows step down 92 units from y=180, e.g. the third row (i=2) sits at 180 - 184 = -4.
 			friendItem.transform.localPosition = new Vector3 (0, itemOffsetY - (itemIncrementalOffset * i), itemOffsetZ);
@@ -427,9 +427,9 @@ public class FacebookInviteFriendsUIController : MonoBehaviour {
 			GameObject friendItem = Instantiate (friendItemPrefab) as GameObject;
 			tk2dSprite sprite = friendItem.GetComponent<tk2dSprite>();
 			sprite.Alpha = (i + 1) % 2 == 0 ? 0 : 0.9f;
-			FacebookInviteFriendListItemUIController itemList = friendItem.GetComponent<FacebookInviteFriendListItemUIController>();
-			itemList.OnSelectedStatusChangeEvent += OnFriendItemSelected;
-			itemList.SetProperties ("100000001", "Nickname", "+" + coinsPerInvitation, "https://avatars.example/100000001.jpg");
+			FacebookInviteFriendListItemUIController listItem = friendItem.GetComponent<FacebookInviteFriendListItemUIController>();
+			listItem.OnSelectedStatusChangeEvent += OnFriendItemSelected;
+			listItem.SetProperties ("100000001", "Nickname", "+" + coinsPerInvitation, "https://avatars.example/100000001.jpg");
 			friendItem.transform.parent = scrollableAreaContent.transform;
 			friendItem.transform.localPosition = new Vector3 (0, itemOffsetY - (itemIncrementalOffset * i), itemOffsetZ);
 		}
