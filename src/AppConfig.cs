@@ -22,7 +22,7 @@ public class AppConfig
 	public static string pubnubSubscribeKey = "sub-local";
 	public static string pubnubSecretKey = string.Empty;
 	public static string pubnubCipherKey = string.Empty;
-	public static bool pubnubSsIOn = false;
+	public static bool pubnubSslOn = false;
 
 	/// <summary>
 	/// The server picked on the title screen; when set it wins over SERVER_PROD.

@@ -43,7 +43,7 @@ public class PubnubConnection {
 
     public Pubnub createPubnubConnection()
     {
-        return new Pubnub(AppConfig.pubnubPublishKey, AppConfig.pubnubSubscribeKey, AppConfig.pubnubSecretKey, AppConfig.pubnubCipherKey, AppConfig.pubnubSsIOn) { SessionUUID = playerId };
+        return new Pubnub(AppConfig.pubnubPublishKey, AppConfig.pubnubSubscribeKey, AppConfig.pubnubSecretKey, AppConfig.pubnubCipherKey, AppConfig.pubnubSslOn) { SessionUUID = playerId };
     }
 
     public IEnumerator SubscribeToPlayerChanel()
