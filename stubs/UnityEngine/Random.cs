@@ -18,7 +18,7 @@ namespace UnityEngine
 			get { return (float)(rng.Next(0, 16777217) / 16777216.0); }
 		}
 
-		// min included, max excluded; max when max <= min.
+		// min included, max excluded; min when max <= min.
 		public static int Range(int min, int max)
 		{
 			return max > min ? rng.Next(min, max) : min;
